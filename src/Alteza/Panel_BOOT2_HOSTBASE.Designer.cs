@@ -1,0 +1,10 @@
+namespace Alteza
+{
+	partial class Panel_BOOT2_HOSTBASE
+	{
+		public void InitializeComponent()
+		{
+
+		}
+	}
+}

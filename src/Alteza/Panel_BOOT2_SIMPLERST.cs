@@ -1,0 +1,30 @@
+using System.Windows.Forms;
+
+namespace Alteza
+{
+    unsafe public partial class Panel_BOOT2_SIMPLERST : Panel_Binary_Message
+    {
+        public Panel_BOOT2_SIMPLERST()
+        {
+            // Stays false unless every step below completes, so a throw during setup disposes the
+            // half-built panel.
+            bool _initSucceeded = false;
+
+            try
+            {
+                InitializeComponent();
+
+                //Panel must have "CanSet" be true to set the value at run time.
+                p_CanSet = true;
+                _initSucceeded = true;
+            }
+            finally
+            {
+                if (!_initSucceeded)
+                {
+                    this.Dispose(true);
+                }
+            } 
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alteza
+{
+    partial class Panel_BOOT_UART
+    {
+        #region Windows Form Designer generated fields
+        private System.Windows.Forms.ComboBox comboBoxBaudrate;
+        #endregion
+    }
+}

@@ -1,0 +1,66 @@
+namespace Alteza
+{
+	using System;
+	using System.Windows.Forms;
+	using System.Runtime.ExceptionServices;
+	using System.Security.Permissions;
+
+    public partial class Panel_CFG_SLEEP : Panel_Binary_Message
+    {
+		private System.Windows.Forms.TextBox textBoxSleepTime;
+		private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel;
+		private System.Windows.Forms.RadioButton radioButtonSleep;
+		private System.Windows.Forms.RadioButton radioButtonDsleep;
+		private System.Windows.Forms.RadioButton radioButtonPowerdown;
+
+		/// <summary>
+		/// Sends a sleep, deep sleep or power-down command; it has nothing to poll, so it never
+		/// receives a reply.
+		/// </summary>
+		public Panel_CFG_SLEEP()
+		{
+            try
+            {
+                this.InitializeComponent();
+                this.p_TxtEn = true;
+                this.p_CanSet = true;
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+		}
+
+		/// <summary>
+		/// Only the newly checked button rebuilds the outgoing message, so the button being cleared
+		/// does not send a second message.
+		/// </summary>
+		public void radioButtons_CheckedChanged(object sender, EventArgs e)
+		{
+			if (((RadioButton)sender).Checked)
+			{
+				base.raise_PacketChangedEvent(this.GetSetMsg(), true);
+			}
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				base.Dispose(false);
+			}
+		}
+    }
+}
