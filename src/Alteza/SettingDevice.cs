@@ -171,7 +171,7 @@ namespace Alteza
 
 		/// <summary>
 		/// Returns true if an entry of the given kind already uses Name. Logs are matched on their
-		/// full file path; COM and USB entries are matched on the device Name. Any type other than
+		/// full file path; COM and USB entries are matched on their port name (LogName). Any type other than
 		/// OfflineMode or ComPort is checked against type 4 entries.
 		/// </summary>
 		public bool ConfigExist( DevType type, string Name)
@@ -201,7 +201,7 @@ namespace Alteza
 					if( config.devConfigs->device_type == 2 )
 					{
 						pName = Marshal.StringToHGlobalAnsi(Name);
-						if(Module1.StrCmpCase( &config.devConfigs->Name, (sbyte*)pName.ToPointer()))
+						if(Module1.StrCmpCase( &config.devConfigs->LogName, (sbyte*)pName.ToPointer()))
 						{
 							isExist = true;
 							break;
@@ -216,7 +216,7 @@ namespace Alteza
 					if( config.devConfigs->device_type == 4 )
 					{
 						pName = Marshal.StringToHGlobalAnsi(Name);
-						if(Module1.StrCmpCase( &config.devConfigs->Name, (sbyte*)pName.ToPointer()))
+						if(Module1.StrCmpCase( &config.devConfigs->LogName, (sbyte*)pName.ToPointer()))
 						{
 							isExist = true;
 							break;
@@ -516,7 +516,7 @@ namespace Alteza
 		
 		void buttonAdd_Click(object sender, System.EventArgs e)
 		{	
-			if( listViewDevice.Items.Count != 1 )
+			if( listViewDevice.Items.Count < comboBoxColor.Items.Count )
 			{
 				if( checkBoxOffline.Checked  )
 				{
