@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using TrackView;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -866,7 +865,7 @@ namespace Alteza
 		}
 
 		/// <summary>
-		/// Refused while a multi-packet upload is still queued. OncePacket sends one message,
+		/// Refused while a multi-packet upload is still queued. OnePacket sends one message,
 		/// MultiPacket sends all messages immediately, and the remaining types go through the paced
 		/// queue run by SendNextPacket.
 		/// </summary>
@@ -888,7 +887,7 @@ namespace Alteza
 					return;
 				}
 			}
-			if (nodeData.Panel.TypeToSend == Panel_Binary_Message.PacketSendType.OncePacket)
+			if (nodeData.Panel.TypeToSend == Panel_Binary_Message.PacketSendType.OnePacket)
 			{
 				bool flag;
 				if (this.toolStripComboBoxMode.SelectedIndex == 1)

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using SarLib;
 
 namespace Alteza
 {
@@ -157,7 +156,7 @@ namespace Alteza
 			raise_PacketChangedEvent(GetSetMsg(),true);
 		}
 
-		public unsafe override void PacketReceived(SarLib.FUR_CMD_NAME packettype,byte* payload,uint payloadLen)
+		public unsafe override void PacketReceived(FUR_CMD_NAME packettype,byte* payload,uint payloadLen)
 		{
 			// A reply needs a 4-byte address and a 2-byte word; shorter payloads are ignored and
 			// the fields keep their old text.

@@ -401,6 +401,33 @@ namespace Alteza
 
 			return label;
 		}
+		/// <summary>
+		/// Builds the whole packet of cmd: the payload is addr, then data, little-endian.
+		/// </summary>
+		public static byte[] CreateCmd(FUR_CMD_NAME cmd, uint addr, byte[] data)
+		{
+			byte[] payload = new byte[4 + (data == null ? 0 : data.Length)];
+			BitConverter.GetBytes(addr).CopyTo(payload, 0);
+			if (data != null) data.CopyTo(payload, 4);
+			return FurPacket.Build(cmd, payload);
+		}
+
+		/// <summary>
+		/// The hex value of the box, or uint.MaxValue when its text is not one. The box turns
+		/// white or yellow as in textBoxUInt32Hex_TextChanged.
+		/// </summary>
+		protected uint checkTextBoxUInt32Hex(System.Windows.Forms.TextBox box)
+		{
+			uint value;
+			if (uint.TryParse(box.Text, System.Globalization.NumberStyles.HexNumber, System.Windows.Forms.Application.CurrentCulture, out value))
+			{
+				box.BackColor = System.Drawing.Color.White;
+				return value;
+			}
+			box.BackColor = System.Drawing.Color.Yellow;
+			return uint.MaxValue;
+		}
+
         /// <summary>
         /// The default ignores incoming packets. Panels that display replies override this.
         /// </summary>
