@@ -5,7 +5,7 @@ using Alteza;
 /// <summary>
 /// The program's global functions: native strings, memory, and the NMEA record's accessors.
 /// </summary>
-public static unsafe class Module1
+public static unsafe partial class Module1
 {
 	// Native strings
 
