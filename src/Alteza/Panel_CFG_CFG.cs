@@ -1,5 +1,6 @@
 namespace Alteza
 {
+	using System;
 	using System.Windows.Forms;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
@@ -35,6 +36,36 @@ namespace Alteza
                 base.Dispose(true);
                 throw;
             }
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-CFG (Save, load or clear the configuration)";
+			EventHandler changed = new EventHandler(this.Control_ValueChanged);
+			this.flowLayoutPanelAction = this.AddFlow("Action:", "flowLayoutPanelAction");
+			this.radioButtonSave = flowLayoutPanelAction.AddRadio("radioButtonSave", "Save", null);
+			this.radioButtonLoad = flowLayoutPanelAction.AddRadio("radioButtonLoad", "Load", changed);
+			this.radioButtonClear = flowLayoutPanelAction.AddRadio("radioButtonClear", "Clear", changed);
+			this.radioButtonSave.Checked = true;
+			this.flowLayoutPanelCfgGroup = this.AddFlow("Groups:", "flowLayoutPanelCfgGroup");
+			this.checkBoxPrt = flowLayoutPanelCfgGroup.AddCheck("checkBoxPrt", "Port", changed);
+			this.checkBoxMsg = flowLayoutPanelCfgGroup.AddCheck("checkBoxMsg", "Messages", changed);
+			this.checkBoxNav = flowLayoutPanelCfgGroup.AddCheck("checkBoxNav", "Navigation", changed);
+			this.checkBoxFreqOffset = flowLayoutPanelCfgGroup.AddCheck("checkBoxFreqOffset", "Frequency offset", changed);
+			this.checkBoxInfo = flowLayoutPanelCfgGroup.AddCheck("checkBoxInfo", "Information", changed);
+			this.checkBoxReset = flowLayoutPanelCfgGroup.AddCheck("checkBoxReset", "Reset", changed);
+		}
+
+		/// <summary>[action (0 save, 1 load, 2 clear), groups (bit 0 port .. bit 5 reset, in the boxes' order)].</summary>
+		public override byte[] GetSetMsg()
+		{
+			byte action = (byte)(radioButtonLoad.Checked ? 1 : radioButtonClear.Checked ? 2 : 0);
+			CheckBox[] groups = { checkBoxPrt, checkBoxMsg, checkBoxNav, checkBoxFreqOffset, checkBoxInfo, checkBoxReset };
+			byte mask = 0;
+			for (int i = 0; i < groups.Length; i++)
+				if (groups[i].Checked)
+					mask |= (byte)(1 << i);
+			return FurPacket.Build(FUR_CMD_NAME.CFG_CFG, new byte[] { action, mask });
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -1,5 +1,6 @@
 namespace Alteza
 {
+	using System;
 	using System.Windows.Forms;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
@@ -37,6 +38,27 @@ namespace Alteza
 		        this.textBoxPDOP.Text = ((float)(*(ushort*)payload / 100.0)).ToString();
 		        this.textBoxTDOP.Text = ((float)(*(ushort*)(payload + 2) / 100.0)).ToString();
 		    }
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-DOP (DOP limits)";
+			this.textBoxPDOP = this.AddBox("PDOP limit:", "textBoxPDOP", this.textBoxSingle_TextChanged);
+			this.textBoxTDOP = this.AddBox("TDOP limit:", "textBoxTDOP", this.textBoxSingle_TextChanged);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_DOP, null);
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return PanelFields.Build(FUR_CMD_NAME.CFG_DOP, w =>
+			{
+				w.Write((ushort)Math.Round(PanelFields.Single(textBoxPDOP) * 100.0));
+				w.Write((ushort)Math.Round(PanelFields.Single(textBoxTDOP) * 100.0));
+			});
 		}
 
 		[HandleProcessCorruptedStateExceptions]

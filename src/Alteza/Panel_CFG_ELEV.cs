@@ -39,6 +39,28 @@ namespace Alteza
 		    }
 		}
 
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-ELEV (Elevation masks)";
+			this.textBoxTrkMask = this.AddBox("Tracking mask (deg):", "textBoxTrkMask", this.textBoxSingle_TextChanged);
+			this.textBoxNaviMask = this.AddBox("Navigation mask (deg):", "textBoxNaviMask", this.textBoxSingle_TextChanged);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_ELEV, null);
+		}
+
+		/// <summary>Both masks in radians, as floats.</summary>
+		public override byte[] GetSetMsg()
+		{
+			return PanelFields.Build(FUR_CMD_NAME.CFG_ELEV, w =>
+			{
+				w.Write((float)(PanelFields.Single(textBoxTrkMask) * 3.141592653589793 / 180.0));
+				w.Write((float)(PanelFields.Single(textBoxNaviMask) * 3.141592653589793 / 180.0));
+			});
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{

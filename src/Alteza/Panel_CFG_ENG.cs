@@ -4,6 +4,8 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Runtime.CompilerServices;
+using System.IO;
+using System.Globalization;
 
 namespace Alteza
 {
@@ -39,6 +41,17 @@ namespace Alteza
 		/// With b true the try returns at once and the finally still runs base.Dispose(true), so
 		/// the managed path always reaches the base; with b false only base.Dispose(false) runs.
 		/// </summary>
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-ENG (Engineering mode)";
+			this.comboBoxMode = this.AddCombo("Mode:", "comboBoxMode", "Off", "On");
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_ENG, new byte[] { (byte)comboBoxMode.SelectedIndex });
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
 		{
@@ -82,6 +95,18 @@ namespace Alteza
             }
         }
 
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-ENG-FILTER (Filter settings)";
+			this.comboBoxKalFlt = this.AddCombo("Kalman filter:", "comboBoxKalFlt", "Off", "On");
+			this.comboBoxPreFlt = this.AddCombo("Pre-filter:", "comboBoxPreFlt", "Off", "On");
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_ENG_FILTER, new byte[] { (byte)comboBoxKalFlt.SelectedIndex, (byte)comboBoxPreFlt.SelectedIndex });
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
 		{
@@ -122,6 +147,17 @@ namespace Alteza
                 }
             }
         }
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-ENG-RF (RF mode)";
+			this.comboBoxMode = this.AddCombo("Mode:", "comboBoxMode", "Mode 0", "Mode 1", "Mode 2");
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_ENG_RF, new byte[] { (byte)comboBoxMode.SelectedIndex });
+		}
 
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
@@ -215,6 +251,29 @@ namespace Alteza
 				}
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-NMEAVER (NMEA version)";
+			this.flowLayoutPanel = this.AddFlow("Version:", "flowLayoutPanel");
+			EventHandler changed = new EventHandler(this.radioButtons_CheckedChanged);
+			this.radioButtonNosupport = flowLayoutPanel.AddRadio("radioButtonNosupport", "No support", changed);
+			this.radioButtonV1 = flowLayoutPanel.AddRadio("radioButtonV1", "V1", changed);
+			this.radioButtonV2 = flowLayoutPanel.AddRadio("radioButtonV2", "V2", changed);
+			this.radioButtonV3 = flowLayoutPanel.AddRadio("radioButtonV3", "V3", changed);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_NMEAVER, null);
+		}
+
+		/// <summary>One byte: 1, 2 or 3 for the version, 0 for "no support".</summary>
+		public override byte[] GetSetMsg()
+		{
+			byte version = (byte)(radioButtonV1.Checked ? 1 : radioButtonV2.Checked ? 2 : radioButtonV3.Checked ? 3 : 0);
+			return FurPacket.Build(FUR_CMD_NAME.CFG_NMEAVER, new byte[] { version });
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -268,6 +327,22 @@ namespace Alteza
 				textBoxSpeed.Text = num.ToString();
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-SPDHOLD (Speed hold)";
+			this.textBoxSpeed = this.AddBox("Speed threshold:", "textBoxSpeed", this.textBoxUInt32_TextChanged);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_SPDHOLD, null);
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_SPDHOLD, BitConverter.GetBytes(PanelFields.UInt16(textBoxSpeed)));
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
 		{
@@ -339,6 +414,18 @@ namespace Alteza
 				textBoxHWVersionVal.Text = Encoding.ASCII.GetString(array, 0, 16);
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "MON-VER (Receiver version)";
+			this.textBoxSWVersionVal = this.AddBox("Software version:", "textBoxSWVersionVal", null);
+			this.textBoxHWVersionVal = this.AddBox("Hardware version:", "textBoxHWVersionVal", null);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.MON_VER, null);
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
 		{
@@ -391,6 +478,25 @@ namespace Alteza
 				s = new string((sbyte*)payload, 0, (int)payloadLen);
 			}
 			textBoxStr1.Text = s;
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "MON-INFO (Receiver information)";
+			this.textBoxStr1 = this.AddBox("Information:", "textBoxStr1", this.Control_ValueChanged);
+			this.textBoxStr1.Text = string.Empty;
+			this.textBoxStr1.Width = 400;
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.MON_INFO, null);
+		}
+
+		/// <summary>The text, in the code page that PacketReceived decodes it with.</summary>
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.MON_INFO, Encoding.Default.GetBytes(textBoxStr1.Text));
 		}
 
         [HandleProcessCorruptedStateExceptions]
@@ -450,6 +556,19 @@ namespace Alteza
 				textBoxResult.Text = num.ToString("x2");
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "MON-BIT (Built-in test)";
+			this.textBoxMask = this.AddBox("Test mask (HEX):", "textBoxMask", this.poll_TextChanged);
+			this.textBoxResult = this.AddBox("Result (HEX):", "textBoxResult", null);
+		}
+
+		/// <summary>The poll carries the 32-bit mask of the tests to run.</summary>
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.MON_BIT, BitConverter.GetBytes(checkTextBoxUInt32Hex(textBoxMask)));
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -520,6 +639,28 @@ namespace Alteza
 				}
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "MON-TRKCHAN (Tracking channel test)";
+			this.textBoxNmeaprn = this.AddBox("NMEA PRN:", "textBoxNmeaprn", this.poll_TextChanged);
+			this.textBoxCn0 = this.AddBox("Min. C/N0 (dBHz):", "textBoxCn0", this.poll_TextChanged);
+			this.textBoxWaitime = this.AddBox("Wait time (s):", "textBoxWaitime", this.poll_TextChanged);
+			this.flowLayoutPanelStatus = this.AddFlow("Status:", "flowLayoutPanelStatus");
+			this.radioButtonNormal = flowLayoutPanelStatus.AddRadio("radioButtonNormal", "Normal", null);
+			this.radioButtonAbnormal = flowLayoutPanelStatus.AddRadio("radioButtonAbnormal", "Abnormal", null);
+		}
+
+		/// <summary>The poll carries the channel's PRN, the C/N0 it must reach and how long to wait: [prn, cn0, wait u16].</summary>
+		public override byte[] GetPollMsg()
+		{
+			byte prn, cn0;
+			ushort wait;
+			PanelFields.Mark(textBoxNmeaprn, byte.TryParse(textBoxNmeaprn.Text, out prn));
+			PanelFields.Mark(textBoxCn0, byte.TryParse(textBoxCn0.Text, out cn0));
+			PanelFields.Mark(textBoxWaitime, ushort.TryParse(textBoxWaitime.Text, out wait));
+			return FurPacket.Build(FUR_CMD_NAME.MON_TRKCHAN, new byte[] { prn, cn0, (byte)wait, (byte)(wait >> 8) });
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -572,6 +713,13 @@ namespace Alteza
 			}
 			textBoxOption.Text = s;
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "MON-CLIENT (Client option)";
+			this.textBoxOption = this.AddBox("Option:", "textBoxOption", null);
+			this.textBoxOption.Width = 400;
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -640,6 +788,21 @@ namespace Alteza
 				textBoxPAccuracyVal.Text = num5.ToString();
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "NAV-POSECEF (Position, ECEF)";
+			this.textBoxiTowVal = this.AddBox("Time of week (s):", "textBoxiTowVal", null);
+			this.textBoxECEF_X = this.AddBox("ECEF X (cm):", "textBoxECEF_X", null);
+			this.textBoxECEF_Y = this.AddBox("ECEF Y (cm):", "textBoxECEF_Y", null);
+			this.textBoxECEF_Z = this.AddBox("ECEF Z (cm):", "textBoxECEF_Z", null);
+			this.textBoxPAccuracyVal = this.AddBox("Position accuracy (cm):", "textBoxPAccuracyVal", null);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.NAV_POSECEF, null);
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -725,6 +888,23 @@ namespace Alteza
 				textBoxVerticalAccuracyVal.Text = num7.ToString();
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "NAV-POSLLH (Geodetic position)";
+			this.textBoxiTowVal = this.AddBox("Time of week (s):", "textBoxiTowVal", null);
+			this.textBoxLongitudeVal = this.AddBox("Longitude (deg):", "textBoxLongitudeVal", null);
+			this.textBoxLatitudeVal = this.AddBox("Latitude (deg):", "textBoxLatitudeVal", null);
+			this.textBoxHeightVal = this.AddBox("Height above ellipsoid (mm):", "textBoxHeightVal", null);
+			this.textBoxHeightMSLVal = this.AddBox("Height above MSL (mm):", "textBoxHeightMSLVal", null);
+			this.textBoxHorizontalAccuracyVal = this.AddBox("Horizontal accuracy (mm):", "textBoxHorizontalAccuracyVal", null);
+			this.textBoxVerticalAccuracyVal = this.AddBox("Vertical accuracy (mm):", "textBoxVerticalAccuracyVal", null);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.NAV_POSLLH, null);
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -799,6 +979,22 @@ namespace Alteza
 				textBoxMSSSVal.Text = num3.ToString();
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "NAV-STATUS (Receiver navigation status)";
+			this.textBoxiTowVal = this.AddBox("Time of week (s):", "textBoxiTowVal", null);
+			this.textBoxGPSFixTypeVal = this.AddBox("Fix type:", "textBoxGPSFixTypeVal", null);
+			this.textBoxFlagsVal = this.AddBox("Flags:", "textBoxFlagsVal", null);
+			this.textBoxDiffStatVal = this.AddBox("Differential status:", "textBoxDiffStatVal", null);
+			this.textBoxTTFFVal = this.AddBox("Time to first fix (ms):", "textBoxTTFFVal", null);
+			this.textBoxMSSSVal = this.AddBox("Time since startup (ms):", "textBoxMSSSVal", null);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.NAV_STATUS, null);
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -881,6 +1077,24 @@ namespace Alteza
 				textBoxEDOPVal.Text = num8.ToString();
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "NAV-DOP (Dilution of precision)";
+			this.textBoxiTowVal = this.AddBox("Time of week (s):", "textBoxiTowVal", null);
+			this.textBoxGDOPVal = this.AddBox("GDOP:", "textBoxGDOPVal", null);
+			this.textBoxPDOPVal = this.AddBox("PDOP:", "textBoxPDOPVal", null);
+			this.textBoxTDOPVal = this.AddBox("TDOP:", "textBoxTDOPVal", null);
+			this.textBoxVDOPVal = this.AddBox("VDOP:", "textBoxVDOPVal", null);
+			this.textBoxHDOPVal = this.AddBox("HDOP:", "textBoxHDOPVal", null);
+			this.textBoxNDOPVal = this.AddBox("NDOP:", "textBoxNDOPVal", null);
+			this.textBoxEDOPVal = this.AddBox("EDOP:", "textBoxEDOPVal", null);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.NAV_DOP, null);
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -1004,6 +1218,28 @@ namespace Alteza
 				textBoxTimeErr.Text = num5.ToString();
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "NAV-TIME (Receiver time)";
+			this.flowLayoutPanelType = this.AddFlow("Time system:", "flowLayoutPanelType");
+			this.radioButtonGps = flowLayoutPanelType.AddRadio("radioButtonGps", "GPS", null);
+			this.radioButtonBd = flowLayoutPanelType.AddRadio("radioButtonBd", "BD", null);
+			this.textBoxWeek = this.AddBox("Week:", "textBoxWeek", null);
+			this.textBoxRefTow = this.AddBox("Time of week (s):", "textBoxRefTow", null);
+			this.textBoxFracTow = this.AddBox("Fraction (ms):", "textBoxFracTow", null);
+			this.textBoxLeapSec = this.AddBox("Leap seconds:", "textBoxLeapSec", null);
+			this.textBoxTimeErr = this.AddBox("Time error (ns):", "textBoxTimeErr", null);
+			this.flowLayoutPanelGroup = this.AddFlow("Valid:", "flowLayoutPanelGroup");
+			this.checkBoxWeek = flowLayoutPanelGroup.AddCheck("checkBoxWeek", "Week", null);
+			this.checkBoxSecond = flowLayoutPanelGroup.AddCheck("checkBoxSecond", "Second", null);
+			this.checkBoxLeapSecond = flowLayoutPanelGroup.AddCheck("checkBoxLeapSecond", "Leap second", null);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.NAV_TIME, null);
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -1071,6 +1307,21 @@ namespace Alteza
 				textBoxFreqAccuracyVal.Text = num5.ToString();
 			}
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "NAV-CLOCK (Clock solution)";
+			this.textBoxiTowVal = this.AddBox("Time of week (s):", "textBoxiTowVal", null);
+			this.textBoxClkBiasVal = this.AddBox("Clock bias (ns):", "textBoxClkBiasVal", null);
+			this.textBoxClkDriftVal = this.AddBox("Clock drift (ns/s):", "textBoxClkDriftVal", null);
+			this.textBoxTimeAccuracyVal = this.AddBox("Time accuracy (ns):", "textBoxTimeAccuracyVal", null);
+			this.textBoxFreqAccuracyVal = this.AddBox("Frequency accuracy (ps/s):", "textBoxFreqAccuracyVal", null);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.NAV_CLOCK, null);
+		}
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
         {
@@ -1088,4 +1339,115 @@ namespace Alteza
             base.Dispose(false);
         }
     }
+
+	/// <summary>
+	/// Rows of a panel's table, made with the base class's AddControlRow, and the colour of a
+	/// box whose text the builder could not read.
+	/// </summary>
+	internal static class PanelFields
+	{
+		public static unsafe Label AddRow(this Panel_Binary_Message panel, string text, Control value)
+		{
+			IntPtr label = Marshal.StringToHGlobalAnsi(text);
+			try
+			{
+				return panel.AddControlRow((sbyte*)label, value);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(label);
+			}
+		}
+
+		/// <summary>A text box row. A box with a handler starts at "0"; one without is read-only.</summary>
+		public static TextBox AddBox(this Panel_Binary_Message panel, string text, string name, EventHandler changed)
+		{
+			TextBox box = new TextBox();
+			box.Name = name;
+			box.Width = 140;
+			if (changed == null)
+			{
+				box.ReadOnly = true;
+			}
+			else
+			{
+				box.Text = "0";
+				box.TextChanged += changed;
+			}
+			panel.AddRow(text, box);
+			return box;
+		}
+
+		/// <summary>A drop-down row showing its first item; a change raises the set message.</summary>
+		public static ComboBox AddCombo(this Panel_Binary_Message panel, string text, string name, params object[] items)
+		{
+			ComboBox combo = new ComboBox();
+			combo.Name = name;
+			combo.DropDownStyle = ComboBoxStyle.DropDownList;
+			combo.Items.AddRange(items);
+			combo.SelectedIndex = 0;
+			combo.SelectedIndexChanged += new EventHandler(panel.Control_ValueChanged);
+			panel.AddRow(text, combo);
+			return combo;
+		}
+
+		public static FlowLayoutPanel AddFlow(this Panel_Binary_Message panel, string text, string name)
+		{
+			FlowLayoutPanel flow = new FlowLayoutPanel();
+			flow.Name = name;
+			flow.AutoSize = true;
+			flow.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+			flow.WrapContents = false;
+			flow.Margin = new Padding(0);
+			panel.AddRow(text, flow);
+			return flow;
+		}
+
+		public static RadioButton AddRadio(this FlowLayoutPanel flow, string name, string text, EventHandler changed)
+		{
+			RadioButton radio = new RadioButton();
+			radio.Name = name;
+			radio.Text = text;
+			radio.AutoSize = true;
+			if (changed != null)
+				radio.CheckedChanged += changed;
+			flow.Controls.Add(radio);
+			return radio;
+		}
+
+		public static CheckBox AddCheck(this FlowLayoutPanel flow, string name, string text, EventHandler changed)
+		{
+			CheckBox check = new CheckBox();
+			check.Name = name;
+			check.Text = text;
+			check.AutoSize = true;
+			if (changed != null)
+				check.CheckedChanged += changed;
+			flow.Controls.Add(check);
+			return check;
+		}
+
+		/// <summary>The payload that write puts down (little-endian), framed as cmd.</summary>
+		public static byte[] Build(FUR_CMD_NAME cmd, Action<BinaryWriter> write)
+		{
+			MemoryStream payload = new MemoryStream();
+			write(new BinaryWriter(payload));
+			return FurPacket.Build(cmd, payload.ToArray());
+		}
+
+		// The value of a box, or 0 when its text is not one (the box's handler colours it).
+		public static byte Byte(TextBox box) { byte v; byte.TryParse(box.Text, out v); return v; }
+		public static byte ByteHex(TextBox box) { byte v; byte.TryParse(box.Text, NumberStyles.HexNumber, Application.CurrentCulture, out v); return v; }
+		public static ushort UInt16(TextBox box) { ushort v; ushort.TryParse(box.Text, out v); return v; }
+		public static uint UInt32(TextBox box) { uint v; uint.TryParse(box.Text, out v); return v; }
+		public static int Int32(TextBox box) { int v; int.TryParse(box.Text, out v); return v; }
+		public static float Single(TextBox box) { float v; float.TryParse(box.Text, out v); return v; }
+		public static double Double(TextBox box) { double v; double.TryParse(box.Text, out v); return v; }
+
+		/// <summary>White when the builder could read the box, yellow when not.</summary>
+		public static void Mark(TextBox box, bool ok)
+		{
+			box.BackColor = ok ? System.Drawing.Color.White : System.Drawing.Color.Yellow;
+		}
+	}
 }

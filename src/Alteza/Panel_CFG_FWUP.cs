@@ -1,5 +1,6 @@
 namespace Alteza
 {
+	using System;
 	using System.Windows.Forms;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
@@ -26,6 +27,20 @@ namespace Alteza
                 base.Dispose(true);
                 throw;
             }
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-FWUP (Firmware update mode)";
+			this.flowLayoutPanelFreq = this.AddFlow("Mode:", "flowLayoutPanelFreq");
+			this.radioButtonZero = flowLayoutPanelFreq.AddRadio("radioButtonZero", "0", null);
+			this.radioButtonOne = flowLayoutPanelFreq.AddRadio("radioButtonOne", "1", new System.EventHandler(this.Control_ValueChanged));
+			this.radioButtonZero.Checked = true;
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_FWUP, new byte[] { (byte)(radioButtonOne.Checked ? 1 : 0) });
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -40,6 +40,23 @@ namespace Alteza
 		        textBoxLowerLimit.Text = num2.ToString();
 		    }
 		}
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-HEIGHT (Height limits)";
+			this.textBoxUpperLimit = this.AddBox("Upper limit (m):", "textBoxUpperLimit", this.textBoxDouble_TextChanged);
+			this.textBoxLowerLimit = this.AddBox("Lower limit (m):", "textBoxLowerLimit", this.textBoxDouble_TextChanged);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_HEIGHT, null);
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return PanelFields.Build(FUR_CMD_NAME.CFG_HEIGHT, w => { w.Write(PanelFields.Double(textBoxUpperLimit)); w.Write(PanelFields.Double(textBoxLowerLimit)); });
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{

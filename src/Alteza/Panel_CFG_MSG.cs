@@ -43,6 +43,29 @@ namespace Alteza
 		    }
 		}
 
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-MSG (Message output rate)";
+			this.textBoxClassID = this.AddBox("Class ID (HEX):", "textBoxClassID", this.textBoxByteHex_TextChanged);
+			this.textBoxMsgID = this.AddBox("Message ID (HEX):", "textBoxMsgID", this.textBoxByteHex_TextChanged);
+			this.numericUpDownRate = new NumericUpDown();
+			this.numericUpDownRate.Name = "numericUpDownRate";
+			this.numericUpDownRate.Maximum = 255;
+			this.numericUpDownRate.ValueChanged += new EventHandler(this.Control_ValueChanged);
+			this.AddRow("Rate (s):", this.numericUpDownRate);
+		}
+
+		/// <summary>The poll names the message: [class, id].</summary>
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_MSG, new byte[] { PanelFields.ByteHex(textBoxClassID), PanelFields.ByteHex(textBoxMsgID) });
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_MSG, new byte[] { PanelFields.ByteHex(textBoxClassID), PanelFields.ByteHex(textBoxMsgID), (byte)numericUpDownRate.Value });
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{

@@ -1,5 +1,6 @@
 namespace Alteza
 {
+	using System;
 	using System.Windows.Forms;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
@@ -52,6 +53,32 @@ namespace Alteza
 		        result = (byte)(*(uint*)payload >> 6 & 1u);
 		        this.checkBoxSBAS.Checked = result != 0;
 		    }
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-NAVSAT (Satellite systems)";
+			EventHandler changed = new EventHandler(this.Control_ValueChanged);
+			this.flowLayoutPanel = this.AddFlow("Systems:", "flowLayoutPanel");
+			this.checkBoxGPS = flowLayoutPanel.AddCheck("checkBoxGPS", "GPS", changed);
+			this.checkBoxGLONASS = flowLayoutPanel.AddCheck("checkBoxGLONASS", "GLONASS", changed);
+			this.checkBoxBEIDOU = flowLayoutPanel.AddCheck("checkBoxBEIDOU", "BeiDou", changed);
+			this.checkBoxGALILEO = flowLayoutPanel.AddCheck("checkBoxGALILEO", "Galileo", changed);
+			this.checkBoxQZSS = flowLayoutPanel.AddCheck("checkBoxQZSS", "QZSS", changed);
+			this.checkBoxSBAS = flowLayoutPanel.AddCheck("checkBoxSBAS", "SBAS", changed);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_NAVSAT, null);
+		}
+
+		/// <summary>The mask PacketReceived reads: GPS bit 0, GLONASS 1, BeiDou 2, Galileo 4, QZSS 5, SBAS 6.</summary>
+		public override byte[] GetSetMsg()
+		{
+			uint mask = (checkBoxGPS.Checked ? 1u : 0) | (checkBoxGLONASS.Checked ? 2u : 0) | (checkBoxBEIDOU.Checked ? 4u : 0)
+				| (checkBoxGALILEO.Checked ? 0x10u : 0) | (checkBoxQZSS.Checked ? 0x20u : 0) | (checkBoxSBAS.Checked ? 0x40u : 0);
+			return FurPacket.Build(FUR_CMD_NAME.CFG_NAVSAT, BitConverter.GetBytes(mask));
 		}
 
 		[HandleProcessCorruptedStateExceptions]

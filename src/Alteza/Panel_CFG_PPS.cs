@@ -1,5 +1,6 @@
 namespace Alteza
 {
+	using System;
 	using System.Windows.Forms;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
@@ -64,6 +65,38 @@ namespace Alteza
 		        var num3 = *(uint*)payload;
 		        this.textBoxPeriod.Text = num3.ToString();
 		    }
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-PPS (Time pulse)";
+			this.textBoxPeriod = this.AddBox("Period (us):", "textBoxPeriod", this.textBoxUInt32_TextChanged);
+			this.textBoxOffset = this.AddBox("Offset (ns):", "textBoxOffset", this.textBoxSInt32_TextChanged);
+			this.textBoxdutycyc = this.AddBox("Pulse length (us):", "textBoxdutycyc", this.textBoxUInt32_TextChanged);
+			this.flowLayoutPanelPolarity = this.AddFlow("Polarity:", "flowLayoutPanelPolarity");
+			this.radioButtonHigh = flowLayoutPanelPolarity.AddRadio("radioButtonHigh", "High", null);
+			this.radioButtonLow = flowLayoutPanelPolarity.AddRadio("radioButtonLow", "Low", null);
+			this.radioButtonHigh.Checked = true;
+			this.radioButtonHigh.CheckedChanged += new EventHandler(this.Control_ValueChanged);
+			this.textBoxGpio = this.AddBox("GPIO:", "textBoxGpio", this.textBoxByte_TextChanged);
+			this.textBoxwidth = new TextBox();
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_PPS, null);
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return PanelFields.Build(FUR_CMD_NAME.CFG_PPS, w =>
+			{
+				w.Write(PanelFields.UInt32(textBoxPeriod));
+				w.Write(PanelFields.Int32(textBoxOffset));
+				w.Write(PanelFields.UInt32(textBoxdutycyc));
+				w.Write((byte)(radioButtonHigh.Checked ? 1 : 0));
+				w.Write(PanelFields.Byte(textBoxGpio));
+			});
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -1,5 +1,6 @@
 namespace Alteza
 {
+	using System;
 	using System.Windows.Forms;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
@@ -40,6 +41,23 @@ namespace Alteza
 		        var num = *(uint*)(payload + 4);
 		        textBoxBaudrate.Text = num.ToString();
 		    }
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-PRT (Port configuration)";
+			this.comboBoxPorts = this.AddCombo("Port:", "comboBoxPorts", "UART0", "UART1");
+			this.textBoxBaudrate = this.AddBox("Baud rate:", "textBoxBaudrate", this.textBoxUInt32_TextChanged);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_PRT, null);
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return PanelFields.Build(FUR_CMD_NAME.CFG_PRT, w => { w.Write((byte)comboBoxPorts.SelectedIndex); w.Write(new byte[3]); w.Write(PanelFields.UInt32(textBoxBaudrate)); });
 		}
 
 		[HandleProcessCorruptedStateExceptions]

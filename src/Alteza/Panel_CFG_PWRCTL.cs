@@ -1,5 +1,6 @@
 namespace Alteza
 {
+	using System;
 	using System.Windows.Forms;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
@@ -55,6 +56,38 @@ namespace Alteza
 		        var num4 = *(uint*)(payload + 16);
 		        this.textBoxTrackingMs.Text = num4.ToString();
 		    }
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-PWRCTL (Power control)";
+			this.comboBoxMode = this.AddCombo("Mode:", "comboBoxMode", "Mode 1", "Mode 2", "Mode 3");
+			this.textBoxFixCnt = this.AddBox("Fix count:", "textBoxFixCnt", this.textBoxByte_TextChanged);
+			this.textBoxSatCnt = this.AddBox("Satellite count:", "textBoxSatCnt", this.textBoxByte_TextChanged);
+			this.textBoxSleepSecMs = this.AddBox("Sleep (ms):", "textBoxSleepSecMs", this.textBoxUInt32_TextChanged);
+			this.textBoxTimeout = this.AddBox("Timeout (ms):", "textBoxTimeout", this.textBoxUInt32_TextChanged);
+			this.textBoxTimeoutOffSecMs = this.AddBox("Off after timeout (ms):", "textBoxTimeoutOffSecMs", this.textBoxUInt32_TextChanged);
+			this.textBoxTrackingMs = this.AddBox("Tracking (ms):", "textBoxTrackingMs", this.textBoxUInt32_TextChanged);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_PWRCTL, null);
+		}
+
+		public override byte[] GetSetMsg()
+		{
+			return PanelFields.Build(FUR_CMD_NAME.CFG_PWRCTL, w =>
+			{
+				w.Write((byte)(comboBoxMode.SelectedIndex + 1));
+				w.Write(PanelFields.Byte(textBoxFixCnt));
+				w.Write(PanelFields.Byte(textBoxSatCnt));
+				w.Write((byte)0);
+				w.Write(PanelFields.UInt32(textBoxSleepSecMs));
+				w.Write(PanelFields.UInt32(textBoxTimeout));
+				w.Write(PanelFields.UInt32(textBoxTimeoutOffSecMs));
+				w.Write(PanelFields.UInt32(textBoxTrackingMs));
+			});
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -1,5 +1,6 @@
 namespace Alteza
 {
+	using System;
 	using System.Windows.Forms;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
@@ -118,6 +119,50 @@ namespace Alteza
 		            this.checkBoxINMARSAT4F3.Checked = flag13;
 		        }
 		    }
+		}
+
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-SBAS (SBAS satellites)";
+			EventHandler changed = new EventHandler(this.Control_ValueChanged);
+			this.flowLayoutPanelEGNOS = this.AddFlow("EGNOS:", "flowLayoutPanelEGNOS");
+			this.checkBoxINMARSAT3F2 = flowLayoutPanelEGNOS.AddCheck("checkBoxINMARSAT3F2", "INMARSAT 3F2 (120)", changed);
+			this.checkBoxARTEMIS = flowLayoutPanelEGNOS.AddCheck("checkBoxARTEMIS", "ARTEMIS (124)", changed);
+			this.checkBoxINMARSAT4F2 = flowLayoutPanelEGNOS.AddCheck("checkBoxINMARSAT4F2", "INMARSAT 4F2 (126)", changed);
+			this.checkBoxSES5 = flowLayoutPanelEGNOS.AddCheck("checkBoxSES5", "SES-5 (136)", changed);
+			this.flowLayoutPanelGAGAN = this.AddFlow("GAGAN:", "flowLayoutPanelGAGAN");
+			this.checkBoxGSAT8 = flowLayoutPanelGAGAN.AddCheck("checkBoxGSAT8", "GSAT-8 (127)", changed);
+			this.checkBoxGSAT10 = flowLayoutPanelGAGAN.AddCheck("checkBoxGSAT10", "GSAT-10 (128)", changed);
+			this.flowLayoutPanelMSAS = this.AddFlow("MSAS:", "flowLayoutPanelMSAS");
+			this.checkBoxMTSAT1R = flowLayoutPanelMSAS.AddCheck("checkBoxMTSAT1R", "MTSAT-1R (129)", changed);
+			this.checkBoxMTSAT2 = flowLayoutPanelMSAS.AddCheck("checkBoxMTSAT2", "MTSAT-2 (137)", changed);
+			this.flowLayoutPanelSDCM = this.AddFlow("SDCM:", "flowLayoutPanelSDCM");
+			this.checkBoxLUCH5A = flowLayoutPanelSDCM.AddCheck("checkBoxLUCH5A", "Luch-5A (140)", changed);
+			this.checkBoxLUCH5B = flowLayoutPanelSDCM.AddCheck("checkBoxLUCH5B", "Luch-5B (125)", changed);
+			this.flowLayoutPanelWAAS = this.AddFlow("WAAS:", "flowLayoutPanelWAAS");
+			this.checkBoxGALAXY15 = flowLayoutPanelWAAS.AddCheck("checkBoxGALAXY15", "Galaxy 15 (135)", changed);
+			this.checkBoxANIKF1R = flowLayoutPanelWAAS.AddCheck("checkBoxANIKF1R", "Anik F1R (138)", changed);
+			this.checkBoxINMARSAT4F3 = flowLayoutPanelWAAS.AddCheck("checkBoxINMARSAT4F3", "INMARSAT 4F3 (133)", changed);
+		}
+
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_SBAS, null);
+		}
+
+		/// <summary>The thirteen [PRN, enabled] pairs in the order PacketReceived reads them.</summary>
+		public override byte[] GetSetMsg()
+		{
+			byte[] prns = { 120, 124, 126, 136, 127, 128, 129, 137, 140, 125, 135, 138, 133 };
+			CheckBox[] boxes = { checkBoxINMARSAT3F2, checkBoxARTEMIS, checkBoxINMARSAT4F2, checkBoxSES5, checkBoxGSAT8, checkBoxGSAT10,
+				checkBoxMTSAT1R, checkBoxMTSAT2, checkBoxLUCH5A, checkBoxLUCH5B, checkBoxGALAXY15, checkBoxANIKF1R, checkBoxINMARSAT4F3 };
+			byte[] payload = new byte[2 * prns.Length];
+			for (int i = 0; i < prns.Length; i++)
+			{
+				payload[2 * i] = prns[i];
+				payload[2 * i + 1] = (byte)(boxes[i].Checked ? 1 : 0);
+			}
+			return FurPacket.Build(FUR_CMD_NAME.CFG_SBAS, payload);
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -47,6 +47,32 @@ namespace Alteza
 			}
 		}
 
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-SIMPLERST (Restart, start or stop)";
+			EventHandler changed = new EventHandler(this.radioButtons_CheckedChanged);
+			this.flowLayoutPanel = this.AddFlow("Command:", "flowLayoutPanel");
+			this.flowLayoutPanel.FlowDirection = FlowDirection.TopDown;
+			this.radioButtonColdStart = flowLayoutPanel.AddRadio("radioButtonColdStart", "Cold start", changed);
+			this.radioButtonWarmStart = flowLayoutPanel.AddRadio("radioButtonWarmStart", "Warm start", changed);
+			this.radioButtonHotStart = flowLayoutPanel.AddRadio("radioButtonHotStart", "Hot start", null);
+			this.radioButtonGPSStop = flowLayoutPanel.AddRadio("radioButtonGPSStop", "GPS stop", changed);
+			this.radioButtonGPSStart = flowLayoutPanel.AddRadio("radioButtonGPSStart", "GPS start", changed);
+			this.radioButtonReset = flowLayoutPanel.AddRadio("radioButtonReset", "Reset", changed);
+			this.radioButtonResetTrkChannel = flowLayoutPanel.AddRadio("radioButtonResetTrkChannel", "Reset tracking channels", changed);
+			this.radioButtonHotStart.Checked = true;
+			this.radioButtonHotStart.CheckedChanged += changed;
+		}
+
+		/// <summary>One byte, the command in the order of the buttons: 0 cold start .. 6 reset tracking channels.</summary>
+		public override byte[] GetSetMsg()
+		{
+			RadioButton[] commands = { radioButtonColdStart, radioButtonWarmStart, radioButtonHotStart, radioButtonGPSStop,
+				radioButtonGPSStart, radioButtonReset, radioButtonResetTrkChannel };
+			byte command = (byte)Array.FindIndex(commands, r => r.Checked);
+			return FurPacket.Build(FUR_CMD_NAME.CFG_SIMPLERST, new byte[] { command });
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{

@@ -44,6 +44,26 @@ namespace Alteza
 			}
 		}
 
+		private void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "CFG-SLEEP (Sleep)";
+			EventHandler changed = new EventHandler(this.radioButtons_CheckedChanged);
+			this.flowLayoutPanel = this.AddFlow("Mode:", "flowLayoutPanel");
+			this.radioButtonSleep = flowLayoutPanel.AddRadio("radioButtonSleep", "Sleep", null);
+			this.radioButtonDsleep = flowLayoutPanel.AddRadio("radioButtonDsleep", "Deep sleep", changed);
+			this.radioButtonPowerdown = flowLayoutPanel.AddRadio("radioButtonPowerdown", "Power down", changed);
+			this.radioButtonSleep.Checked = true;
+			this.radioButtonSleep.CheckedChanged += changed;
+			this.textBoxSleepTime = this.AddBox("Sleep time (s):", "textBoxSleepTime", this.textBoxUInt32_TextChanged);
+		}
+
+		/// <summary>[mode (0 sleep, 1 deep sleep, 2 power down), 3 reserved bytes, sleep time u32].</summary>
+		public override byte[] GetSetMsg()
+		{
+			byte mode = (byte)(radioButtonDsleep.Checked ? 1 : radioButtonPowerdown.Checked ? 2 : 0);
+			return PanelFields.Build(FUR_CMD_NAME.CFG_SLEEP, w => { w.Write(mode); w.Write(new byte[3]); w.Write(PanelFields.UInt32(textBoxSleepTime)); });
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{

@@ -63,6 +63,25 @@ namespace Alteza
             this.textBoxIncline.Text = fVal.ToString();
         }
 
+        private void InitializeComponent()
+        {
+            this.toolStripLabelMsgName.Text = "NAV-AHTS (Attitude and heading)";
+            this.labelStatusVal = new System.Windows.Forms.Label();
+            this.textBoxAsts = this.AddBox("Attitude status:", "textBoxAsts", null);
+            this.textBoxHsts = this.AddBox("Heading status:", "textBoxHsts", null);
+            this.textBoxIsts = this.AddBox("Incline status:", "textBoxIsts", null);
+            this.textBoxDate = this.AddBox("Date:", "textBoxDate", null);
+            this.textBoxTime = this.AddBox("Time (UTC):", "textBoxTime", null);
+            this.textBoxAlt = this.AddBox("Altitude (m):", "textBoxAlt", null);
+            this.textBoxHdg = this.AddBox("Heading (deg):", "textBoxHdg", null);
+            this.textBoxIncline = this.AddBox("Incline (deg):", "textBoxIncline", null);
+        }
+
+        public override byte[] GetPollMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.NAV_AHTS, null);
+        }
+
         protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             if (disposing)

@@ -96,6 +96,32 @@ namespace Alteza
             this.textBoxVDOPVal.Text = fVal.ToString();
         }
 
+        private void InitializeComponent()
+        {
+            this.toolStripLabelMsgName.Text = "NAV-AUTO (Navigation summary)";
+            this.labelGPSStatusVal = new System.Windows.Forms.Label();
+            this.labelGPSStatusVal.Name = "labelGPSStatusVal";
+            this.labelGPSStatusVal.AutoSize = true;
+            this.AddRow("Status:", this.labelGPSStatusVal);
+            this.textBoxDateVal = this.AddBox("Date:", "textBoxDateVal", null);
+            this.textBoxTimeVal = this.AddBox("Time (UTC):", "textBoxTimeVal", null);
+            this.textBoxLongitudeVal = this.AddBox("Longitude (deg):", "textBoxLongitudeVal", null);
+            this.textBoxLatitudeVal = this.AddBox("Latitude (deg):", "textBoxLatitudeVal", null);
+            this.textBoxAltitudeVal = this.AddBox("Altitude (m):", "textBoxAltitudeVal", null);
+            this.textBoxSpeedVal = this.AddBox("Speed (m/s):", "textBoxSpeedVal", null);
+            this.textBoxHeadingVal = this.AddBox("Heading (deg):", "textBoxHeadingVal", null);
+            this.textBoxPDOPVal = this.AddBox("PDOP:", "textBoxPDOPVal", null);
+            this.textBoxHDOPVal = this.AddBox("HDOP:", "textBoxHDOPVal", null);
+            this.textBoxVDOPVal = this.AddBox("VDOP:", "textBoxVDOPVal", null);
+            this.textBoxSatInUseVal = this.AddBox("Satellites in use:", "textBoxSatInUseVal", null);
+            this.textBoxSatInViewVal = this.AddBox("Satellites in view:", "textBoxSatInViewVal", null);
+        }
+
+        public override byte[] GetPollMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.NAV_AUTO, null);
+        }
+
         protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             if (disposing)
