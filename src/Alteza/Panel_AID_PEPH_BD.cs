@@ -768,6 +768,64 @@ public override unsafe void PacketReceived(FUR_CMD_NAME packettype, byte* payloa
         }
 
         /// <summary>
+        /// Polls the ephemeris of the satellite in the Svid box, or of every satellite when it
+        /// holds 0.
+        /// </summary>
+        public override byte[] GetPollMsg()
+        {
+            byte svid = PanelFields.Byte(textBoxSvid);
+            return FurPacket.Build(FUR_CMD_NAME.AID_PEPH_BD, svid == 0 ? null : new byte[] { svid });
+        }
+
+        /// <summary>
+        /// The boxes in the layout PacketReceived reads, each value divided by the scale it is
+        /// read with; the health goes into byte 0, which PacketReceived skips.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            const double pi = 3.1415926535898;
+            return PanelFields.Build(FUR_CMD_NAME.AID_PEPH_BD, w =>
+            {
+                w.Write(PanelFields.Byte(textBoxHealth));
+                w.Write(PanelFields.Byte(textBoxSvid));
+                w.Write((uint)PanelFields.Scaled(textBoxSqrta, Math.Pow(2, -19)));
+                w.Write((uint)PanelFields.Scaled(textBoxE, Math.Pow(2, -33)));
+                w.Write((int)PanelFields.Scaled(textBoxM0, Math.Pow(2, -31) * pi));
+                w.Write((short)PanelFields.Scaled(textBoxDelta_n, Math.Pow(2, -43) * pi));
+                w.Write((uint)PanelFields.Scaled(textBoxToe, Math.Pow(2, 3)));
+                w.Write((int)PanelFields.Scaled(textBoxI0, Math.Pow(2, -31) * pi));
+                w.Write((short)PanelFields.Scaled(textBoxIdot, Math.Pow(2, -43) * pi));
+                w.Write((int)PanelFields.Scaled(textBoxOmega0, Math.Pow(2, -31) * pi));
+                w.Write((int)PanelFields.Scaled(textBoxOmegaDot, Math.Pow(2, -43) * pi));
+                w.Write((int)PanelFields.Scaled(textBoxW, Math.Pow(2, -31) * pi));
+                w.Write((int)PanelFields.Scaled(textBoxCuc, Math.Pow(2, -31)));
+                w.Write((int)PanelFields.Scaled(textBoxCus, Math.Pow(2, -31)));
+                w.Write((int)PanelFields.Scaled(textBoxCrs, Math.Pow(2, -6)));
+                w.Write((int)PanelFields.Scaled(textBoxCrc, Math.Pow(2, -6)));
+                w.Write((int)PanelFields.Scaled(textBoxCic, Math.Pow(2, -31)));
+                w.Write((int)PanelFields.Scaled(textBoxCis, Math.Pow(2, -31)));
+                w.Write((uint)PanelFields.Scaled(textBoxToc, Math.Pow(2, 3)));
+                w.Write((int)PanelFields.Scaled(textBoxAf0, Math.Pow(2, -33)));
+                w.Write((int)PanelFields.Scaled(textBoxAf1, Math.Pow(2, -50)));
+                w.Write((short)PanelFields.Scaled(textBoxAf2, Math.Pow(2, -66)));
+                w.Write((short)PanelFields.Scaled(textBoxTgd, Math.Pow(10, -10)));
+                w.Write((byte)PanelFields.Scaled(textBoxAlpha1, Math.Pow(2, -30)));
+                w.Write((byte)PanelFields.Scaled(textBoxAlpha2, Math.Pow(2, -27)));
+                w.Write((byte)PanelFields.Scaled(textBoxAlpha3, Math.Pow(2, -24)));
+                w.Write((byte)PanelFields.Scaled(textBoxAlpha4, Math.Pow(2, -24)));
+                w.Write((byte)PanelFields.Scaled(textBoxBeta1, Math.Pow(2, 11)));
+                w.Write((byte)PanelFields.Scaled(textBoxBeta2, Math.Pow(2, 14)));
+                w.Write((byte)PanelFields.Scaled(textBoxBeta3, Math.Pow(2, 16)));
+                w.Write((byte)PanelFields.Scaled(textBoxBeta4, Math.Pow(2, 16)));
+                int week = (int)PanelFields.UInt32(textBoxWeeknum);
+                w.Write((ushort)(week - rollover_week(week)));
+                w.Write(PanelFields.Byte(textBoxIodc));
+                w.Write(PanelFields.Byte(textBoxIode));
+                w.Write(PanelFields.Byte(textBoxUra));
+            });
+        }
+
+        /// <summary>
         /// This attribute lets corrupted-state exceptions raised during disposal reach this
         /// method's handlers. In both branches base.Dispose runs exactly once.
         /// </summary>

@@ -27,6 +27,11 @@ namespace Alteza
 		{
 			this.toolStripLabelMsgName.Text = "CFG-BYPASSCOM (Bypass comport)";
 		}
+
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.CFG_BYPASSCOM, null);
+		}
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{

@@ -1444,6 +1444,9 @@ namespace Alteza
 		public static float Single(TextBox box) { float v; float.TryParse(box.Text, out v); return v; }
 		public static double Double(TextBox box) { double v; double.TryParse(box.Text, out v); return v; }
 
+		/// <summary>The raw value that, multiplied by scale, gives the box's value.</summary>
+		public static long Scaled(TextBox box, double scale) { return (long)Math.Round(Double(box) / scale); }
+
 		/// <summary>White when the builder could read the box, yellow when not.</summary>
 		public static void Mark(TextBox box, bool ok)
 		{

@@ -39,7 +39,8 @@ namespace Alteza
 		        textBoxClassID.Text = Convert.ToString(*payload, 16).ToUpper();
 		        textBoxMsgID.Text = Convert.ToString(*(payload + 1), 16).ToUpper();
 		        var b = *(payload + 2);
-		        numericUpDownRate.Text = b.ToString();
+		        // Value rather than Text: under mono, Text alone leaves Value (what the set sends) behind.
+		        numericUpDownRate.Value = b;
 		    }
 		}
 

@@ -165,6 +165,11 @@ namespace Alteza
             listViewInfo.ResumeLayout();
         }
 
+        public override byte[] GetPollMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.NAV_SVINFO, null);
+        }
+
         public void InitializeComponent()
         {
             this.toolStripLabelMsgName.Text = "NAV-SVINFO (Satellites information)";

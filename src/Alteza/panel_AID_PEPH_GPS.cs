@@ -865,6 +865,56 @@ namespace Alteza
         
 
         /// <summary>
+        /// Polls the ephemeris of the satellite in the Svid box, or of every satellite when it
+        /// holds 0.
+        /// </summary>
+        public override byte[] GetPollMsg()
+        {
+            byte svid = PanelFields.Byte(textBoxSvid);
+            return FurPacket.Build(FUR_CMD_NAME.AID_PEPH_GPS, svid == 0 ? null : new byte[] { svid });
+        }
+
+        /// <summary>
+        /// The boxes in the layout PacketReceived reads, each value divided by the scale it is
+        /// read with; the health goes into byte 0, which PacketReceived skips.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            const double pi = 3.1415926535898;
+            return PanelFields.Build(FUR_CMD_NAME.AID_PEPH_GPS, w =>
+            {
+                w.Write(PanelFields.Byte(textBoxHealth));
+                w.Write(PanelFields.Byte(textBoxSvid));
+                w.Write((uint)PanelFields.Scaled(textBoxSqrta, Math.Pow(2, -19)));
+                w.Write((uint)PanelFields.Scaled(textBoxE, Math.Pow(2, -33)));
+                w.Write((int)PanelFields.Scaled(textBoxM0, Math.Pow(2, -31) * pi));
+                w.Write((short)PanelFields.Scaled(textBoxDelta_n, Math.Pow(2, -43) * pi));
+                w.Write((ushort)PanelFields.Scaled(textBoxToe, Math.Pow(2, 4)));
+                w.Write((int)PanelFields.Scaled(textBoxI0, Math.Pow(2, -31) * pi));
+                w.Write((short)PanelFields.Scaled(textBoxIdot, Math.Pow(2, -43) * pi));
+                w.Write((int)PanelFields.Scaled(textBoxOmega0, Math.Pow(2, -31) * pi));
+                w.Write((int)PanelFields.Scaled(textBoxOmegaDot, Math.Pow(2, -43) * pi));
+                w.Write((int)PanelFields.Scaled(textBoxW, Math.Pow(2, -31) * pi));
+                w.Write((short)PanelFields.Scaled(textBoxCuc, Math.Pow(2, -29)));
+                w.Write((short)PanelFields.Scaled(textBoxCus, Math.Pow(2, -29)));
+                w.Write((short)PanelFields.Scaled(textBoxCrs, Math.Pow(2, -5)));
+                w.Write((short)PanelFields.Scaled(textBoxCrc, Math.Pow(2, -5)));
+                w.Write((short)PanelFields.Scaled(textBoxCic, Math.Pow(2, -29)));
+                w.Write((short)PanelFields.Scaled(textBoxCis, Math.Pow(2, -29)));
+                w.Write((ushort)PanelFields.Scaled(textBoxToc, Math.Pow(2, 4)));
+                w.Write((int)PanelFields.Scaled(textBoxAf0, Math.Pow(2, -31)));
+                w.Write((short)PanelFields.Scaled(textBoxAf1, Math.Pow(2, -43)));
+                w.Write((sbyte)PanelFields.Scaled(textBoxAf2, Math.Pow(2, -55)));
+                w.Write((sbyte)PanelFields.Scaled(textBoxTgd, Math.Pow(2, -31)));
+                int week = (int)PanelFields.UInt32(textBoxWeeknum);
+                w.Write((short)(week - rollover_week(week)));
+                w.Write(PanelFields.UInt16(textBoxIodc));
+                w.Write(PanelFields.Byte(textBoxIode));
+                w.Write(PanelFields.Byte(textBoxUra));
+            });
+        }
+
+        /// <summary>
         /// The managed flag passes straight through to the base class unchanged.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
