@@ -290,13 +290,14 @@ namespace Alteza
 						i++;
 					continue;
 				}
-				if (buf[i] == '\r' || buf[i] == '\n' || buf[i] == 0)
+				if (buf[i] < ' ' || buf[i] > '~')
 				{
 					i++;
 					continue;
 				}
-				int end = i;
-				while (end < buf.Length && buf[end] != '\n' && !(buf[end] == FurPacket.Sync1 && end + 1 < buf.Length && buf[end + 1] == FurPacket.Sync2))
+				// A line ends at its newline, or where a sentence or a packet starts.
+				int end = i + 1;
+				while (end < buf.Length && buf[end] != '\n' && buf[end] != '$' && !(buf[end] == FurPacket.Sync1 && end + 1 < buf.Length && buf[end + 1] == FurPacket.Sync2))
 					end++;
 				if (end == buf.Length && end - i < MaxLine)
 					break;
