@@ -472,9 +472,9 @@ namespace Alteza
 		}
 
 		/// <summary>
-		/// Lists only devices whose devType is 0. If none remain, the StrNoDevice placeholder is
-		/// added so the combo box is never empty. DeviceIndex must be a valid index into the
-		/// resulting list.
+		/// Lists only devices whose brand index is 0, the brand that speaks these messages. If none
+		/// remain, the StrNoDevice placeholder is added so the combo box is never empty. DeviceIndex
+		/// selects in the resulting list.
 		/// </summary>
 		public unsafe virtual ArrayList Configs
 		{
@@ -487,9 +487,9 @@ namespace Alteza
 					while (enumerator.MoveNext())
 					{
 						DevConfigsWrapper devConfig = (DevConfigsWrapper)enumerator.Current;
-						if (devConfig.devConfigs->devType == 0)
+						if (devConfig.devConfigs->brandInd == 0)
 						{
-							this.toolStripComboBoxDev.Items.Add(new string(Module1.lk(&devConfig.devConfigs->baseInfo)));
+							this.toolStripComboBoxDev.Items.Add(new string(Module1.lk(&devConfig.devConfigs->Name)));
 						}
 					}
 				}
@@ -505,7 +505,7 @@ namespace Alteza
 				{
 					this.toolStripComboBoxDev.Items.Add(this.StrNoDevice);
 				}
-				if (this.DeviceIndex >= 0)
+				if (this.DeviceIndex >= 0 && this.DeviceIndex < this.toolStripComboBoxDev.Items.Count)
 				{
 					this.toolStripComboBoxDev.Text = this.toolStripComboBoxDev.Items[this.DeviceIndex].ToString();
 				}
@@ -521,7 +521,7 @@ namespace Alteza
 			this.StrPacketFailedErr = (resources.GetString("StrPacketFailedErr"));
 			this.StrPacketInQueueErr = (resources.GetString("StrPacketInQueueErr"));
 			this.StrPacketInQueue = (resources.GetString("StrPacketInQueue"));
-			this.StrNote = (resources.GetString("StrFlashLocknote"));
+			this.StrNote = (resources.GetString("StrNote"));
 			this.StrFlashLocknote = (resources.GetString("StrFlashLocknote"));
 		}
 
@@ -858,7 +858,7 @@ namespace Alteza
 				this.raise_SendPacketEvent(this.toolStripComboBoxDev.SelectedItem.ToString(), Encoding.ASCII.GetBytes(text));
 				return;
 			}
-			if (this.toolStripComboBoxDev.SelectedIndex > 0)
+			if (this.toolStripComboBoxDev.SelectedIndex >= 0)
 			{
 				this.raise_SendPacketEvent(this.toolStripComboBoxDev.SelectedItem.ToString(), panel_Binary_Message.GetPollMsg());
 			}
@@ -1266,6 +1266,13 @@ namespace Alteza
 			}
 		}
 
+		private static TreeNode NewNode(string name, string text, params TreeNode[] children)
+		{
+			TreeNode node = new TreeNode(text, children);
+			node.Name = name;
+			return node;
+		}
+
 		private void InitializeComponent()
 		{
 			this.components = new Container();
@@ -1299,17 +1306,106 @@ namespace Alteza
 			this.splitContainer.TabStop = false;
 			resources.ApplyResources(this.treeView, "treeView");
 			this.treeView.Name = "treeView";
+			// The nodes are built here: mono cannot read TreeNodes from resources. The four AID
+			// nodes whose panels are not written and the three NAV nodes without a panel are left out.
 			TreeNode[] nodes = new TreeNode[]
 			{
-				(TreeNode)resources.GetObject("treeView.Nodes"),
-				(TreeNode)resources.GetObject("treeView.Nodes1"),
-				(TreeNode)resources.GetObject("treeView.Nodes2"),
-				(TreeNode)resources.GetObject("treeView.Nodes3"),
-				(TreeNode)resources.GetObject("treeView.Nodes4"),
-				(TreeNode)resources.GetObject("treeView.Nodes5"),
-				(TreeNode)resources.GetObject("treeView.Nodes6"),
-				(TreeNode)resources.GetObject("treeView.Nodes7"),
-				(TreeNode)resources.GetObject("treeView.Nodes8")
+				NewNode("NodeACK", "ACK",
+					NewNode("NodeACK_ACK", "ACK-ACK"),
+					NewNode("NodeACK_NAK", "ACK-NAK")),
+				NewNode("NodeAID", "AID",
+					NewNode("NodeAID_PEPH_GPS", "AID-PEPH_GPS"),
+					NewNode("NodeAID_PEPH_BD", "AID-PEPH_BD")),
+				NewNode("NodeCFG", "CFG",
+					NewNode("NodeCFG_SIMPLERST", "CFG-SIMPLERST"),
+					NewNode("NodeCFG_SLEEP", "CFG-SLEEP"),
+					NewNode("NodeCFG_PWRCTL", "CFG-PWRCTL"),
+					NewNode("NodeCFG_FWUP", "CFG-FWUP"),
+					NewNode("NodeCFG_PRT", "CFG-PRT"),
+					NewNode("NodeCFG_MSG", "CFG-MSG"),
+					NewNode("NodeCFG_PPS", "CFG-PPS"),
+					NewNode("NodeCFG_CFG", "CFG-CFG"),
+					NewNode("NodeCFG_DOP", "CFG-DOP"),
+					NewNode("NodeCFG_ELEV", "CFG-ELEV"),
+					NewNode("NodeCFG_NAVSAT", "CFG-NAVSAT"),
+					NewNode("NodeCFG_HEIGHT", "CFG-HEIGHT"),
+					NewNode("NodeBYPASSCOM", "BYPASSCOM"),
+					NewNode("NodeCFG_ENG", "CFG-ENG"),
+					NewNode("NodeCFG_ENG_FILTER", "CFG-ENG_FILTER"),
+					NewNode("NodeCFG_ENG_RF", "CFG-ENG_RF"),
+					NewNode("NodeCFG_NMEAVER", "CFG-NMEAVER"),
+					NewNode("NodeCFG_SBAS", "CFG-SBAS"),
+					NewNode("NodeCFG_SPDHOLD", "CFG-SPDHOLD")),
+				NewNode("NodeMON", "MON",
+					NewNode("NodeMON_VER", "MON-VER"),
+					NewNode("NodeMON_INFO", "MON-INFO"),
+					NewNode("NodeMON_BIT", "MON-BIT"),
+					NewNode("NodeMON_TRKCHAN", "MON-TRKCHAN")),
+				NewNode("NodeNAV", "NAV",
+					NewNode("NodeNAV_POSECEF", "NAV-POSECEF"),
+					NewNode("NodeNAV_POSLLH", "NAV-POSLLH"),
+					NewNode("NodeNAV_STATUS", "NAV-STATUS"),
+					NewNode("NodeNAV_DOP", "NAV-DOP"),
+					NewNode("NodeNAV_TIME", "NAV-TIME"),
+					NewNode("NodeNAV_CLOCK", "NAV-CLOCK"),
+					NewNode("NodeNAV_SVINFO", "NAV-SVINFO"),
+					NewNode("NodeNAV_AUTO", "NAV-AUTO"),
+					NewNode("NodeNAV_AHTS", "NAV-AHTS")),
+				NewNode("NodeRXM", "RXM",
+					NewNode("NodeRXM_DUMPSBAS", "RXM-DUMPSBAS"),
+					NewNode("NodeRXM_DUMPTIME", "RXM-DUMPTIME"),
+					NewNode("NodeRXM_DUMPTRK", "RXM-DUMPTRK"),
+					NewNode("NodeRXM_DUMPINSACC", "RXM-DUMPINSACC"),
+					NewNode("NodeRXM_DUMPINSGYRO", "RXM-DUMPINSGYRO"),
+					NewNode("NodeRXM_DUMPINSCOMPASS", "RXM-DUMPINSCOMPASS"),
+					NewNode("NodeRXM_DUMPINSTEMP", "RXM-DUMPINSTEMP"),
+					NewNode("NodeRXM_DUMPBPS", "RXM-DUMPBPS"),
+					NewNode("NodeRXM_DUMPRAW", "RXM-DUMPRAW"),
+					NewNode("NodeRXM_DUMPMEAS", "RXM-DUMPMEAS"),
+					NewNode("NodeRXM_DUMPDATA", "RXM-DUMPDATA")),
+				NewNode("NodeBOOT", "BOOT",
+					NewNode("NodeBOOT_RFF", "BOOT-RFF"),
+					NewNode("NodeBOOT_PLL", "BOOT-PLL"),
+					NewNode("NodeBOOT_DIV", "BOOT-DIV"),
+					NewNode("NodeBOOT_UART", "BOOT-UART"),
+					NewNode("NodeBOOT_SREC", "BOOT-SREC"),
+					NewNode("NodeBOOT_YMODEM", "BOOT-YMODEM"),
+					NewNode("NodeBOOT_START", "BOOT-START"),
+					NewNode("NodeBOOT_VALIFLASHID", "BOOT-VALIFLASHID"),
+					NewNode("NodeBOOT_VALIFLASHERASE", "BOOT-VALIFLASHERASE"),
+					NewNode("NodeBOOT_VALIFLASHWRITE", "BOOT-VALIFLASHWRITE"),
+					NewNode("NodeBOOT_VALIFLASHREAD", "BOOT-VALIFLASHREAD"),
+					NewNode("NodeBOOT_VALIRFACQ", "BOOT-VALIRFACQ"),
+					NewNode("NodeBOOT_VALIRFSIN", "BOOT-VALIRFSIN"),
+					NewNode("NodeBOOT_VALIGPIO", "BOOT-VALIGPIO")),
+				NewNode("NodeBOOT2", "BOOT2",
+					NewNode("NodeBOOT2_FIRMWARE", "BOOT2-FIRMWARE"),
+					NewNode("NodeBOOT2_RFF", "BOOT2-RFF"),
+					NewNode("NodeBOOT2_PLL", "BOOT2-PLL"),
+					NewNode("NodeBOOT2_DIV", "BOOT2-DIV"),
+					NewNode("NodeBOOT2_UART", "BOOT2-UART"),
+					NewNode("NodeBOOT2_SREC", "BOOT2-SREC"),
+					NewNode("NodeBOOT2_RUN", "BOOT2-RUN"),
+					NewNode("NodeBOOT2_SPIFLSID", "BOOT2-SPIFLSID"),
+					NewNode("NodeBOOT2_SPIFLSERASE", "BOOT2-SPIFLSERASE"),
+					NewNode("NodeBOOT2_SPIFLSWR", "BOOT2-SPIFLSWR"),
+					NewNode("NodeBOOT2_SPIFLSRD", "BOOT2-SPIFLSRD"),
+					NewNode("NodeBOOT2_WRITE", "BOOT2-WRITE"),
+					NewNode("NodeBOOT2_READ", "BOOT2-READ"),
+					NewNode("NodeBOOT2_VALIGPIO", "BOOT2-VALIGPIO"),
+					NewNode("NodeBOOT2_FLSOTPWRITE", "BOOT2-FLSOTPWRITE"),
+					NewNode("NodeBOOT2_FLSOTPREAD", "BOOT2-FLSOTPREAD"),
+					NewNode("NodeBOOT2_FLSOTPERASE", "BOOT2-FLSOTPERASE"),
+					NewNode("NodeBOOT2_FLSOTPLOCK", "BOOT2-FLSOTPLOCK"),
+					NewNode("NodeBOOT2_SIMPLERST", "BOOT2-SIMPLERST"),
+					NewNode("NodeBOOT2_HOSTBASE", "BOOT2-HOSTBASE"),
+					NewNode("NodeBOOT2_IFCAP", "BOOT2-IFCAP"),
+					NewNode("NodeBOOT2_VALIRFACQ", "BOOT2-VALIRFACQ")),
+				NewNode("NodeTEMP", "TEMP",
+					NewNode("NodeTEMP_ADD", "TEMP-ADD"),
+					NewNode("NodeTEMP_SWAPUART", "TEMP-SWAPUART"),
+					NewNode("NodeTEMP_MAXIM", "TEMP-MAXIM"),
+					NewNode("NodeTEMP_CLICMD", "TEMP-CLICMD"))
 			};
 			this.treeView.Nodes.AddRange(nodes);
 			this.treeView.TabStop = false;
