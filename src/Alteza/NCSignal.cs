@@ -837,22 +837,4 @@ namespace Alteza
         }
         #endregion Interface for ICommonMDI
     }
-
-    public class myPort : IDisposable
-    {
-        public string PortName;
-        public unsafe void* hCom;
-        public bool DtrEnable;
-        public bool RtsEnable;
-
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected unsafe virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
-        {
-        }
-    }
 }

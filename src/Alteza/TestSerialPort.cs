@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO.Ports;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace Alteza
@@ -43,6 +44,9 @@ namespace Alteza
             }
 
             MyPorts.Add(port);
+            SerialPort serial = ComPort.FromHandle(hCom);
+            if (serial != null)
+                serial.PinChanged += comport_PinChanged;
             // The combo box still gets a second item with the same name, while MyPorts holds only
             // one port under it.
             comboBoxCOM.Items.Add(port.PortName);
@@ -70,6 +74,9 @@ namespace Alteza
                 if (port != null && port.PortName == name)
                 {
                     removed.Add(port);
+                    SerialPort serial = ComPort.FromHandle(port.hCom);
+                    if (serial != null)
+                        serial.PinChanged -= comport_PinChanged;
                     port.hCom = null;
                 }
             }
@@ -151,6 +158,44 @@ namespace Alteza
         private void timerUpdateStatus_Tick(object sender, EventArgs e)
         {
             UpdatePortStatus();
+        }
+
+        // Line labels follow the buttons: an enabled (asserted) line reads "Low", as DTR Low sets it.
+        private static string LineText(bool enabled)
+        {
+            return enabled ? "Low" : "High";
+        }
+
+        private unsafe void UpdatePortStatus()
+        {
+            SerialPort serial = curPort == null ? null : ComPort.FromHandle(curPort.hCom);
+            bool open = serial != null && serial.IsOpen;
+            labelStatusVal.Text = serial == null ? "No port" : open ? "Open" : "Closed";
+            labelDTRVal.Text = open ? LineText(serial.DtrEnable) : "-";
+            labelRTSVal.Text = open ? LineText(serial.RtsEnable) : "-";
+            labelCTSVal.Text = open ? LineText(serial.CtsHolding) : "-";
+            labelDSRVal.Text = open ? LineText(serial.DsrHolding) : "-";
+            labelDCDVal.Text = open ? LineText(serial.CDHolding) : "-";
+            // The time since the last ring that the port reported
+            labelRIVal.Text = PortRITime.IsRunning ? PortRITime.ElapsedMilliseconds + " ms" : "None";
+        }
+    }
+
+    public class myPort : IDisposable
+    {
+        public string PortName;
+        public unsafe void* hCom;
+        public bool DtrEnable;
+        public bool RtsEnable;
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected unsafe virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        {
         }
     }
 }
