@@ -46,7 +46,12 @@ namespace Alteza
             MyPorts.Add(port);
             SerialPort serial = ComPort.FromHandle(hCom);
             if (serial != null)
+            {
+                // Starts from the lines the port has, so a first Flip flips them
+                port.DtrEnable = serial.DtrEnable;
+                port.RtsEnable = serial.RtsEnable;
                 serial.PinChanged += comport_PinChanged;
+            }
             // The combo box still gets a second item with the same name, while MyPorts holds only
             // one port under it.
             comboBoxCOM.Items.Add(port.PortName);
