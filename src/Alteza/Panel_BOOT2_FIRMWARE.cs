@@ -125,6 +125,43 @@ namespace Alteza
                 textBoxFilePath.Text = dlg.FileName;
             }
         }
+
+        /// <summary>
+        /// Cuts the image into flash-write packets from the hex flash address on; Send is enabled
+        /// once packets exist.
+        /// </summary>
+        void buttonLoad_Click(Object sender, EventArgs e)
+        {
+            packets = null;
+            uint addr = checkTextBoxUInt32Hex(textBoxFlashAddr);
+            if (addr != uint.MaxValue)
+            {
+                try { packets = ImagePackets(File.ReadAllBytes(textBoxFilePath.Text), addr); }
+                catch (Exception ex) { MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand); }
+            }
+            p_CanSet = packets != null;
+            raise_PacketChangedEvent(GetSetMsg(), true);
+        }
+
+        /// <summary>
+        /// One flash-write packet per 1024 bytes of the image, at addr and on; the last one is
+        /// padded with FF to whole words. Null for an empty image.
+        /// </summary>
+        public static byte[][] ImagePackets(byte[] image, uint addr)
+        {
+            const int chunk = 1024;
+            if (image.Length == 0) { return null; }
+            byte[][] list = new byte[(image.Length + chunk - 1) / chunk][];
+            for (int i = 0; i < list.Length; i++)
+            {
+                int len = Math.Min(chunk, image.Length - i * chunk);
+                byte[] data = new byte[(len + 3) & ~3];
+                for (int j = len; j < data.Length; j++) { data[j] = 0xFF; }
+                Array.Copy(image, i * chunk, data, 0, len);
+                list[i] = Panel_BOOT2_WRITE.CreateCmd(addr + (uint)(i * chunk), data);
+            }
+            return list;
+        }
 		    
 		
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

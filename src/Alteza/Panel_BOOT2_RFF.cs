@@ -26,6 +26,31 @@ namespace Alteza
 		/// <summary>
 		/// The finally calls base.Dispose(true) even though the try returns.
 		/// </summary>
+		public void InitializeComponent()
+		{
+			this.toolStripLabelMsgName.Text = "BOOT2-RFF (Set RF frequency)";
+			// labelRF
+			System.Windows.Forms.Label labelRF = new System.Windows.Forms.Label();
+			this.Controls.Add(labelRF);
+			labelRF.Name = "labelRF";
+			labelRF.Location = new System.Drawing.Point(19, 57);
+			labelRF.AutoSize = true;
+			labelRF.Text = "RF frequency (MHz):";
+
+			// textBoxRF
+			this.textBoxRF = new System.Windows.Forms.TextBox();
+			this.Controls.Add(textBoxRF);
+			this.textBoxRF.Name = "textBoxRF";
+			this.textBoxRF.Location = new System.Drawing.Point(160, 54);
+			this.textBoxRF.Size = new System.Drawing.Size(60, 17);
+			this.textBoxRF.TabStop = true;
+			this.textBoxRF.TabIndex = 0;
+			this.textBoxRF.Text = "16";
+			this.textBoxRF.MaxLength = 3;
+			// Add Events
+			this.textBoxRF.TextChanged += new System.EventHandler(textBoxByte_TextChanged);
+		}
+
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool b)
 		{

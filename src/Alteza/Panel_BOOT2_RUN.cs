@@ -30,6 +30,30 @@ namespace Alteza
 				 }
 
         //-----------------------------------
+        public void InitializeComponent()
+            {
+            toolStripLabelMsgName.Text = "BOOT2-RUN (Run from address)";
+
+            labelStartAddr = new Label();
+            this.Controls.Add(labelStartAddr);
+            labelStartAddr.Name = "labelStartAddr";
+            labelStartAddr.Location = new System.Drawing.Point(19, 57);
+            labelStartAddr.AutoSize = true;
+            labelStartAddr.Text = "Start Address(HEX):";
+
+            textBoxStartAddr = new TextBox();
+            this.Controls.Add(textBoxStartAddr);
+            textBoxStartAddr.Name = "textBoxStartAddr";
+            textBoxStartAddr.Location = new System.Drawing.Point(145, 54);
+            textBoxStartAddr.Size = new System.Drawing.Size(70, 20);
+            textBoxStartAddr.TabStop = true;
+            textBoxStartAddr.TabIndex = 0;
+            textBoxStartAddr.Text = "90000000";
+            textBoxStartAddr.MaxLength = 8;
+            textBoxStartAddr.TextChanged += new System.EventHandler(textBoxUInt32Hex_TextChanged);
+            }
+
+        //-----------------------------------
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         [System.Security.SecurityCritical]
         protected override void Dispose(bool b)

@@ -83,6 +83,22 @@ namespace Alteza
 			this.buttonBrowse.Click += new EventHandler(buttonBrowse_Click);
 		}
 
+		/// <summary>
+		/// Picks an S-record file and builds one BOOT2_SREC packet per record; Send is enabled
+		/// once the file gave packets.
+		/// </summary>
+		private void buttonBrowse_Click(object sender, EventArgs e)
+		{
+			OpenFileDialog dlg = new OpenFileDialog();
+			dlg.Filter = "S-Record files|*.srec;*.s19;*.s28;*.s37;*.mot;*.hex|All files|*.*";
+			if (dlg.ShowDialog() == DialogResult.OK) {
+				textBoxFilePath.Text = dlg.FileName;
+				srec_packets = Panel_BOOT_SREC.ReadSRecPackets(FUR_CMD_NAME.BOOT2_SREC, textBoxFilePath.Text);
+				p_CanSet = srec_packets != null;
+				raise_PacketChangedEvent(GetSetMsg(), true);
+			}
+		}
+
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool b)
 		{

@@ -1,3 +1,5 @@
+using System;
+
 namespace Alteza
 {
     partial class Panel_BOOT_VALIFLASHID

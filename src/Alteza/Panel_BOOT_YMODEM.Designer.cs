@@ -49,6 +49,56 @@ namespace Alteza
             this.textBoxFilePathMaster.BackColor = System.Drawing.SystemColors.Window;
 
             //
+            // labelFilePath
+            //
+            this.labelFilePath = new System.Windows.Forms.Label();
+            this.Controls.Add(this.labelFilePath);
+            this.labelFilePath.Name = "labelFilePath";
+            this.labelFilePath.Location = new System.Drawing.Point(20, 117);
+            this.labelFilePath.AutoSize = true;
+            this.labelFilePath.Text = "Image Path: ";
+
+            //
+            // buttonBrowse
+            //
+            this.buttonBrowse = new System.Windows.Forms.Button();
+            this.Controls.Add(this.buttonBrowse);
+            this.buttonBrowse.Name = "buttonBrowse";
+            this.buttonBrowse.Location = new System.Drawing.Point(130, 113);
+            this.buttonBrowse.Size = new System.Drawing.Size(60, 25);
+            this.buttonBrowse.TabStop = true;
+            this.buttonBrowse.TabIndex = 3;
+            this.buttonBrowse.Text = "Browse...";
+            this.buttonBrowse.Click += new System.EventHandler(this.buttonBrowse_Click);
+
+            //
+            // buttonRefresh
+            //
+            this.buttonRefresh = new System.Windows.Forms.Button();
+            this.Controls.Add(this.buttonRefresh);
+            this.buttonRefresh.Name = "buttonRefresh";
+            this.buttonRefresh.Location = new System.Drawing.Point(195, 113);
+            this.buttonRefresh.Size = new System.Drawing.Size(60, 25);
+            this.buttonRefresh.TabStop = true;
+            this.buttonRefresh.TabIndex = 4;
+            this.buttonRefresh.Text = "Refresh";
+            this.buttonRefresh.Click += new System.EventHandler(this.buttonRefresh_Click);
+
+            //
+            // textBoxFilePath
+            //
+            this.textBoxFilePath = new System.Windows.Forms.TextBox();
+            this.Controls.Add(this.textBoxFilePath);
+            this.textBoxFilePath.Name = "textBoxFilePath";
+            this.textBoxFilePath.Location = new System.Drawing.Point(20, 140);
+            this.textBoxFilePath.Size = new System.Drawing.Size(280, 17);
+            this.textBoxFilePath.TabStop = true;
+            this.textBoxFilePath.TabIndex = 5;
+            this.textBoxFilePath.Text = "";
+            this.textBoxFilePath.ReadOnly = true;
+            this.textBoxFilePath.BackColor = System.Drawing.SystemColors.Window;
+
+            //
             // checkBoxCynoBoot2 
             //
             this.checkBoxCynoBoot2 = new System.Windows.Forms.CheckBox();

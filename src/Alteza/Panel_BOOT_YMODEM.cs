@@ -84,6 +84,61 @@ namespace Alteza
             }
             return crc;
         }
+
+        /// <summary>
+        /// Builds the packets: the master loader's S-records (BOOT_SREC, sent at 115200; their
+        /// count is srecLength, after which the port goes to 460800), then the image in flash-write
+        /// packets from address 0, then, for CynoBoot2 with "Write META after", the META record
+        /// (magic word, image length, crc32x of the image) at the META address. Packets stay null
+        /// when a file cannot be read or nothing is chosen.
+        /// </summary>
+        public void ReadFileUpdatePackets()
+        {
+            System.Collections.Generic.List<byte[]> list = new System.Collections.Generic.List<byte[]>();
+            packets = null;
+            m_srecLengthMaster = 0;
+            AccumulatedTotalPacketsLen = 0;
+            curFilePathMaster = checkBoxCynoBootMaster.Checked ? textBoxFilePathMaster.Text : "";
+            if (curFilePathMaster != "")
+            {
+                byte[][] master = Panel_BOOT_SREC.ReadSRecPackets(FUR_CMD_NAME.BOOT_SREC, curFilePathMaster);
+                if (master == null)
+                    return;
+                list.AddRange(master);
+                m_srecLengthMaster = master.Length;
+            }
+            if (textBoxFilePath.Text != "")
+            {
+                byte[] image;
+                try
+                {
+                    image = System.IO.File.ReadAllBytes(textBoxFilePath.Text);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    return;
+                }
+                byte[][] imagePackets = Panel_BOOT2_FIRMWARE.ImagePackets(image, 0);
+                if (imagePackets != null)
+                    list.AddRange(imagePackets);
+                AccumulatedTotalPacketsLen = (uint)image.Length;
+                if (checkBoxCynoBoot2.Checked && checkBoxWriteMeta.Checked)
+                {
+                    uint metaAddr = checkTextBoxUInt32Hex(textBoxMetaAddr);
+                    uint magic = checkTextBoxUInt32Hex(textBoxMagicWord);
+                    if (metaAddr == uint.MaxValue || magic == uint.MaxValue)
+                        return;
+                    byte[] meta = new byte[12];
+                    BitConverter.GetBytes(magic).CopyTo(meta, 0);
+                    BitConverter.GetBytes(AccumulatedTotalPacketsLen).CopyTo(meta, 4);
+                    BitConverter.GetBytes(crc32x(image, AccumulatedTotalPacketsLen)).CopyTo(meta, 8);
+                    list.Add(Panel_BOOT2_WRITE.CreateCmd(metaAddr, meta));
+                }
+            }
+            if (list.Count > 0)
+                packets = list.ToArray();
+        }
         #endregion
 
         #region Event_Handlers
@@ -101,11 +156,24 @@ namespace Alteza
             }
 
             /// <summary>
+            /// Only fills the image path box; cancelling the dialog keeps the previous path.
+            /// </summary>
+            private void buttonBrowse_Click(System.Object sender, System.EventArgs e)
+            {
+                OpenFileDialog OpenFileDialog1 = new OpenFileDialog();
+                if (OpenFileDialog1.ShowDialog() == DialogResult.OK)
+                {
+                    textBoxFilePath.Text = OpenFileDialog1.FileName;
+                }
+            }
+
+            /// <summary>
             /// Re-reads the file into packets on request.
             /// </summary>
             private void buttonRefresh_Click(System.Object sender, System.EventArgs e)
             {
                 this.ReadFileUpdatePackets();
+                raise_PacketChangedEvent(GetSetMsg(), true);
             }
 
             /// <summary>

@@ -37,6 +37,17 @@ namespace Alteza
 		private uint fieldLength;
 
 		/// <summary>
+		/// Size group of a field: 1, 2, 4 or 8 bytes, in the order of the type sets.
+		/// </summary>
+		private enum EnumTypeFieldGroup
+		{
+			OneByteType = 0,
+			TwoByteType = 1,
+			FourByteType = 2,
+			EightByteType = 3
+		}
+
+		/// <summary>
 		/// One entry per field. When fieldGroupValid is false, the combo items still have to be
 		/// rebuilt for fieldGroup.
 		/// </summary>
