@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace Alteza
 {
@@ -9,11 +10,17 @@ namespace Alteza
 	/// </summary>
 	public partial class Messages
 	{
+		/// <summary>NAKs in a row that a queued packet is sent again for before the upload stops.</summary>
+		private const int MaxResends = 3;
+
+		private int resendCount;
+
 		/// <summary>
 		/// A packet of the chosen device: its node turns green and takes the receive time; the
 		/// node's panel, when shown, gets the payload (held in lockedBuf while Lock is on) and
 		/// the packet's bytes are shown. A queued upload advances on the ACK it waits for (on
-		/// the reply itself for MultiPoll) and sends the packet again on a NAK.
+		/// the reply itself for MultiPoll), sends the packet again on a NAK, and stops after
+		/// MaxResends NAKs in a row.
 		/// </summary>
 		public unsafe virtual void UpdateBinaryMsg(string name, byte* buf, FUR_DATA* info)
 		{
@@ -61,11 +68,12 @@ namespace Alteza
 					{
 						panel.PacketReceived(type, payload, payloadLen);
 						panel.UpdatePayloadLen((int)payloadLen);
-						byte[] bytes = new byte[info->PacketLength];
-						Marshal.Copy((IntPtr)packet, bytes, 0, bytes.Length);
-						this.ShowHex(bytes, false);
 						this.ResetTimer();
 					}
+					// While locked this only stores the packet's text; Unlock shows it.
+					byte[] bytes = new byte[info->PacketLength];
+					Marshal.Copy((IntPtr)packet, bytes, 0, bytes.Length);
+					this.ShowHex(bytes, false);
 				}
 				break;
 			}
@@ -84,11 +92,19 @@ namespace Alteza
 			{
 				if (type == FUR_CMD_NAME.ACK_ACK)
 				{
+					this.resendCount = 0;
 					this.SendNextPacket();
+				}
+				else if (++this.resendCount <= MaxResends)
+				{
+					this.ResendPacket();
 				}
 				else
 				{
-					this.ResendPacket();
+					this.resendCount = 0;
+					this.TerminateSendPacket();
+					this.raise_ConfigPortEvent(this.sendPacketPortName, 115200u);
+					MessageBox.Show(this, this.StrPacketFailedErr, this.StrError, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
 		}

@@ -1,0 +1,93 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Alteza.Tests
+{
+	public class MessagesTests
+	{
+		public static T Field<T>(object o, string name)
+		{
+			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+
+		/// <summary>Opens Messages from the View menu of a main window connected to the stand-in.</summary>
+		public static Messages Open(MainForm main)
+		{
+			main.Show();
+			main.Connect();
+			ToolStripMenuItem view = (ToolStripMenuItem)main.MainMenuStrip.Items[1];
+			view.DropDownItems.Cast<ToolStripItem>().First(i => i.Name == "menuMessages").PerformClick();
+			return (Messages)main.MdiChildren.Single(f => f is Messages);
+		}
+
+		public static TreeNode Select(Messages messages, string node)
+		{
+			TreeView tree = Field<TreeView>(messages, "treeView");
+			tree.SelectedNode = tree.Nodes.Find(node, true).Single();
+			return tree.SelectedNode;
+		}
+
+		public static string Shown(Messages messages)
+		{
+			return Field<TextBox>(messages, "textBoxMessage").Text;
+		}
+
+		[Fact]
+		public void SelectedNodeShowsItsPacketsAndNodesThatReceiveTurnGreen()
+		{
+			using (StandIn rx = new StandIn())
+			using (new TestSettings("Device=2\tLightGreen\t" + rx.PortName + "\t-7278960\t0\t" + rx.PortName + "\t115200"))
+			using (MainForm main = new MainForm())
+			{
+				Messages messages = Open(main);
+				TreeNode auto = Select(messages, "NodeNAV_AUTO");
+				TreeNode svinfo = auto.Parent.Nodes.Find("NodeNAV_SVINFO", false).Single();
+				Panel_Binary_Message panel = (Panel_Binary_Message)Field<SplitContainer>(messages, "splitContainerRight").Panel1.Controls[0];
+				Assert.True(ReceivingTests.Pump(() => Shown(messages).StartsWith("B5 62 01 08 20 00") && svinfo.BackColor == System.Drawing.Color.PaleGreen));
+				Assert.Equal("(PL: 32 B)", panel.toolStripLabelPayloadLen.Text);
+
+				// Lock holds the shown packet; Unlock shows the newest.
+				ToolStripButton lockButton = Field<ToolStripButton>(messages, "toolStripButtonLockMessageUpdate");
+				lockButton.Checked = true;
+				string held = Shown(messages);
+				ReceivingTests.Pump(() => false, 2500);
+				Assert.Equal(held, Shown(messages));
+				lockButton.Checked = false;
+				Assert.NotEqual(held, Shown(messages));
+				main.Disconnect();
+			}
+		}
+
+		[Fact]
+		public void TextModeShowsThePacketAsSentenceAndBack()
+		{
+			using (new TestSettings())
+			using (MainForm main = new MainForm())
+			{
+				Messages messages = Open(main);
+				Select(messages, "NodeCFG_DOP");
+				string hex = Shown(messages);
+				ToolStripComboBox mode = Field<ToolStripComboBox>(messages, "toolStripComboBoxMode");
+				mode.SelectedIndex = 1;
+				Assert.StartsWith("$PHD,06,04,", Shown(messages));
+				Assert.True(NmeaParser.ChecksumOk(Shown(messages).Trim()));
+				mode.SelectedIndex = 0;
+				Assert.Equal(hex, Shown(messages));
+			}
+		}
+
+		[Fact]
+		public void FlashLockConfirmationGuardsTheOtpLockNode()
+		{
+			using (new TestSettings())
+			using (MainForm main = new MainForm())
+			{
+				Messages messages = Open(main);
+				Select(messages, "NodeBOOT2_FLSOTPLOCK");
+				Assert.Equal(78, Field<int>(messages, "CurSelectedIndex"));
+			}
+		}
+	}
+}
