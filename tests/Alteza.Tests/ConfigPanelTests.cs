@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Xunit;
@@ -166,6 +167,90 @@ namespace Alteza.Tests
 				Set(trk, "textBoxNmeaprn", "300");
 				Assert.Equal(Color.Yellow, Find(trk, "textBoxNmeaprn").BackColor);
 			}
+		}
+
+		/// <summary>
+		/// Runs test on Messages in a main window connected to the stand-in; its second argument
+		/// tells whether the device has sent an ACK_ACK of a message.
+		/// </summary>
+		static void WithStandIn(Action<Messages, Func<FUR_CMD_NAME, bool>> test)
+		{
+			List<int> acks = new List<int>();
+			using (StandIn rx = new StandIn())
+			using (new TestSettings("Device=2\tLightGreen\t" + rx.PortName + "\t-7278960\t0\t" + rx.PortName + "\t115200"))
+			using (MainForm main = new MainForm())
+			{
+				Messages messages = MessagesTests.Open(main);
+				main.FindConnection("LightGreen").PacketReceived += (name, buf, info) =>
+				{
+					if (info->PacketID == (int)FUR_CMD_NAME.ACK_ACK)
+						lock (acks) acks.Add(buf[info->Offset] << 8 | buf[info->Offset + 1]);
+				};
+				test(messages, cmd => { lock (acks) return acks.Contains(FurPacket.ClassOf(cmd) << 8 | FurPacket.IdOf(cmd)); });
+				main.Disconnect();
+			}
+		}
+
+		static Panel_Binary_Message Shown(Messages messages)
+		{
+			return (Panel_Binary_Message)MessagesTests.Field<SplitContainer>(messages, "splitContainerRight").Panel1.Controls[0];
+		}
+
+		static void Click(Messages messages, string button)
+		{
+			MessagesTests.Field<ToolStripButton>(messages, button).PerformClick();
+		}
+
+		[Fact]
+		public void CfgPanelPollsOnSelectSendsIsAckedAndPollsBackTheNewValue()
+		{
+			WithStandIn((messages, acked) =>
+			{
+				MessagesTests.Select(messages, "NodeCFG_HEIGHT");
+				Control upper = Find(Shown(messages), "textBoxUpperLimit");
+				Assert.True(ReceivingTests.Pump(() => upper.Text == "18000"));
+				upper.Text = "9000.5";
+				Assert.Contains("06 07 10 00 00 00 00 00 40 94 C1 40", MessagesTests.Shown(messages));
+				Click(messages, "toolStripButtonSend");
+				Assert.True(ReceivingTests.Pump(() => acked(FUR_CMD_NAME.CFG_HEIGHT)));
+				upper.Text = "1";
+				Click(messages, "toolStripButtonPoll");
+				Assert.True(ReceivingTests.Pump(() => upper.Text == "9000.5"));
+			});
+		}
+
+		[Fact]
+		public void NavAndMonPollsFillFromTheStandInsState()
+		{
+			WithStandIn((messages, acked) =>
+			{
+				MessagesTests.Select(messages, "NodeNAV_POSLLH");
+				Control lat = Find(Shown(messages), "textBoxLatitudeVal");
+				Assert.True(ReceivingTests.Pump(() => lat.Text.StartsWith("39.9")));
+				MessagesTests.Select(messages, "NodeMON_TRKCHAN");
+				Panel_Binary_Message trk = Shown(messages);
+				Set(trk, "textBoxNmeaprn", "206");
+				Set(trk, "textBoxCn0", "10");
+				Click(messages, "toolStripButtonPoll");
+				Assert.True(ReceivingTests.Pump(() => ((RadioButton)Find(trk, "radioButtonNormal")).Checked));
+			});
+		}
+
+		[Fact]
+		public void AidEphemerisIsAcknowledgedAndPolledBackBySvid()
+		{
+			WithStandIn((messages, acked) =>
+			{
+				MessagesTests.Select(messages, "NodeAID_PEPH_BD");
+				Panel_Binary_Message bd = Shown(messages);
+				Set(bd, "textBoxSvid", "6");
+				Set(bd, "textBoxToe", "86400");
+				Click(messages, "toolStripButtonSend");
+				Assert.True(ReceivingTests.Pump(() => acked(FUR_CMD_NAME.AID_PEPH_BD)));
+				Set(bd, "textBoxToe", "0");
+				Click(messages, "toolStripButtonPoll");
+				Assert.True(ReceivingTests.Pump(() => Find(bd, "textBoxToe").Text == "86400"));
+			});
 		}
 	}
 }
