@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using Utility;
+using Logic;
 using System.Text;
 
 
@@ -862,6 +862,16 @@ namespace Alteza
 			}
 		}
 
+		private void textBoxNavFile_KeyDown(object sender, KeyEventArgs e)
+		{
+			// A multi-line text box has no select-all key of its own.
+			if (e.Control && e.KeyCode == Keys.A)
+			{
+				textBoxNavFile.SelectAll();
+				e.SuppressKeyPress = true;
+			}
+		}
+
 		private void textBoxNavFile_DragDrop(object sender, DragEventArgs e)
 		{
 			string[] s = (string[])e.Data.GetData(DataFormats.FileDrop, false);
@@ -1135,5 +1145,14 @@ namespace Alteza
 			textBoxDoubleVal_SetColor(textBoxHeight, null);
 			textBoxIntVal_SetColor(textBoxPosAcc, null);
 		}
+	}
+
+	/// <summary>The orbit data's online source; the code gives it no address or format.</summary>
+	public class SyncStream
+	{
+	}
+
+	public struct RXN_MSL_Assistance
+	{
 	}
 }

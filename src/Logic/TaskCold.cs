@@ -2,6 +2,11 @@ namespace Logic
 {
     class TaskCold : BoardTask
     {
+        /// <summary>Restarts the board's fix from nothing (no time, position or orbits).</summary>
+        public TaskCold(DevConfigs.ReceiverBrand brand)
+        {
+            this.Command = "task coldx\r";
+        }
 
         private void Init()
         {

@@ -13,6 +13,7 @@ namespace Logic
             {
                 this.Command = "task hotx; wfix " + timeoutSec + "\r";
                 this.m_finished = false;
+                this.m_timeout = (int)(timeoutSec + 5) * 1000;
                 // Cleared only after the fields are set, so if an assignment throws, the finally
                 // block disposes the base before the exception leaves the constructor.
                 needDispose = false;
@@ -24,6 +25,18 @@ namespace Logic
                     base.Dispose(true);
                 }
             }
+        }
+
+        /// <summary>Done when the board answers the wait for a fix ("wfix: ...").</summary>
+        public override void Start()
+        {
+            Send(Command);
+        }
+
+        public override void LineReceived(string line)
+        {
+            if (line.StartsWith("wfix:"))
+                m_finished = true;
         }
 
         private void Init()

@@ -4,6 +4,12 @@ namespace Logic
     {
         DevConfigs.ReceiverBrand myBrand;
 
+        public TaskReset(DevConfigs.ReceiverBrand brand)
+        {
+            this.myBrand = brand;
+            this.Command = "task reset\r";
+        }
+
         private void Init()
         {
         }
@@ -33,6 +39,11 @@ namespace Logic
 
     class TaskSleep : BoardTask
     {
+        /// <summary>Puts the board to sleep until the next start or reset.</summary>
+        public TaskSleep()
+        {
+            this.Command = "task sleep\r";
+        }
 
         private void Init()
         {

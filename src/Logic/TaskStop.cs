@@ -2,6 +2,11 @@ namespace Logic
 {
     class TaskStop : BoardTask
     {
+        /// <summary>Stops the board's output until the next start or reset.</summary>
+        public TaskStop()
+        {
+            this.Command = "task stop\r";
+        }
 
         private void Init()
         {

@@ -2,6 +2,11 @@ namespace Logic
 {
     class TaskWarm : BoardTask
     {
+        /// <summary>Restarts the board's fix keeping time, position and almanac.</summary>
+        public TaskWarm(DevConfigs.ReceiverBrand brand)
+        {
+            this.Command = "task warmx\r";
+        }
 
         private void Init()
         {
