@@ -29,8 +29,8 @@ namespace Alteza
 			//AddMenuItem(viewMenu, "&Ephemeris", (s, e) => ShowChild(new Ephemeris { RunTaskDelegate = RunTask }));
 		}
 
-		/// <summary>The brand of the toolbar's device, or null (with a message) when it is not connected.</summary>
-		private DevConfigs.ReceiverBrand? SelectedConnectedBrand()
+		/// <summary>The toolbar's device, or null (with a message) when it is not connected.</summary>
+		private string SelectedConnectedName()
 		{
 			string name = SelectedDeviceName;
 			if (name == null || FindConnection(name) == null)
@@ -38,14 +38,19 @@ namespace Alteza
 				MessageBox.Show(this, "Connect the device chosen in the toolbar first.", "Board", MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return null;
 			}
-			return (DevConfigs.ReceiverBrand)((DevConfigsWrapper)Configs[SelectedDeviceIndex]).devConfigs->brandInd;
+			return name;
+		}
+
+		private DevConfigs.ReceiverBrand BrandOf(string name)
+		{
+			return (DevConfigs.ReceiverBrand)FindConnection(name).Config.devConfigs->brandInd;
 		}
 
 		private void RunOnSelected(Func<DevConfigs.ReceiverBrand, BoardTask> make, Action<BoardTask> done = null)
 		{
-			DevConfigs.ReceiverBrand? brand = SelectedConnectedBrand();
-			if (brand.HasValue)
-				RunTask(SelectedDeviceName, make(brand.Value), done);
+			string name = SelectedConnectedName();
+			if (name != null)
+				RunTask(name, make(BrandOf(name)), done);
 		}
 
 		private void ShowVersion(BoardTask task)
@@ -66,10 +71,9 @@ namespace Alteza
 
 		private void menuStartAiding_Click(object sender, EventArgs e)
 		{
-			DevConfigs.ReceiverBrand? brand = SelectedConnectedBrand();
-			if (!brand.HasValue)
+			string name = SelectedConnectedName();
+			if (name == null)
 				return;
-			string name = SelectedDeviceName;
 			using (SetBoardSysData dlg = new SetBoardSysData())
 			{
 				dlg.agps_mode = aidingAgps;
@@ -82,19 +86,29 @@ namespace Alteza
 				aidingUtc = dlg.utc_mode;
 				aidingPos = dlg.pos_mode;
 				aidingStart = dlg.start_mode;
-				foreach (BoardTask start in dlg.SyncTasks)
-					RunTask(name, start);
-				DateTime time = dlg.setTimeChecked ? DateTime.UtcNow : dlg.setPickerTime;
-				BoardTask sync = null;
-				if (dlg.utc_mode == 1 && dlg.pos_mode == 1)
-					sync = new TaskSyncData(brand.Value, time, dlg.setLat, dlg.setLong, dlg.setHeight, dlg.setPosAcc, dlg.setTimeAcc);
-				else if (dlg.utc_mode == 1)
-					sync = new TaskSyncData(brand.Value, time, dlg.setTimeAcc);
-				else if (dlg.pos_mode == 1)
-					sync = new TaskSyncData(brand.Value, dlg.setLat, dlg.setLong, dlg.setHeight, dlg.setPosAcc);
-				if (sync != null)
-					RunTask(name, sync);
+				RunStartAndAiding(name, dlg);
 			}
+		}
+
+		/// <summary>
+		/// Runs what the start dialog returned on the named device: its start task, then the time
+		/// and/or position aiding. (Its orbit data source has no address or format: not sent.)
+		/// </summary>
+		public void RunStartAndAiding(string name, SetBoardSysData dlg)
+		{
+			DevConfigs.ReceiverBrand brand = BrandOf(name);
+			foreach (BoardTask start in dlg.SyncTasks)
+				RunTask(name, start);
+			DateTime time = dlg.setTimeChecked ? DateTime.UtcNow : dlg.setPickerTime;
+			BoardTask sync = null;
+			if (dlg.utc_mode == 1 && dlg.pos_mode == 1)
+				sync = new TaskSyncData(brand, time, dlg.setLat, dlg.setLong, dlg.setHeight, dlg.setPosAcc, dlg.setTimeAcc);
+			else if (dlg.utc_mode == 1)
+				sync = new TaskSyncData(brand, time, dlg.setTimeAcc);
+			else if (dlg.pos_mode == 1)
+				sync = new TaskSyncData(brand, dlg.setLat, dlg.setLong, dlg.setHeight, dlg.setPosAcc);
+			if (sync != null)
+				RunTask(name, sync);
 		}
 
 		/// <summary>Runs a task on the named device (Ephemeris' RunTaskDelegate).</summary>

@@ -542,7 +542,6 @@ namespace Alteza
 			this.radioButtonWarm.Size = new System.Drawing.Size(77, 16);
 			this.radioButtonWarm.TabIndex = 25;
 			this.radioButtonWarm.UseVisualStyleBackColor = true;
-			this.radioButtonWarm.CheckedChanged += new System.EventHandler(this.radioButtonOnline_CheckedChanged);
 			// 
 			// radioButtonCold
 			// 
@@ -555,7 +554,6 @@ namespace Alteza
 			this.radioButtonCold.TabIndex = 25;
 			this.radioButtonCold.TabStop = true;
 			this.radioButtonCold.UseVisualStyleBackColor = true;
-			this.radioButtonCold.CheckedChanged += new System.EventHandler(this.radioButtonOnline_CheckedChanged);
 			// 
 			// label1
 			// 
@@ -1061,8 +1059,7 @@ namespace Alteza
 		}
 
 		/// <summary>
-		/// Also wired to the cold and warm radios, so changing the start mode recomputes agps_mode
-		/// from the online radio as well.
+		/// The orbit data's source: online, or the serial port chosen in the port list.
 		/// </summary>
 		private void radioButtonOnline_CheckedChanged(object sender, EventArgs e)
 		{
