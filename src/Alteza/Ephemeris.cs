@@ -295,9 +295,9 @@ namespace Alteza
                 // in.
                 foreach (DevConfigsWrapper cfg in System.Collections.ArrayList.Synchronized(value))
                 {
-                    comboBoxDev1.Items.Add(new string(UTGLOBAL.GetDeviceName(&(cfg.devConfigs->name))));
-                    comboBoxDev2.Items.Add(new string(UTGLOBAL.GetDeviceName(&(cfg.devConfigs->name))));
-                    brands[i] = (DevConfigs.ReceiverBrand)cfg.devConfigs->brand;
+                    comboBoxDev1.Items.Add(new string(UTGLOBAL.GetDeviceName(&(cfg.devConfigs->Name))));
+                    comboBoxDev2.Items.Add(new string(UTGLOBAL.GetDeviceName(&(cfg.devConfigs->Name))));
+                    brands[i] = (DevConfigs.ReceiverBrand)cfg.devConfigs->brandInd;
                     i++;
                 }
                 // When at least two devices exist, device 2 defaults to the second entry so that
@@ -396,6 +396,7 @@ namespace Alteza
                     listViewData.Columns.RemoveByKey("columnHeaderBoard2Val");
 
                 listViewData.Columns[3].Text = "Rinex - Dev1";
+                m_WithDev2 = false;
             }
 
 
@@ -840,6 +841,7 @@ namespace Alteza
                     listViewData.Columns.RemoveByKey("columnHeaderBoard2Val");
 
                 listViewData.Columns[3].Text = "Rinex - Dev1";
+                m_WithDev2 = false;
             }
         }
 

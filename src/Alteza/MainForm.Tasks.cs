@@ -26,7 +26,7 @@ namespace Alteza
 			AddMenuItem(boardMenu, "&Version", (s, e) => RunOnSelected(b => new TaskVersion(b), ShowVersion));
 			AddMenuItem(toolsMenu, "Start and &aiding...", menuStartAiding_Click);
 			AddMenuItem(toolsMenu, "Seed a&ge...", (s, e) => { using (SetSeedAge dlg = new SetSeedAge()) dlg.ShowDialog(this); });
-			//AddMenuItem(viewMenu, "&Ephemeris", (s, e) => ShowChild(new Ephemeris { RunTaskDelegate = RunTask }));
+			AddMenuItem(viewMenu, "&Ephemeris", (s, e) => ShowChild(new Ephemeris { RunTaskDelegate = RunTask }));
 		}
 
 		/// <summary>The toolbar's device, or null (with a message) when it is not connected.</summary>
