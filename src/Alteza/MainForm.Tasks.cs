@@ -119,8 +119,9 @@ namespace Alteza
 
 		/// <summary>
 		/// Runs a task on the named device: writes what it sends to the device's port, hands it the
-		/// device's lines and packets until it is finished, times it out, then calls done (if any)
-		/// and disposes it. The outcome shows in the status bar.
+		/// device's lines and packets until it is finished or timed out, then calls done (if any)
+		/// and disposes it; a task whose device closes is only disposed. The outcome shows in the
+		/// status bar.
 		/// </summary>
 		public void RunTask(string name, BoardTask task, Action<BoardTask> done)
 		{
@@ -139,7 +140,7 @@ namespace Alteza
 			LineHandler onLine = null;
 			PacketHandler onPacket = null;
 			Action<DeviceConnection> onClosing = null;
-			Action<string> end = outcome =>
+			Action<string, bool> end = (outcome, callDone) =>
 			{
 				if (ended)
 					return;
@@ -149,7 +150,7 @@ namespace Alteza
 				c.PacketReceived -= onPacket;
 				DeviceClosing -= onClosing;
 				statusLabel.Text = what + ": " + outcome;
-				if (done != null)
+				if (done != null && callDone)
 					done(task);
 				task.Dispose();
 			};
@@ -157,22 +158,22 @@ namespace Alteza
 			{
 				task.LineReceived(line);
 				if (task.Finished)
-					end("done");
+					end("done", true);
 			};
 			onPacket = (n, buf, info) =>
 			{
 				task.PacketReceived((FUR_CMD_NAME)info->PacketID, buf + info->Offset, (uint)info->PayloadLength);
 				if (task.Finished)
-					end("done");
+					end("done", true);
 			};
-			onClosing = closing => { if (closing == c) end("device closed"); };
+			onClosing = closing => { if (closing == c) end("device closed", false); };
 			timer.Interval = Math.Max(task.Timeout, 1);
 			timer.Tick += (s, e) =>
 			{
 				if (!task.Retry() || writeFailed)
-					end(writeFailed ? "cannot write" : "timed out");
+					end(writeFailed ? "cannot write" : "timed out", true);
 				else if (task.Finished)
-					end("done");
+					end("done", true);
 			};
 			task.Write = data =>
 			{
@@ -187,9 +188,9 @@ namespace Alteza
 			statusLabel.Text = what + ": running";
 			task.Start();
 			if (writeFailed)
-				end("cannot write");
+				end("cannot write", true);
 			else if (task.Finished)
-				end("done");
+				end("done", true);
 			else
 				timer.Start();
 		}

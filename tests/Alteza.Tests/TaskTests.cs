@@ -8,8 +8,8 @@ namespace Alteza.Tests
 {
 	public unsafe class TaskTests
 	{
-		/// <summary>Runs action; the message box it opens is closed and its caption and text returned.</summary>
-		public static string CloseMessageBox(Action action)
+		/// <summary>Runs action; the message box it opens (within waitMs) is closed and its caption and text returned.</summary>
+		public static string CloseMessageBox(Action action, int waitMs = 0)
 		{
 			string text = null;
 			Timer timer = new Timer { Interval = 100 };
@@ -27,6 +27,7 @@ namespace Alteza.Tests
 			};
 			timer.Start();
 			action();
+			ReceivingTests.Pump(() => text != null, waitMs);
 			timer.Dispose();
 			return text;
 		}
@@ -37,7 +38,7 @@ namespace Alteza.Tests
 			top.DropDownItems.Cast<ToolStripItem>().First(i => i.Text.Replace("&", "") == item).PerformClick();
 		}
 
-		private static T Find<T>(Form form, string name) where T : Control
+		public static T Find<T>(Form form, string name) where T : Control
 		{
 			return (T)form.Controls.Find(name, true)[0];
 		}
@@ -68,7 +69,7 @@ namespace Alteza.Tests
 				{
 					Assert.True(ReceivingTests.Pump(() => gga != null));
 					ClickMenu(main, "Board", "Stop");
-					Assert.Contains("command 'task stop'", rx.Log);
+					Assert.True(ReceivingTests.Pump(() => rx.Log.Contains("command 'task stop'")));
 					ReceivingTests.Pump(() => false, 2500);
 					Assert.True(DateTime.Now - lastGga > TimeSpan.FromSeconds(1.5));
 					ClickMenu(main, "Board", "Cold start");
@@ -77,6 +78,7 @@ namespace Alteza.Tests
 					ClickMenu(main, "Board", "Hot start");
 					Assert.True(ReceivingTests.Pump(() => gga.Split(',')[6] == "1", 5000));
 					Assert.Contains("command 'task hotx; wfix 30'", rx.Log);
+					main.Disconnect();
 				}
 			}
 		}
@@ -88,11 +90,8 @@ namespace Alteza.Tests
 			using (new TestSettings(Settings(rx)))
 			using (MainForm main = Connected(rx, (n, l) => { }))
 			{
-				string shown = CloseMessageBox(() =>
-				{
-					ClickMenu(main, "Board", "Version");
-					ReceivingTests.Pump(() => false, 1500);
-				});
+				string shown = CloseMessageBox(() => ClickMenu(main, "Board", "Version"), 10000);
+				main.Disconnect();
 				Assert.StartsWith("Version of LightGreen: RF: MAX2769, 16.368 MHz\nCPU: 100 MHz\nChannels: 16 acquisition, 32 tracking\nBuild: 20", shown);
 			}
 		}
@@ -123,6 +122,7 @@ namespace Alteza.Tests
 					Assert.Contains("command 'task warmx'", rx.Log);
 					ReceivingTests.Pump(() => gga.Contains(",3422.6481,S,06845.0000,W,"));
 					Assert.Contains(",3422.6481,S,06845.0000,W,0,00,6.8,123.4,M,", gga);
+					main.Disconnect();
 				}
 			}
 		}
