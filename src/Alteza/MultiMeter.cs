@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using TrackView;
 
 namespace Alteza
 {

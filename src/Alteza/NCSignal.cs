@@ -772,6 +772,37 @@ namespace Alteza
         {
         }
 
+        public virtual unsafe ArrayList Configs
+        {
+            set
+            {
+                // Every bar holds one slot per device, so a new list starts the bars afresh.
+                this.DeviceCnt = value.Count;
+                this.nameColor = new NameColorCouple[this.DeviceCnt];
+                this.devEnterCnt = new int[this.DeviceCnt];
+                this.data = new SignalData[0];
+                foreach (SigPowBar bar in this.bars)
+                    bar.Dispose();
+                this.bars = new SigPowBar[0];
+                this.lastDisplayedSVs = new int[0];
+                this.toolStripComboBoxDev.Items.Clear();
+                for (int i = 0; i < this.DeviceCnt; i++)
+                {
+                    DevConfigsWrapper item = (DevConfigsWrapper)value[i];
+                    this.nameColor[i] = new NameColorCouple();
+                    this.nameColor[i].name = new string(item.devConfigs->Name.c_str());
+                    this.nameColor[i].color = Color.FromArgb(item.devConfigs->Color | -0x1000000);
+                    this.toolStripComboBoxDev.Items.Add(this.nameColor[i].name);
+                }
+                if (this.DeviceCnt > 1)
+                    this.toolStripComboBoxDev.Items.Add("All");
+                if (this.DeviceIndex >= 0 && this.DeviceIndex < this.toolStripComboBoxDev.Items.Count)
+                    this.toolStripComboBoxDev.Text = this.toolStripComboBoxDev.Items[this.DeviceIndex].ToString();
+                else
+                    this.Text = this.OriginalName;
+            }
+        }
+
         private void toolStripComboBoxDev_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (this.toolStripComboBoxDev.Text == "All")

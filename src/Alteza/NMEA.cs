@@ -128,8 +128,10 @@ namespace Alteza
 	}
 
 	/// <summary>
-	/// Parses NMEA sentences into one NMEA record. Each accepted sentence starts a new update: the
-	/// record's types then name that sentence only. A GSV group is accepted with its last part.
+	/// Parses NMEA sentences into one NMEA record. An update is one epoch: the sentences of one
+	/// UTC time, so the record's types name every sentence of that epoch (the windows pick each
+	/// value's source among them). An epoch ends when a sentence of the next one arrives (another
+	/// time, or a second GGA, GLL, RMC, VTG, ZDA or GNS). A GSV group counts with its last part.
 	/// </summary>
 	public unsafe sealed class NmeaParser : IDisposable
 	{
@@ -143,6 +145,9 @@ namespace Alteza
 		private readonly Dictionary<string, List<Satellite>> pendingGsv = new Dictionary<string, List<Satellite>>();
 		private readonly Dictionary<string, List<Satellite>> gsvByTalker = new Dictionary<string, List<Satellite>>();
 		private bool lastWasGsa;
+		/// <summary>The hhmmss of the epoch being gathered, and the first sentence of the next one.</summary>
+		private string epochTime;
+		private string held;
 
 		public NmeaParser()
 		{
@@ -176,17 +181,55 @@ namespace Alteza
 		}
 
 		/// <summary>
-		/// Takes one sentence. Returns true when it changed the record (the windows are then
-		/// told); false for a bad checksum, an unknown sentence, or a GSV part before the last.
+		/// Takes one sentence. Returns true when an epoch is complete in the record (the windows
+		/// are then told); the sentence that showed it, the next epoch's first, is taken in at the
+		/// next call. A sentence with a bad checksum is dropped.
 		/// </summary>
 		public bool Parse(string sentence)
 		{
 			sentence = sentence.Trim();
 			if (!ChecksumOk(sentence) || sentence.Length < 7)
 				return false;
-			string[] f = sentence.Substring(1, sentence.LastIndexOf('*') - 1).Split(',');
+			if (held != null)
+			{
+				Data->types = 0;
+				epochTime = null;
+				Apply(held);
+				held = null;
+			}
+			string[] f = Fields(sentence);
+			string type = f[0].Substring(2);
+			string time = EpochTime(type, f);
+			bool once = type == "GGA" || type == "GLL" || type == "RMC" || type == "VTG" || type == "ZDA" || type == "GNS";
+			if (Data->types != 0 && ((once && Data->IsTypeValid((NMEA.MsgType)Enum.Parse(typeof(NMEA.MsgType), type))) || (time != null && epochTime != null && time != epochTime)))
+			{
+				held = sentence;
+				return true;
+			}
+			Apply(sentence);
+			return false;
+		}
+
+		private static string[] Fields(string sentence)
+		{
+			return sentence.Substring(1, sentence.LastIndexOf('*') - 1).Split(',');
+		}
+
+		/// <summary>The hhmmss of a sentence that carries the time, else null.</summary>
+		private static string EpochTime(string type, string[] f)
+		{
+			int i = type == "GLL" ? 5 : (type == "GGA" || type == "RMC" || type == "ZDA" || type == "GNS") ? 1 : -1;
+			return i > 0 && i < f.Length && f[i].Length >= 6 ? f[i].Substring(0, 6) : null;
+		}
+
+		/// <summary>Puts one checked sentence into the record and adds its type to the epoch's.</summary>
+		private void Apply(string sentence)
+		{
+			string[] f = Fields(sentence);
 			string talker = f[0].Substring(0, 2);
 			string type = f[0].Substring(2);
+			if (epochTime == null)
+				epochTime = EpochTime(type, f);
 			bool gsa = type == "GSA";
 			if (!gsa)
 				lastWasGsa = false;
@@ -194,7 +237,7 @@ namespace Alteza
 			switch (type)
 			{
 				case "GGA":
-					if (f.Length < 12) return false;
+					if (f.Length < 12) return;
 					SetTime(Data->ggaTime, FormatTime(f[1]));
 					Data->ggaData.Latitude = Coordinate(f[2], f[3]);
 					Data->ggaData.Longitude = Coordinate(f[4], f[5]);
@@ -206,19 +249,19 @@ namespace Alteza
 					types = Flag(NMEA.MsgType.GGA);
 					break;
 				case "GLL":
-					if (f.Length < 6) return false;
+					if (f.Length < 6) return;
 					Data->gllLatitude = Coordinate(f[1], f[2]);
 					Data->gllLongitude = Coordinate(f[3], f[4]);
 					SetTime(Data->gllTime, FormatTime(f[5]));
 					types = Flag(NMEA.MsgType.GLL);
 					break;
 				case "ZDA":
-					if (f.Length < 5) return false;
+					if (f.Length < 5) return;
 					SetTime(Data->zdaTime, FormatDate(f[2], f[3], f[4]) + " " + FormatTime(f[1]));
 					types = Flag(NMEA.MsgType.ZDA);
 					break;
 				case "GSA":
-					if (f.Length < 18) return false;
+					if (f.Length < 18) return;
 					if (!lastWasGsa)
 						Data->usedCount = 0;
 					lastWasGsa = true;
@@ -234,13 +277,13 @@ namespace Alteza
 					types = Flag(NMEA.MsgType.GSA);
 					break;
 				case "GSV":
-					if (!ParseGsv(talker, f)) return false;
+					if (!ParseGsv(talker, f)) return;
 					types = Flag(NMEA.MsgType.GSV);
 					if (talker == "GP") types |= Flag(NMEA.MsgType.GPGSV);
 					if (talker == "BD") types |= Flag(NMEA.MsgType.BDGSV);
 					break;
 				case "RMC":
-					if (f.Length < 10) return false;
+					if (f.Length < 10) return;
 					SetTime(Data->rmcTime, FormatDate(f[9].Length == 6 ? f[9].Substring(0, 2) : "", f[9].Length == 6 ? f[9].Substring(2, 2) : "", f[9].Length == 6 ? "20" + f[9].Substring(4, 2) : "") + " " + FormatTime(f[1]));
 					Data->rmcData.Status = f[2] == "A" ? RMC.RMCQuality.FIXED : RMC.RMCQuality.NOT_VALID;
 					Data->rmcData.Latitude = Coordinate(f[3], f[4]);
@@ -251,24 +294,23 @@ namespace Alteza
 					if (talker == "GP") types |= Flag(NMEA.MsgType.GPRMC);
 					break;
 				case "VTG":
-					if (f.Length < 8) return false;
+					if (f.Length < 8) return;
 					Data->vtgCourse = Number(f[1]);
 					Data->vtgSpeed = Number(f[7]);
 					types = Flag(NMEA.MsgType.VTG);
 					if (talker == "GP") types |= Flag(NMEA.MsgType.GPVTG);
 					break;
 				case "GNS":
-					if (f.Length < 6) return false;
+					if (f.Length < 6) return;
 					SetTime(Data->gnsTime, FormatTime(f[1]));
 					Data->gnsData.Latitude = Coordinate(f[2], f[3]);
 					Data->gnsData.Longitude = Coordinate(f[4], f[5]);
 					types = Flag(NMEA.MsgType.GNS);
 					break;
 				default:
-					return false;
+					return;
 			}
-			Data->types = types;
-			return true;
+			Data->types |= types;
 		}
 
 		private bool ParseGsv(string talker, string[] f)

@@ -318,14 +318,14 @@ namespace Alteza
 
 			// Several sentence types can arrive in one update, so each flag is read once here and
 			// the blocks below pick a source for each field in a fixed order of preference.
-			bool bGGA = Module1.ml(nmea, NMEA.MsgType.MSG_GGA);
-			bool bGLL = Module1.ml(nmea, NMEA.MsgType.MSG_GLL);
-			bool bGSA = Module1.ml(nmea, NMEA.MsgType.MSG_GSA);
-			bool bGSV = Module1.ml(nmea, NMEA.MsgType.MSG_GSV);
-			bool bRMC = Module1.ml(nmea, NMEA.MsgType.MSG_RMC);
-			bool bVTG = Module1.ml(nmea, NMEA.MsgType.MSG_VTG);
-			bool bZDA = Module1.ml(nmea, NMEA.MsgType.MSG_ZDA);
-			bool bGNS = Module1.ml(nmea, NMEA.MsgType.MSG_GNS);
+			bool bGGA = Module1.ml(nmea, NMEA.MsgType.GGA);
+			bool bGLL = Module1.ml(nmea, NMEA.MsgType.GLL);
+			bool bGSA = Module1.ml(nmea, NMEA.MsgType.GSA);
+			bool bGSV = Module1.ml(nmea, NMEA.MsgType.GSV);
+			bool bRMC = Module1.ml(nmea, NMEA.MsgType.RMC);
+			bool bVTG = Module1.ml(nmea, NMEA.MsgType.VTG);
+			bool bZDA = Module1.ml(nmea, NMEA.MsgType.ZDA);
+			bool bGNS = Module1.ml(nmea, NMEA.MsgType.GNS);
 
 			if (bGGA)
 			{
@@ -457,9 +457,9 @@ namespace Alteza
 				return;
 			}
 
-			if(info->command == 23)
+			if(info->PacketID == 23)
 			{
-				FUR_PACKET_NAV_AUTO* pb = (FUR_PACKET_NAV_AUTO*)(info->payloadStart + buf);
+				FUR_PACKET_NAV_AUTO* pb = (FUR_PACKET_NAV_AUTO*)(info->Offset + buf);
 				// Latitude and longitude arrive as degrees times 10^7, so 251234567 becomes
 				// 25.1234567.
 				data.Latitude = (double)(pb->drLat) / 10000000.0;
@@ -476,8 +476,8 @@ namespace Alteza
 				data.HDOP = (double)(pb->gHDOP) / 100.0;
 				data.PDOP = (double)(pb->gPDOP) / 100.0;
 				data.VDOP = (double)(pb->gVDOP) / 100.0;
-				data.SatInView = pb->svinfo;
-				data.SatInUse = pb->svinfo;
+				data.SatInView = pb->svInView;
+				data.SatInUse = pb->svUsed;
 				// Speed is divided by 100 and multiplied by 3.6 to give km/h, so 1000 becomes 36
 				// km/h, which UpdateUI shows as 10 m/s.
 				data.Speed = (double)(pb->drSog) * 3.6 / 100.0;
@@ -508,14 +508,14 @@ namespace Alteza
 					PositionInfoData data = new PositionInfoData();
 					unsafe
 					{
-						data.DevName = new string(item.devConfigs->devNameW);
+						data.DevName = new string(item.devConfigs->Name.c_str());
 						data.DevBrand = item.GetBrandName();
 						// The alpha byte is forced to 0xFF so the device colour is always opaque.
-						data.DevColor = Color.FromArgb((int)item.devConfigs->devColor | (unchecked((int)0xff000000)));
+						data.DevColor = Color.FromArgb(item.devConfigs->Color | (unchecked((int)0xff000000)));
 
 						// Brand codes without a logo leave DevLogo null, so no title image is
 						// shown for them.
-						int brand = item.devConfigs->devBrand;
+						int brand = item.devConfigs->brandInd;
 						if(brand == 0)
 						{
 							data.DevLogo = PositionInfoS.HEDLogo;

@@ -70,7 +70,7 @@ namespace Alteza
         /// </summary>
         public virtual void ReloadResource()
         {
-            System.Resources.ComponentResourceManager resources = new System.Resources.ComponentResourceManager(this.GetType());
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(this.GetType());
             OriginalName = resources.GetString("$this.Text");
             PositionMapData cData = this.curSelectedData;
             if (toolStripComboBoxDev.SelectedIndex >= 0 && cData != null)

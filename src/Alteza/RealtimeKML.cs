@@ -6,6 +6,7 @@ namespace Alteza
   using System.Data;
   using System.Diagnostics;
   using System.Drawing;
+  using System.Globalization;
   using System.IO;
   using System.Text;
   using System.Threading;
@@ -294,18 +295,18 @@ namespace Alteza
 
       private bool SetFilePath()
       {
-          // With no configured folder, the temp path is used without its trailing backslash,
-          // because a backslash is added below.
+          // With no configured folder, the temp path is used; Path.Combine joins it with the file
+          // names below.
           if (this.Directory == null)
           {
               this.Directory = Path.GetTempPath().TrimEnd(new char[] { '\\' });
           }
           // GetTempFileName creates an empty file in the temp folder. Only its unique name is used
           // here, with a .kml extension, inside Directory.
-          string filePath = this.Directory + @"\" + Path.GetFileNameWithoutExtension(Path.GetTempFileName()) + ".kml";
+          string filePath = Path.Combine(this.Directory, Path.GetFileNameWithoutExtension(Path.GetTempFileName()) + ".kml");
           this.FilePath = filePath;
           File.Delete(filePath);
-          string networkLinkFilePath = this.Directory + @"\" + Path.GetFileNameWithoutExtension(Path.GetTempFileName()) + ".kml";
+          string networkLinkFilePath = Path.Combine(this.Directory, Path.GetFileNameWithoutExtension(Path.GetTempFileName()) + ".kml");
           this.NetworkLinkFilePath = networkLinkFilePath;
           File.Delete(networkLinkFilePath);
           // Writes an empty kml root, so the map file exists before the first position is written.
@@ -432,8 +433,8 @@ namespace Alteza
               this.DesFile.WriteStartElement("kml", "http://earth.google.com/kml/2.0");
               this.DesFile.WriteStartElement("Document");
               this.DesFile.WriteStartElement("LookAt");
-              this.DesFile.WriteElementString("longitude", followingData.Longitude.ToString());
-              this.DesFile.WriteElementString("latitude", followingData.Latitude.ToString());
+              this.DesFile.WriteElementString("longitude", followingData.Longitude.ToString(CultureInfo.InvariantCulture));
+              this.DesFile.WriteElementString("latitude", followingData.Latitude.ToString(CultureInfo.InvariantCulture));
               if (flag)
               {
                   if (followingData.Height < 0.0)
@@ -442,7 +443,7 @@ namespace Alteza
                   }
                   else
                   {
-                      this.DesFile.WriteElementString("altitude", followingData.Height.ToString());
+                      this.DesFile.WriteElementString("altitude", followingData.Height.ToString(CultureInfo.InvariantCulture));
                   }
                   this.DesFile.WriteElementString("altitudeMode", "absolute");
               }
@@ -451,11 +452,11 @@ namespace Alteza
                   this.DesFile.WriteElementString("altitude", "0");
                   this.DesFile.WriteElementString("altitudeMode", "absolute");
               }
-              this.DesFile.WriteElementString("range", num2.ToString());
+              this.DesFile.WriteElementString("range", num2.ToString(CultureInfo.InvariantCulture));
               // Converts the angle to radians and back, then turns it into a tilt measured from
               // straight down. ViewAngle 90 gives tilt 0, and ViewAngle 30 gives tilt 60.
               double tilt = 90.0 - ((num * 180.0) / 3.1415926535897931);
-              this.DesFile.WriteElementString("tilt", tilt.ToString());
+              this.DesFile.WriteElementString("tilt", tilt.ToString(CultureInfo.InvariantCulture));
               mySetting = this.mySetting;
               // Offset adds the tune to the device course. Absolute ignores the course and uses
               // the tune alone as a fixed heading.
@@ -477,7 +478,7 @@ namespace Alteza
               {
                   course += 360.0;
               }
-              this.DesFile.WriteElementString("heading", course.ToString());
+              this.DesFile.WriteElementString("heading", course.ToString(CultureInfo.InvariantCulture));
               this.DesFile.WriteEndElement();
               // Data is locked only while the device list is read into the document. Flushing and
               // writing the file happen after the lock is released.
@@ -530,19 +531,19 @@ namespace Alteza
                           // Speed is divided by 3.6 to convert km/h to m/s. For example, 36 km/h
                           // shows as 10 m/s. The multi-device branch below shows km/h as it is.
                           double speed = Math.Round(dev.Speed / 3.6, 1);
-                          this.DesFile.WriteElementString("name", "SPD: " + speed.ToString() + "m/s, ALT:" + altitude.ToString() + "m" + ", HDOP: " + hdop.ToString());
+                          this.DesFile.WriteElementString("name", "SPD: " + speed.ToString(CultureInfo.InvariantCulture) + "m/s, ALT:" + altitude.ToString(CultureInfo.InvariantCulture) + "m" + ", HDOP: " + hdop.ToString(CultureInfo.InvariantCulture));
                       }
                       else
                       {
                           double hdop = dev.HDOP;
                           double altitude = Math.Round(dev.Height, 1);
-                          this.DesFile.WriteElementString("name", "Unknown Speed, ALT:" + altitude.ToString() + "m" + ", HDOP: " + hdop.ToString());
+                          this.DesFile.WriteElementString("name", "Unknown Speed, ALT:" + altitude.ToString(CultureInfo.InvariantCulture) + "m" + ", HDOP: " + hdop.ToString(CultureInfo.InvariantCulture));
                       }
                   }
                   else
                   {
                       double speed = Math.Round(dev.Speed, 1);
-                      this.DesFile.WriteElementString("name", "(" + speed.ToString() + "km/h) " + dev.DevName);
+                      this.DesFile.WriteElementString("name", "(" + speed.ToString(CultureInfo.InvariantCulture) + "km/h) " + dev.DevName);
                   }
                   this.DesFile.WriteElementString("styleUrl", "#" + dev.DevName);
                   this.DesFile.WriteStartElement("Point");
@@ -556,11 +557,11 @@ namespace Alteza
                   }
                   if (dev.Height < 0.0)
                   {
-                      this.DesFile.WriteElementString("coordinates", dev.Longitude.ToString() + "," + dev.Latitude.ToString() + ",0");
+                      this.DesFile.WriteElementString("coordinates", dev.Longitude.ToString(CultureInfo.InvariantCulture) + "," + dev.Latitude.ToString(CultureInfo.InvariantCulture) + ",0");
                   }
                   else
                   {
-                      this.DesFile.WriteElementString("coordinates", dev.Longitude.ToString() + "," + dev.Latitude.ToString() + "," + dev.Height.ToString());
+                      this.DesFile.WriteElementString("coordinates", dev.Longitude.ToString(CultureInfo.InvariantCulture) + "," + dev.Latitude.ToString(CultureInfo.InvariantCulture) + "," + dev.Height.ToString(CultureInfo.InvariantCulture));
                   }
                   this.DesFile.WriteEndElement();
                   this.DesFile.WriteEndElement();
@@ -686,7 +687,7 @@ namespace Alteza
           // fix, only readings with a nonzero fix quality are taken.
           if (!data.FirstFixed)
           {
-              if (Module1.GetFixQuality(nmea) != 0)
+              if (Module1.nh(nmea) != 0)
               {
                   data.FirstFixed = true;
                   update = true;
@@ -698,16 +699,16 @@ namespace Alteza
           }
           else
           {
-              update = Module1.GetFixQuality(nmea) != 0;
+              update = Module1.nh(nmea) != 0;
           }
           if (update)
           {
-              data.Longitude = Module1.GetLongitude(nmea);
-              data.Latitude = Module1.GetLatitude(nmea);
-              data.Height = Module1.GetAltitude(nmea) + Module1.GetGeoidSeparation(nmea);
-              data.Speed = Module1.GetSpeed(nmea);
-              data.Course = Module1.GetCourse(nmea);
-              data.HDOP = Module1.GetHDOP(nmea);
+              data.Longitude = Module1.ng(nmea);
+              data.Latitude = Module1.nf(nmea);
+              data.Height = Module1.nk(nmea) + Module1.nl(nmea);
+              data.Speed = Module1.oh(nmea);
+              data.Course = Module1.oi(nmea);
+              data.HDOP = Module1.nj(nmea);
               // Brings the course into the range 0 to 360. Here 360 itself is kept, not wrapped to
               // 0.
               while (data.Course < 0.0)
@@ -722,11 +723,11 @@ namespace Alteza
               // ellipsoid zero.
               if (data.Height < 0.0)
               {
-                  data.LatestNodes[data.NodeCount] = data.Longitude.ToString() + "," + data.Latitude.ToString() + ",0\n";
+                  data.LatestNodes[data.NodeCount] = data.Longitude.ToString(CultureInfo.InvariantCulture) + "," + data.Latitude.ToString(CultureInfo.InvariantCulture) + ",0\n";
               }
               else
               {
-                  data.LatestNodes[data.NodeCount] = data.Longitude.ToString() + "," + data.Latitude.ToString() + "," + data.Height.ToString() + "\n";
+                  data.LatestNodes[data.NodeCount] = data.Longitude.ToString(CultureInfo.InvariantCulture) + "," + data.Latitude.ToString(CultureInfo.InvariantCulture) + "," + data.Height.ToString(CultureInfo.InvariantCulture) + "\n";
               }
               // LatestNodes is a ring buffer and NodeCount is the next slot to write. Before the
               // first fix the slot is not advanced, so each pre-fix point overwrites the same slot

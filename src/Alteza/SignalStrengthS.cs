@@ -173,7 +173,7 @@ namespace Alteza
 
         public virtual unsafe void UpdateNMEA(string name, Alteza.NMEA* nmea)
         {
-            if (NmeaHelper.HasMessage(nmea, NMEA.MsgType.GGA))
+            if (Module1.ml(nmea, NMEA.MsgType.GGA))
             {
                 int j;
                 for (j = 0; j < this.toolStripComboBoxDev.Items.Count; j++)
@@ -211,18 +211,18 @@ namespace Alteza
                         }
                         this.devEnterCnt[j] = 0;
                     }
-                    int[] SVarr = NmeaHelper.GetUsedSvIds(nmea);
-                    int count = NmeaHelper.GetSvCount(nmea);
+                    int[] SVarr = Module1.ns(nmea);
+                    int count = Module1.nw(nmea);
                     ssd = new CustomControls.SignalStrength.SignalStrengthData();
                     ssd.DevName = name;
                     ssd.SVDatas = new CustomControls.SignalStrength.SVData[count];
-                    ssd.PosFix = NmeaHelper.GetFixQuality(nmea) != (GGA.GGAQuality)0;
+                    ssd.PosFix = Module1.nh(nmea) != (GGA.GGAQuality)0;
                     for (int i = 0; i < count; ++i)
                     {
-                        int valsv = NmeaHelper.GetSvId(nmea, i);
+                        int valsv = Module1.nx(nmea, i);
                         ssd.SVDatas[i] = new CustomControls.SignalStrength.SVData();
                         ssd.SVDatas[i].Svid = (UInt32)valsv;
-                        ssd.SVDatas[i].SNR = (UInt32)NmeaHelper.GetSvSnr(nmea, i);
+                        ssd.SVDatas[i].SNR = (UInt32)Module1.oa(nmea, i);
                         ssd.SVDatas[i].InUse = Array.IndexOf<int>(SVarr, valsv) != -1;
                     }
                     if (this.toolStripComboBoxDev.Text == this.StrAllDevices)
@@ -266,6 +266,34 @@ namespace Alteza
                 ssd.PosFix = true;
             }
             this.signalStrength.UpdateDevData(ssd, true);
+        }
+
+        public virtual unsafe System.Collections.ArrayList Configs
+        {
+            set
+            {
+                // One combo entry per device, in list order, and StrAllDevices last when there is
+                // more than one; DeviceIndex then picks a device or, past the devices, all of them.
+                CustomControls.SignalStrength.ConfigDevData[] cfg = new CustomControls.SignalStrength.ConfigDevData[value.Count];
+                this.toolStripComboBoxDev.Items.Clear();
+                for (int i = 0; i < cfg.Length; i++)
+                {
+                    DevConfigsWrapper item = (DevConfigsWrapper)value[i];
+                    cfg[i] = new CustomControls.SignalStrength.ConfigDevData();
+                    cfg[i].DevName = new string(item.devConfigs->Name.c_str());
+                    cfg[i].Visible = true;
+                    cfg[i].color = System.Drawing.Color.FromArgb(item.devConfigs->Color | -0x1000000);
+                    this.toolStripComboBoxDev.Items.Add(cfg[i].DevName);
+                }
+                if (cfg.Length > 1)
+                    this.toolStripComboBoxDev.Items.Add(this.StrAllDevices);
+                this.devEnterCnt = new int[cfg.Length];
+                this.signalStrength.Initialize(cfg);
+                if (this.DeviceIndex >= 0 && this.DeviceIndex < this.toolStripComboBoxDev.Items.Count)
+                    this.toolStripComboBoxDev.Text = this.toolStripComboBoxDev.Items[this.DeviceIndex].ToString();
+                else
+                    this.Text = this.OriginalName;
+            }
         }
 
         private void toolStripComboBoxDev_SelectedIndexChanged(object sender, EventArgs e)

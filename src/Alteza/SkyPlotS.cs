@@ -6,8 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Alteza.CustomControls;
-using Alteza.Properties;
+using CustomControls;
 
 #pragma warning disable 1591
 
@@ -375,7 +374,6 @@ namespace Alteza
           satellitePosData.InUse = num2 != 0;
           skyplotData.SatData.Add(satellitePosData);
         }
-        skyplotData.Rotation = 0.0;
         UpdateUI(skyplotData);
       }
     }
