@@ -55,6 +55,8 @@ namespace Alteza.Tests
 				c.Feed(Encoding.ASCII.GetBytes("$GPGGA,120000.00,3954.2520,N,11624.4440,E,1,08,1.0,52.0,M,-8.5,M,,*00\r\n"));
 				c.Feed(packet);
 				Assert.Equal(0, updates + packets);
+				// An update is an epoch; a second GGA ends the first one's.
+				c.Feed(Encoding.ASCII.GetBytes("$GPGGA,120000.00,3954.2520,N,11624.4440,E,1,08,1.0,52.0,M,-8.5,M,,*4B\r\n"));
 				c.Feed(Encoding.ASCII.GetBytes("$GPGGA,120000.00,3954.2520,N,11624.4440,E,1,08,1.0,52.0,M,-8.5,M,,*4B\r\n"));
 				packet[packet.Length - 1] ^= 0xFF;
 				c.Feed(packet);
