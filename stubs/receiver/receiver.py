@@ -3,9 +3,10 @@
 
 It simulates a moving receiver (position, motion, UTC time and a set of GPS and BeiDou
 satellites) and sends, once a second, the NMEA sentences computed from it (GGA, GLL, GSA, GSV,
-RMC, VTG, ZDA, GNS) and the periodic binary messages. It answers binary messages: a set of a
-message it holds is kept and acknowledged, a poll of it is answered with the held payload, an
-unknown message is refused with a NAK. The other behaviours live in the mod_*.py files beside
+RMC, VTG, ZDA, GNS); the periodic binary messages (NAV_AUTO, NAV_SVINFO) are off until a
+CFG_MSG [class, id, rate] turns them on. It answers binary messages: a set of a message it holds
+is kept and acknowledged, a poll of it is answered with the held payload, an unknown message is
+refused with a NAK. The other behaviours live in the mod_*.py files beside
 this one; each has register(rx) and adds its handlers.
 
     python3 stubs/receiver/receiver.py PORT [--lat DEG --lon DEG]
@@ -307,8 +308,8 @@ def main():
     ap.add_argument('--lon', type=float, default=116.4074)
     args = ap.parse_args()
     rx = Receiver(args.port, args.lat, args.lon)
-    rx.every('NAV_AUTO', lambda: nav_auto(rx))
-    rx.every('NAV_SVINFO', lambda: nav_svinfo(rx))
+    rx.every('NAV_AUTO', lambda: nav_auto(rx), 0)
+    rx.every('NAV_SVINFO', lambda: nav_svinfo(rx), 0)
     here = os.path.dirname(os.path.abspath(__file__))
     for path in sorted(glob.glob(os.path.join(here, 'mod_*.py'))):
         importlib.import_module(os.path.basename(path)[:-3]).register(rx)

@@ -42,6 +42,8 @@ namespace Alteza.Tests
 			using (MainForm main = new MainForm())
 			{
 				Messages messages = Open(main);
+				foreach (byte id in new byte[] { 0x06, 0x08 })
+					main.FindConnection("LightGreen").Write(FurPacket.Build(FUR_CMD_NAME.CFG_MSG, new byte[] { 0x01, id, 1 }));
 				TreeNode auto = Select(messages, "NodeNAV_AUTO");
 				TreeNode svinfo = auto.Parent.Nodes.Find("NodeNAV_SVINFO", false).Single();
 				Panel_Binary_Message panel = (Panel_Binary_Message)Field<SplitContainer>(messages, "splitContainerRight").Panel1.Controls[0];

@@ -34,6 +34,7 @@ namespace Alteza.Tests
 				bool svinfo = false;
 				c.NmeaUpdated += (name, nmea) => { if (Module1.ml(nmea, NMEA.MsgType.GGA)) lat = Module1.nf(nmea); };
 				c.PacketReceived += (name, buf, info) => { svinfo |= info->PacketID == (int)FUR_CMD_NAME.NAV_SVINFO; };
+				c.Write(FurPacket.Build(FUR_CMD_NAME.CFG_MSG, new byte[] { 0x01, 0x06, 1 }));
 				Assert.True(Pump(() => lat != 0 && svinfo));
 				Assert.InRange(lat, 39.8, 40.0);
 				main.Disconnect();
