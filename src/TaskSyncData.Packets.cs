@@ -5,8 +5,9 @@ using Alteza;
 /// <summary>
 /// The aiding messages: AID_TIME carries UTC (year u16, month, day, hour, minute, second u8,
 /// millisecond u16) and its accuracy (u32, microseconds); AID_POS carries latitude and longitude
-/// (i32, degrees x 1e7), height (i32, mm) and its accuracy (u32, cm); AID_POSTIME the time part
-/// followed by the position part. The task is done when the board acknowledges the message.
+/// (i32, degrees x 1e7), height above the ellipsoid (i32, mm) and its accuracy (u32, cm);
+/// AID_POSTIME the time part followed by the position part. The task is done when the board
+/// acknowledges the message.
 /// </summary>
 public partial class TaskSyncData
 {

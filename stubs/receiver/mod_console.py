@@ -11,7 +11,8 @@ Console lines (commands split at ';'), as the program's board tasks send them:
                                 "Trk channels: n", "Build: yyyy-mm-dd HH:MM:SS"
 Binary aiding (acknowledged): AID_TIME (year u16, month, day, hour, minute, second u8, ms u16,
 accuracy u32 us), AID_POS (lat, lon i32 deg*1e7, height i32 mm, accuracy u32 cm), AID_POSTIME
-(time part, then position part). They set the simulated time and position.
+(time part, then position part). They set the simulated time and position (height above the
+ellipsoid, as NAV_AUTO's).
 """
 import datetime
 import os
@@ -74,7 +75,8 @@ def register(rx):
 
     def set_pos(payload, at=0):
         lat, lon, height, _acc = POS.unpack_from(payload, at)
-        sim.lat, sim.lon, sim.height = lat / 1e7, lon / 1e7, height / 1000.0
+        # The height is above the ellipsoid (as NAV_AUTO's); the simulation keeps it above sea level.
+        sim.lat, sim.lon, sim.height = lat / 1e7, lon / 1e7, height / 1000.0 - sim.geoid
 
     def aid(name, size, fn):
         def handler(payload):

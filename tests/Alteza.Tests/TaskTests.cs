@@ -121,7 +121,7 @@ namespace Alteza.Tests
 					Assert.True(ReceivingTests.Pump(() => zda != null && zda.Contains(",01,06,2020,")));
 					Assert.Contains("command 'task warmx'", rx.Log);
 					ReceivingTests.Pump(() => gga.Contains(",3422.6481,S,06845.0000,W,"));
-					Assert.Contains(",3422.6481,S,06845.0000,W,0,00,6.8,123.4,M,", gga);
+					Assert.Contains(",3422.6481,S,06845.0000,W,0,00,6.8,131.9,M,-8.5,M,", gga);
 					main.Disconnect();
 				}
 			}
