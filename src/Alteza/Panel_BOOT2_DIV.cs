@@ -72,6 +72,14 @@ namespace Alteza
 			this.textBoxPeriDivider.TextChanged += new EventHandler(textBoxByte_TextChanged);
 		}
 
+		/// <summary>
+		/// Payload: system divider, peripheral divider, one byte each.
+		/// </summary>
+		public override byte[] GetSetMsg()
+		{
+			return Panel_BOOT_DIV.ByteCmd(FUR_CMD_NAME.BOOT2_DIV, textBoxSysDivider, textBoxPeriDivider);
+		}
+
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool b)
 		{

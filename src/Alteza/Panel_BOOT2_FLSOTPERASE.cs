@@ -74,6 +74,12 @@ namespace Alteza
 			}
 
 		//-------------------
+		public override byte[] GetSetMsg()
+			{
+			return Panel_BOOT_VALIFLASHERASE.EraseCmd(FUR_CMD_NAME.BOOT2_FLSOTPERASE, textBoxAddress, checkBoxChipErase);
+			}
+
+		//-------------------
 		public void checkBoxChipErase_CheckStateChanged(Object sender, EventArgs e)
 			{
 			// The address controls are disabled while chip erase is checked and enabled again when

@@ -77,6 +77,12 @@ namespace Alteza
 
 		
 		//-------------------
+		public override byte[] GetSetMsg()
+			{
+			return Panel_BOOT_VALIFLASHERASE.EraseCmd(FUR_CMD_NAME.BOOT2_FLSOTPLOCK, textBoxAddress, checkBoxChipLock);
+			}
+
+		//-------------------
 		public void checkBoxChipLock_CheckStateChanged(Object sender, EventArgs e)
 			{
 			// While chip lock is checked, the sector address controls are disabled, and they are

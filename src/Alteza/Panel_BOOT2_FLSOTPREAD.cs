@@ -17,7 +17,7 @@ namespace Alteza
 				
 				// Apart from its title, CmdSend is the only setting that sets this panel apart
 				// from its base reader.
-				CmdSend = FUR_CMD_NAME.FLSOTPREAD_REC;
+				CmdSend = FUR_CMD_NAME.BOOT2_FLSOTPREAD;
 				toolStripLabelMsgName.Text = "BOOT2-FLSOTPREAD";
 				success = true; }
 

@@ -7,6 +7,21 @@ namespace Alteza
         TextBox textBoxAddr;
         TextBox[] textBoxData;
 
+		//--------------------------------
+		// Constructor
+		public Panel_BOOT2_FLSOTPWRITE()
+			{
+			bool success = false;
+
+			try {
+				InitializeComponent();
+				p_CanSet = true;
+				success = true; }
+
+			finally
+				{ if (!success) { this.Dispose(true); } }
+			}
+
 		public static byte[] CreateCmd(uint addr, byte[] data)
 		{
 			byte[] MsgToSend = CreateCmd(FUR_CMD_NAME.FLSOTPWRITE_SEND, addr, data);
@@ -70,8 +85,9 @@ namespace Alteza
         public new void InitializeComponent()
             {
             toolStripLabelMsgName.Text = "BOOT2-FLSOTPWRITE";
-
-            
+            textBoxAddr = Panel_BOOT2_WRITE.AddAddressBox(this, textBoxUInt32Hex_TextChanged);
+            textBoxData = Panel_BOOT2_WRITE.AddWordBoxes(this, false, textBoxUInt32Hex_TextChanged);
+            textBoxData[0].Text = "0";
 			}
 
         //----------------------------------

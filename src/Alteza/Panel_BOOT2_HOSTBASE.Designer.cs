@@ -4,7 +4,7 @@ namespace Alteza
 	{
 		public void InitializeComponent()
 		{
-
+			this.toolStripLabelMsgName.Text = "BOOT2-HOSTBASE";
 		}
 	}
 }

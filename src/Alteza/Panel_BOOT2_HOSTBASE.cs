@@ -12,6 +12,8 @@ namespace Alteza
 
             try
             {
+                InitializeComponent();
+
                 //Panel must have "CanSet" be true to set the value at run time.
                 p_CanSet = true;
                 _initSucceeded = true;
@@ -23,6 +25,11 @@ namespace Alteza
                     this.Dispose(true);
                 }
             }
+        }
+
+        public override byte[] GetSetMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.BOOT2_HOSTBASE, null);
         }
     }
 }

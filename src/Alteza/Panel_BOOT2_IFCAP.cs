@@ -55,6 +55,39 @@ namespace Alteza
         }
 
 
+        /// <summary>
+        /// Payload: captured count (16-bit), Cbpf, Agc, then the eight filter bytes; text that
+        /// does not parse gives 0.
+        /// </summary>
+        public override byte[] GetPollMsg ()
+        {
+            ushort count;
+            ushort.TryParse (textBoxCount.Text, out count);
+            byte[] payload = new byte[12];
+            BitConverter.GetBytes (count).CopyTo (payload, 0);
+            byte.TryParse (textBoxCbpf.Text, out payload [2]);
+            byte.TryParse (textBoxAgc.Text, out payload [3]);
+            for (int i = 0; i < textBoxFilter.Length; i ++)
+                byte.TryParse (textBoxFilter [i].Text, out payload [4 + i]);
+            return FurPacket.Build (FUR_CMD_NAME.BOOT2_IFCAP, payload);
+        }
+
+        /// <summary>
+        /// The reply: the dumped count (16-bit), then the samples, one byte each; the first eight
+        /// go to the byte boxes in hex, each shown once it holds one.
+        /// </summary>
+        public override unsafe void PacketReceived (FUR_CMD_NAME packettype, byte* payload, uint payloadLen)
+        {
+            if (payloadLen < 2)
+                return;
+            this.textBoxrCount.Text = (*(ushort*) payload).ToString ();
+            for (int i = 0; i < textBoxByte.Length; i ++)
+            {
+                bool has = 2 + i < payloadLen;
+                this.textBoxByte [i].Text = has ? payload [2 + i].ToString ("X2") : "";
+                this.textBoxByte [i].Visible = has || i == 0;
+            }
+        }
 
         #region Component Designer generated code
 

@@ -72,6 +72,14 @@ namespace Alteza
 			this.textBoxDivider.TextChanged += new System.EventHandler(textBoxByte_TextChanged);
 		}
 
+		/// <summary>
+		/// Payload: multiplier, divider, one byte each.
+		/// </summary>
+		public override byte[] GetSetMsg()
+		{
+			return Panel_BOOT_DIV.ByteCmd(FUR_CMD_NAME.BOOT2_PLL, textBoxMultiplier, textBoxDivider);
+		}
+
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool b)
 		{

@@ -51,6 +51,14 @@ namespace Alteza
 			this.textBoxRF.TextChanged += new System.EventHandler(textBoxByte_TextChanged);
 		}
 
+		/// <summary>
+		/// Payload: the RF frequency in MHz, one byte.
+		/// </summary>
+		public override byte[] GetSetMsg()
+		{
+			return Panel_BOOT_DIV.ByteCmd(FUR_CMD_NAME.BOOT2_RFF, textBoxRF);
+		}
+
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool b)
 		{

@@ -30,6 +30,15 @@ namespace Alteza
 				 }
 
         //-----------------------------------
+        // Payload: the start address, 32-bit.
+        public override byte[] GetSetMsg()
+            {
+            uint addr;
+            uint.TryParse(textBoxStartAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
+            return CreateCmd(FUR_CMD_NAME.BOOT2_RUN, addr, null);
+            }
+
+        //-----------------------------------
         public void InitializeComponent()
             {
             toolStripLabelMsgName.Text = "BOOT2-RUN (Run from address)";

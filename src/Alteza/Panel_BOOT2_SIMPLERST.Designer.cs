@@ -4,10 +4,7 @@ namespace Alteza
 	{
 		public void InitializeComponent()
 		{
-            this.radioButtonHard = new System.Windows.Forms.RadioButton();
-            this.radioButtonSoft = new System.Windows.Forms.RadioButton();
-			this.Controls.Add(this.radioButtonHard);
-			this.Controls.Add(this.radioButtonSoft);
+            this.toolStripLabelMsgName.Text = "BOOT2-SIMPLERST (Soft/hard reset)";
             this.radioButtonSoft = new System.Windows.Forms.RadioButton();
             this.Controls.Add(this.radioButtonSoft);
 

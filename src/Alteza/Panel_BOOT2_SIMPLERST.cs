@@ -26,5 +26,13 @@ namespace Alteza
                 }
             } 
         }
+
+        /// <summary>
+        /// Payload: 0 for a software reset, 1 for a hardware reset.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.BOOT2_SIMPLERST, new byte[] { (byte)(radioButtonHard.Checked ? 1 : 0) });
+        }
     }
 }

@@ -71,6 +71,11 @@ namespace Alteza
 			this.raise_PacketChangedEvent(GetSetMsg(), true);
 		}
 
+		public override byte[] GetSetMsg()
+		{
+			return Panel_BOOT_VALIFLASHERASE.EraseCmd(FUR_CMD_NAME.BOOT2_SPIFLSERASE, textBoxAddress, checkBoxChipErase);
+		}
+
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool b)
 		{

@@ -17,7 +17,7 @@ namespace Alteza
 			try {
 				// Apart from its title, CmdSend is the only setting that sets this panel apart
 				// from its base reader.
-				CmdSend =  FUR_CMD_NAME.SPIFLSRD_REC ;
+				CmdSend =  FUR_CMD_NAME.BOOT2_SPIFLSRD ;
 
 				toolStripLabelMsgName.Text = "BOOT2-SPIFLSRD (Read SPI flash)";
 				success = true; }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 namespace Alteza
 {
@@ -49,6 +50,14 @@ namespace Alteza
 			this.comboBoxBaudrate.SelectedIndex = 4;
 			// Add Events
 			this.comboBoxBaudrate.SelectedIndexChanged += new System.EventHandler(Control_ValueChanged);
+		}
+
+		/// <summary>
+		/// Payload: the baud rate, 32-bit.
+		/// </summary>
+		public override byte[] GetSetMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.BOOT2_UART, BitConverter.GetBytes(uint.Parse(comboBoxBaudrate.Text)));
 		}
 
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

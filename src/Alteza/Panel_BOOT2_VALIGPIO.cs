@@ -48,6 +48,36 @@ namespace Alteza
                 { if (!success) { this.Dispose(true); } }
             }
 
+        //-------------------------------
+		// Payload: the pin number, then the ccport address.
+		public override byte[] GetPollMsg()
+            {
+            byte[] payload = new byte[5];
+            payload[0] = (byte)comboBoxGPIONum.SelectedIndex;
+            HexWord(textCcport).CopyTo(payload, 1);
+            return FurPacket.Build(FUR_CMD_NAME.BOOT2_VALIGPIO, payload);
+            }
+
+        //-------------------------------
+		// Payload: pin number and level (1 On, 0 Off) as the reply, then ccport and attribute.
+		public override byte[] GetSetMsg()
+            {
+            byte[] payload = new byte[10];
+            payload[0] = (byte)comboBoxGPIONum.SelectedIndex;
+            payload[1] = (byte)(radioButtonOn.Checked ? 1 : 0);
+            HexWord(textCcport).CopyTo(payload, 2);
+            HexWord(textAttribute).CopyTo(payload, 6);
+            return FurPacket.Build(FUR_CMD_NAME.BOOT2_VALIGPIO, payload);
+            }
+
+        // The box's hex value, 0 when it is not one, little-endian.
+        static byte[] HexWord(TextBox box)
+            {
+            uint value;
+            uint.TryParse(box.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out value);
+            return BitConverter.GetBytes(value);
+            }
+
         //------------------------------- 
 		// This method receives a Telemetry response message - 
 		//    if the command was a Report message.

@@ -101,6 +101,14 @@ namespace Alteza
 
 
 
+        /// <summary>
+        /// Payload: PRN, C-time, NC-time, code start/end and carrier start/end, 32-bit each.
+        /// </summary>
+        public override byte[] GetPollMsg ()
+        {
+            return Panel_BOOT_VALIRFACQ.UInt32Cmd (FUR_CMD_NAME.BOOT2_VALIRFACQ, textBoxPrn, textBoxCTime, textBoxNCTime, textBoxCodeStart, textBoxCodeEnd, textBoxCarrStart, textBoxCarrEnd);
+        }
+
         #region Component Designer generated code
 
         public void InitializeComponent ()

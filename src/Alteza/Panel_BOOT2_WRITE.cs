@@ -8,6 +8,20 @@ namespace Alteza
 		private System.Windows.Forms.TextBox textBoxAddr;
 		private System.Windows.Forms.TextBox[] textBoxData;
 
+		public Panel_BOOT2_WRITE()
+		{
+			bool initialized = false;
+			try {
+				InitializeComponent();
+				p_CanSet = true;
+				initialized = true;
+			} finally {
+				if (!initialized) {
+					base.Dispose(true);
+				}
+			}
+		}
+
 		public static byte[] CreateCmd(uint addr, byte[] data)
 		{
 			return CreateCmd(FUR_CMD_NAME.FIRMWARE_UPDATE_REQUEST, addr, data);
@@ -71,6 +85,61 @@ namespace Alteza
 		public void InitializeComponent()
 		{
 			this.toolStripLabelMsgName.Text = "BOOT2-WRITE (Write Memory)";
+			this.textBoxAddr = AddAddressBox(this, textBoxUInt32Hex_TextChanged);
+			this.textBoxData = AddWordBoxes(this, false, textBoxUInt32Hex_TextChanged);
+			this.textBoxData[0].Text = "0";
+		}
+
+		/// <summary>
+		/// The "Address(HEX):" row at the top of a write or read panel.
+		/// </summary>
+		public static TextBox AddAddressBox(Panel_Binary_Message panel, EventHandler changed)
+		{
+			Label label = new Label();
+			panel.Controls.Add(label);
+			label.Name = "labelAddr";
+			label.Location = new System.Drawing.Point(19, 57);
+			label.AutoSize = true;
+			label.Text = "Address(HEX):";
+
+			TextBox box = new TextBox();
+			panel.Controls.Add(box);
+			box.Name = "textBoxAddr";
+			box.Location = new System.Drawing.Point(130, 54);
+			box.Size = new System.Drawing.Size(80, 20);
+			box.MaxLength = 8;
+			box.TabIndex = 0;
+			box.Text = "0";
+			box.TextChanged += changed;
+			return box;
+		}
+
+		/// <summary>
+		/// Eight 32-bit hex word boxes, four to a row, under a "Data(HEX):" label.
+		/// </summary>
+		public static TextBox[] AddWordBoxes(Panel_Binary_Message panel, bool readOnly, EventHandler changed)
+		{
+			Label label = new Label();
+			panel.Controls.Add(label);
+			label.Name = "labelData";
+			label.Location = new System.Drawing.Point(19, 110);
+			label.AutoSize = true;
+			label.Text = "Data(HEX):";
+
+			TextBox[] boxes = new TextBox[8];
+			for (int i = 0; i < boxes.Length; i++) {
+				boxes[i] = new TextBox();
+				panel.Controls.Add(boxes[i]);
+				boxes[i].Name = "textBoxData" + i;
+				boxes[i].Location = new System.Drawing.Point(19 + (i % 4) * 85, 130 + (i / 4) * 27);
+				boxes[i].Size = new System.Drawing.Size(80, 20);
+				boxes[i].MaxLength = 8;
+				boxes[i].TabIndex = 2 + i;
+				boxes[i].ReadOnly = readOnly;
+				if (changed != null)
+					boxes[i].TextChanged += changed;
+			}
+			return boxes;
 		}
 
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

@@ -70,6 +70,25 @@ namespace Alteza
 			raise_PacketChangedEvent(GetSetMsg(),true);
 		}
 
+		/// <summary>
+		/// Payload: the sector address, then 1 for a chip erase or 0 for a sector erase.
+		/// </summary>
+		public override byte[] GetSetMsg()
+		{
+			return EraseCmd(FUR_CMD_NAME.BOOT_VALIFLASHERASE, textBoxAddress, checkBoxChipErase);
+		}
+
+		/// <summary>
+		/// The erase or lock packet of cmd: the hex address (0 when it is not one), then the
+		/// whole-chip flag byte.
+		/// </summary>
+		public static byte[] EraseCmd(FUR_CMD_NAME cmd, TextBox address, CheckBox chip)
+		{
+			uint addr;
+			uint.TryParse(address.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
+			return CreateCmd(cmd, addr, new byte[] { (byte)(chip.Checked ? 1 : 0) });
+		}
+
 	}
 
 	public class Panel_BOOT_VALIFLASHWRITE : Panel_Binary_Message
@@ -132,6 +151,17 @@ namespace Alteza
 			textBoxAddress.TextChanged += new System.EventHandler(this.textBoxUInt32Hex_TextChanged);
 			textBoxWord.TextChanged += new System.EventHandler(this.textBoxUInt32Hex_TextChanged);
 		}
+
+		/// <summary>
+		/// Payload: address, then the 16-bit word, as VALIFLASHREAD's reply.
+		/// </summary>
+		public override byte[] GetSetMsg()
+		{
+			uint addr, word;
+			uint.TryParse(textBoxAddress.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
+			uint.TryParse(textBoxWord.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out word);
+			return CreateCmd(FUR_CMD_NAME.BOOT_VALIFLASHWRITE, addr, BitConverter.GetBytes((ushort)word));
+		}
 	}
 
 	public class Panel_BOOT_VALIFLASHREAD : Panel_Binary_Message
@@ -153,7 +183,17 @@ namespace Alteza
 		{
 			uint i32Value = checkTextBoxUInt32Hex(sender as TextBox);
 			if( i32Value == uint.MaxValue ) return;
-			raise_PacketChangedEvent(GetSetMsg(),true);
+			raise_PacketChangedEvent(GetPollMsg(),false);
+		}
+
+		/// <summary>
+		/// Payload: the address to read.
+		/// </summary>
+		public override byte[] GetPollMsg()
+		{
+			uint addr;
+			uint.TryParse(textBoxAddress.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
+			return CreateCmd(FUR_CMD_NAME.BOOT_VALIFLASHREAD, addr, null);
 		}
 
 		public unsafe override void PacketReceived(FUR_CMD_NAME packettype,byte* payload,uint payloadLen)

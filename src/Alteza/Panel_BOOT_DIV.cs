@@ -26,6 +26,25 @@ namespace Alteza
                 }
             }
         }
+        /// <summary>
+        /// Payload: system divider, peripheral divider, one byte each.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            return ByteCmd(FUR_CMD_NAME.BOOT_DIV, textBoxSysDivider, textBoxPeriDivider);
+        }
+
+        /// <summary>
+        /// The packet of cmd with one byte per box, in order; text that is not a byte gives 0.
+        /// </summary>
+        public static byte[] ByteCmd(FUR_CMD_NAME cmd, params TextBox[] boxes)
+        {
+            byte[] payload = new byte[boxes.Length];
+            for (int i = 0; i < boxes.Length; i++)
+                byte.TryParse(boxes[i].Text, out payload[i]);
+            return FurPacket.Build(cmd, payload);
+        }
+
         #region Windows Form Designer generated fields
         /// <summary>
         /// Both divider boxes allow two characters and share the byte text handler.

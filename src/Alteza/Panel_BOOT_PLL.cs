@@ -26,5 +26,13 @@ namespace Alteza
                 }
             }
         }
+
+        /// <summary>
+        /// Payload: multiplier, divider, one byte each.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            return Panel_BOOT_DIV.ByteCmd(FUR_CMD_NAME.BOOT_PLL, textBoxMultiplier, textBoxDivider);
+        }
     }
 }

@@ -26,5 +26,13 @@ namespace Alteza
                 }
             } 
         }
+
+        /// <summary>
+        /// Payload: the RF frequency in MHz, one byte.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            return Panel_BOOT_DIV.ByteCmd(FUR_CMD_NAME.BOOT_RFF, textBoxRF);
+        }
     }
 }

@@ -25,6 +25,16 @@ namespace Alteza
                 }
             }
         }
+        /// <summary>
+        /// Payload: the start address, 32-bit.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            uint addr;
+            uint.TryParse(textBoxStartAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
+            return CreateCmd(FUR_CMD_NAME.BOOT_START, addr, null);
+        }
+
         #region Windows Form Designer generated fields
         /// <summary>
         /// The start address box defaults to 0 and is validated by the hexadecimal UInt32 handler.

@@ -26,5 +26,13 @@ namespace Alteza
                 }
             }
         }
+
+        /// <summary>
+        /// Payload: the baud rate, 32-bit.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.BOOT_UART, System.BitConverter.GetBytes(uint.Parse(comboBoxBaudrate.Text)));
+        }
     }
 }

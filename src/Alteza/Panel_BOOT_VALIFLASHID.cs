@@ -28,6 +28,11 @@ namespace Alteza
                 }
             }
         }
+        public override byte[] GetPollMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.BOOT_VALIFLASHID, null);
+        }
+
         #region Windows Form Designer generated fields
 
         private System.Windows.Forms.Label labelManID;

@@ -26,6 +26,22 @@ namespace Alteza
             p_AutoPoll = false;
         }
 
+        /// <summary>
+        /// Payload: the pin number.
+        /// </summary>
+        public override byte[] GetPollMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.BOOT_VALIGPIO, new byte[] { (byte)comboBoxGPIONum.SelectedIndex });
+        }
+
+        /// <summary>
+        /// Payload: the pin number, then 1 for On or 0 for Off, as the reply.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            return FurPacket.Build(FUR_CMD_NAME.BOOT_VALIGPIO, new byte[] { (byte)comboBoxGPIONum.SelectedIndex, (byte)(radioButtonOn.Checked ? 1 : 0) });
+        }
+
         public override unsafe void PacketReceived(FUR_CMD_NAME packettype, byte* payload, uint payloadLen)
         {
 

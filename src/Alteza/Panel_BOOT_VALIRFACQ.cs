@@ -78,6 +78,30 @@ namespace Alteza
         void wt()
         {
         }
+
+        /// <summary>
+        /// Payload: PRN, C-time, NC-time, code start/end and carrier start/end, 32-bit each.
+        /// </summary>
+        public override byte[] GetPollMsg()
+        {
+            return UInt32Cmd(FUR_CMD_NAME.BOOT_VALIRFACQ, textBoxPrn, textBoxCTime, textBoxNCTime, textBoxCodeStart, textBoxCodeEnd, textBoxCarrStart, textBoxCarrEnd);
+        }
+
+        /// <summary>
+        /// The packet of cmd with one 32-bit word per box, in order; a negative number keeps its
+        /// two's complement bits, text that is not a number gives 0.
+        /// </summary>
+        public static byte[] UInt32Cmd(FUR_CMD_NAME cmd, params TextBox[] boxes)
+        {
+            byte[] payload = new byte[boxes.Length * 4];
+            for (int i = 0; i < boxes.Length; i++)
+            {
+                long value;
+                long.TryParse(boxes[i].Text, out value);
+                BitConverter.GetBytes((uint)value).CopyTo(payload, i * 4);
+            }
+            return FurPacket.Build(cmd, payload);
+        }
         
         public override unsafe void PacketReceived(FUR_CMD_NAME packettype, byte* payload, uint payloadLen)
         {
@@ -387,16 +411,16 @@ namespace Alteza
 
 
             // -- Set up change event handlers.
-            this.textBoxPrn.TextChanged += new System.EventHandler(this.textBoxUInt32_TextChanged);
-            this.textBoxCTime.TextChanged += new System.EventHandler(this.textBoxUInt32_TextChanged);
-            this.textBoxNCTime.TextChanged += new System.EventHandler(this.textBoxUInt32_TextChanged);
-            this.textBoxCodeStart.TextChanged += new System.EventHandler(this.textBoxUInt32_TextChanged);
-            this.textBoxCodeEnd.TextChanged += new System.EventHandler(this.textBoxUInt32_TextChanged);
-            this.textBoxCarrStart.TextChanged += new System.EventHandler(this.textBoxUInt32_TextChanged);
-            this.textBoxCarrEnd.TextChanged += new System.EventHandler(this.textBoxUInt32_TextChanged);
-            this.textBoxRefFreq.TextChanged += new System.EventHandler(this.textBoxUInt32_TextChanged);
-            this.textBoxDoppler.TextChanged += new System.EventHandler(this.textBoxDouble_TextChanged);
-            this.textBoxRange.TextChanged += new System.EventHandler(this.textBoxDouble_TextChanged);
+            this.textBoxPrn.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxCTime.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxNCTime.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxCodeStart.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxCodeEnd.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxCarrStart.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxCarrEnd.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxRefFreq.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxDoppler.TextChanged += new System.EventHandler(this.poll_TextChanged);
+            this.textBoxRange.TextChanged += new System.EventHandler(this.poll_TextChanged);
             this.textBoxRefFreq.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox_KeyDown);
             this.textBoxDoppler.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox_KeyDown);
             this.textBoxRange.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox_KeyDown);

@@ -71,6 +71,22 @@ namespace Alteza
             labelFailCountVal.Text = FailCntCopy.ToString();
         }
 
+        /// <summary>
+        /// Payload: C-time, NC-time, code start/end and carrier start/end, 32-bit each.
+        /// </summary>
+        public override byte[] GetPollMsg()
+        {
+            return Panel_BOOT_VALIRFACQ.UInt32Cmd(FUR_CMD_NAME.BOOT_VALIRFSIN, textBoxCTime, textBoxNCTime, textBoxCodeStart, textBoxCodeEnd, textBoxCarrStart, textBoxCarrEnd);
+        }
+
+        /// <summary>
+        /// Send repeats the poll (see GetSetMsgs), so the set message shown is the poll.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            return GetPollMsg();
+        }
+
         public override PacketSendType TypeToSend
         {
             get { return PacketSendType.MultiPoll; }

@@ -258,6 +258,11 @@ namespace Alteza
 			p_CanPoll = true;
 		}
 
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.TEMP_ADD, null);
+		}
+
 		
 		public void InitializeComponent()
 		{
@@ -403,6 +408,16 @@ namespace Alteza
 
 			textBoxType.TextChanged += new EventHandler(textBoxUInt32_TextChanged);
 		}
+
+		/// <summary>
+		/// Payload: the type, 32-bit.
+		/// </summary>
+		public override byte[] GetSetMsg()
+		{
+			uint type;
+			uint.TryParse(textBoxType.Text, out type);
+			return FurPacket.Build(FUR_CMD_NAME.TEMP_SWAPUART, BitConverter.GetBytes(type));
+		}
  
 		#region Dispose
 		protected override void Dispose( bool disposing )
@@ -482,6 +497,29 @@ namespace Alteza
 			textBoxAddr.TextChanged += new EventHandler(textBoxByteHex_TextChanged);
 			textBoxValue.TextChanged += new EventHandler(textBoxUInt32Hex_TextChanged);
 		}
+
+		/// <summary>
+		/// Payload: the register address byte.
+		/// </summary>
+		public override byte[] GetPollMsg()
+		{
+			byte addr;
+			byte.TryParse(textBoxAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
+			return FurPacket.Build(FUR_CMD_NAME.TEMP_MAXIM, new byte[] { addr });
+		}
+
+		/// <summary>
+		/// Payload: the address byte, then the 32-bit value, as the reply.
+		/// </summary>
+		public override byte[] GetSetMsg()
+		{
+			uint value;
+			uint.TryParse(textBoxValue.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out value);
+			byte[] payload = new byte[5];
+			byte.TryParse(textBoxAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out payload[0]);
+			BitConverter.GetBytes(value).CopyTo(payload, 1);
+			return FurPacket.Build(FUR_CMD_NAME.TEMP_MAXIM, payload);
+		}
 	
 		public override unsafe void PacketReceived(FUR_CMD_NAME packettype, byte* payload, uint payloadLen)
 		{
@@ -534,6 +572,14 @@ namespace Alteza
 			p_CanPoll = true;
 		}
 
+		/// <summary>
+		/// Payload: the command text.
+		/// </summary>
+		public override byte[] GetPollMsg()
+		{
+			return FurPacket.Build(FUR_CMD_NAME.TEMP_CLICMD, System.Text.Encoding.ASCII.GetBytes(textBoxCmd.Text));
+		}
+
 		
 		public void InitializeComponent()
 		{
@@ -574,7 +620,7 @@ namespace Alteza
 			textBoxCmd.TabStop = true;
 			textBoxCmd.TabIndex = 0;
 			textBoxCmd.Text = "";
-			textBoxCmd.TextChanged += new EventHandler(Control_ValueChanged);
+			textBoxCmd.TextChanged += new EventHandler(poll_TextChanged);
 			textBoxCmd.Dock = System.Windows.Forms.DockStyle.Bottom;
 			textBoxCmd.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBoxCmd_KeyPress);
 		}

@@ -46,6 +46,21 @@ namespace Alteza
          }
       }
 
+      /// <summary>
+      /// Payload: start and svid, 32-bit each, then the type's index in the combo.
+      /// </summary>
+      public override byte[] GetSetMsg()
+      {
+         uint start, svid;
+         uint.TryParse(textBoxStart.Text, out start);
+         uint.TryParse(textBoxSvid.Text, out svid);
+         byte[] payload = new byte[9];
+         BitConverter.GetBytes(start).CopyTo(payload, 0);
+         BitConverter.GetBytes(svid).CopyTo(payload, 4);
+         payload[8] = (byte)comboBoxType.SelectedIndex;
+         return FurPacket.Build(FUR_CMD_NAME.RXM_DUMPBPS, payload);
+      }
+
       public void InitializeComponent()
       {
          toolStripLabelMsgName.Text = "RXM-DUMPBPS (BP status message)";

@@ -166,6 +166,49 @@ namespace Alteza
 		}
 
 		/// <summary>
+		/// The payload starts with its descriptor: the field count n, then n bytes, each the size
+		/// group of one field (EnumTypeFieldGroup); the records of those fields follow. A new
+		/// descriptor rebuilds the type boxes; the records are kept for To CSV and, while Append To
+		/// CSV is on, appended to the file. A payload without a valid descriptor sets no fields.
+		/// </summary>
+		public override unsafe void PacketReceived(FUR_CMD_NAME packettype, byte* payload, uint payloadLen)
+		{
+			mypackettype = packettype;
+			labelType.Text = "Type: " + (packettype - FUR_CMD_NAME.RXM_DUMPDATA);
+			uint n = payloadLen > 0 ? payload[0] : 0u;
+			fieldCount = 0;
+			fieldLength = 0;
+			if (n == 0 || n + 1 > payloadLen)
+				return;
+			if (n > TypeDataTable.Length) {
+				int old = TypeDataTable.Length;
+				Array.Resize(ref TypeDataTable, (int)n);
+				for (int i = old; i < n; i++)
+					TypeDataTable[i] = new TypeData();
+			}
+			uint length = 0;
+			for (int i = 0; i < n; i++) {
+				byte group = payload[1 + i];
+				if (group > (byte)EnumTypeFieldGroup.EightByteType)
+					return;
+				if (TypeDataTable[i].fieldGroup != group || TypeDataTable[i].comboBoxFieldType == null) {
+					TypeDataTable[i].fieldGroup = group;
+					TypeDataTable[i].fieldGroupValid = false;
+				}
+				length += 1u << group;
+			}
+			fieldCount = n;
+			fieldLength = length;
+			SetComboBoxes();
+			receivedData = new byte[payloadLen - 1 - n];
+			System.Runtime.InteropServices.Marshal.Copy((IntPtr)(payload + 1 + n), receivedData, 0, receivedData.Length);
+			if (checkBoxToCSV.Checked) {
+				WriteCSVFile(AppendDesFile, receivedData, !firstWrite);
+				firstWrite = false;
+			}
+		}
+
+		/// <summary>
 		/// Turns the index within the field's own set into the global type code. For example, Float
 		/// is index 2 of FourByteSet, so 2+4 gives 6. Only the first entry whose combo is the
 		/// sender is updated.

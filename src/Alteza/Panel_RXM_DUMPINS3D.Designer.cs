@@ -367,7 +367,7 @@ namespace Alteza
 
 
 
-         if (packettype == FUR_CMD_NAME.RXM_DUMPINS3D)
+         if (packettype == FUR_CMD_NAME.RXM_DUMPINSACC)
          {
             double Sum = SumOfZ * SumOfZ;
             XTilt = Math.Atan(SumOfX / Math.Sqrt(SumOfY * SumOfY + Sum));
@@ -383,7 +383,7 @@ namespace Alteza
             labelYVal.Text = "Y-Tilt: " + YTiltDouble.ToString() + " (" + ((int)SumOfY).ToString() + ")";
             labelZVal.Text = "Z-Tilt: " + " (" + ((int)SumOfZ).ToString() + ")";
          }
-         else if (packettype == FUR_CMD_NAME.RXM_REPLYPLT3D)
+         else if (packettype == FUR_CMD_NAME.RXM_DUMPINSCOMPASS)
          {
 
             double SinXTilt = Math.Sin(YTilt) * SumOfY;

@@ -57,6 +57,14 @@ namespace Alteza
             textBoxType.TextChanged += new System.EventHandler(textBoxByte_TextChanged);
         }
 
+        /// <summary>
+        /// Payload: the type byte.
+        /// </summary>
+        public override byte[] GetSetMsg()
+        {
+            return Panel_BOOT_DIV.ByteCmd(FUR_CMD_NAME.RXM_DUMPRAW, textBoxType);
+        }
+
         protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             if (disposing)
