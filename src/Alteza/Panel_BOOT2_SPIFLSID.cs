@@ -77,7 +77,7 @@ namespace Alteza
             comboBoxAddress = new ComboBox();
             this.Controls.Add(comboBoxAddress);
             comboBoxAddress.Name = "comboBoxAddress";
-            comboBoxAddress.Location = new System.Drawing.Point(140, 54);
+            comboBoxAddress.Location = new System.Drawing.Point(160, 54);
             comboBoxAddress.Size = new System.Drawing.Size(80, 21);
             comboBoxAddress.DropDownStyle = ComboBoxStyle.DropDownList;
             comboBoxAddress.Items.AddRange(new object[] { "000000", "000001" });
@@ -101,7 +101,7 @@ namespace Alteza
 
             TextBox box = new TextBox();
             this.Controls.Add(box);
-            box.Location = new System.Drawing.Point(140, y);
+            box.Location = new System.Drawing.Point(160, y);
             box.Size = new System.Drawing.Size(50, 20);
             box.ReadOnly = true;
             box.BackColor = System.Drawing.SystemColors.Window;

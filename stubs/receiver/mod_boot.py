@@ -59,6 +59,9 @@ DUMPDATA_ID = ID['RXM_DUMPDATA'][1]
 BPS_STOP = 3
 L1_TO_CARRIER = 65.60146967       # the panels' carrier word per Hz of Doppler
 CARRIER_ZERO = 4125631
+REF_FREQ = 16369000               # the reference the panels' Calculate assumes by default
+WINDOW_SLOPE = 2 ** 30 / REF_FREQ  # carrier window word per Hz, as Calculate makes it
+WINDOW_CENTER = (16410625 - REF_FREQ) * 96
 
 
 def u32s(payload, n):
@@ -261,8 +264,12 @@ class Boot:
         return None, 0
 
     @staticmethod
-    def in_window(value, start, end):
-        return (start == 0 and end == 0) or min(start, end) <= value <= max(start, end)
+    def in_window(dop, start, end):
+        """Whether a Doppler lies in the carrier window Calculate made (0..0: no window)."""
+        if start == 0 and end == 0:
+            return True
+        lo, hi = (struct.unpack('<i', struct.pack('<I', w))[0] / WINDOW_SLOPE - WINDOW_CENTER for w in (start, end))
+        return min(lo, hi) <= dop <= max(lo, hi)
 
     def acquire(self, name):
         def handle(payload):
@@ -274,7 +281,7 @@ class Boot:
                 carrier, peak1 = (cas + cae) // 2, noise
             else:
                 carrier = int(round((dop + CARRIER_ZERO) * L1_TO_CARRIER)) & 0xFFFFFFFF
-                found = self.in_window(carrier, cas, cae)
+                found = self.in_window(dop, cas, cae)
                 peak1 = int(snr * 25 * math.sqrt(integration)) if found else noise
             peak2 = noise // 2 + random.randint(0, 30)
             return self.reply(name, struct.pack('<IIII', prn, peak1, peak2, carrier))
