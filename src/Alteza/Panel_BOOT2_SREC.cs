@@ -91,12 +91,16 @@ namespace Alteza
 		{
 			OpenFileDialog dlg = new OpenFileDialog();
 			dlg.Filter = "S-Record files|*.srec;*.s19;*.s28;*.s37;*.mot;*.hex|All files|*.*";
-			if (dlg.ShowDialog() == DialogResult.OK) {
-				textBoxFilePath.Text = dlg.FileName;
-				srec_packets = Panel_BOOT_SREC.ReadSRecPackets(FUR_CMD_NAME.BOOT2_SREC, textBoxFilePath.Text);
-				p_CanSet = srec_packets != null;
-				raise_PacketChangedEvent(GetSetMsg(), true);
-			}
+			if (dlg.ShowDialog() == DialogResult.OK)
+				LoadFile(dlg.FileName);
+		}
+
+		private void LoadFile(string path)
+		{
+			textBoxFilePath.Text = path;
+			srec_packets = Panel_BOOT_SREC.ReadSRecPackets(FUR_CMD_NAME.BOOT2_SREC, path);
+			p_CanSet = srec_packets != null;
+			raise_PacketChangedEvent(GetSetMsg(), true);
 		}
 
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

@@ -64,11 +64,16 @@ namespace Alteza
                 OpenFileDialog1.Filter = "S-Record files|*.srec;*.s19;*.s28;*.s37;*.mot;*.hex|All files|*.*";
                 if (OpenFileDialog1.ShowDialog() == DialogResult.OK)
                 {
-                    textBoxFilePath.Text = OpenFileDialog1.FileName;
-                    srec_packets = ReadSRecPackets(FUR_CMD_NAME.BOOT_SREC, textBoxFilePath.Text);
-                    p_CanSet = srec_packets != null;
-                    raise_PacketChangedEvent(GetSetMsg(), true);
+                    LoadFile(OpenFileDialog1.FileName);
                 }
+            }
+
+            private void LoadFile(string path)
+            {
+                textBoxFilePath.Text = path;
+                srec_packets = ReadSRecPackets(FUR_CMD_NAME.BOOT_SREC, path);
+                p_CanSet = srec_packets != null;
+                raise_PacketChangedEvent(GetSetMsg(), true);
             }
 
             /// <summary>
