@@ -136,8 +136,10 @@ namespace Alteza
             this.Controls.Add(labelGPIONum);
             this.Controls.Add(comboBoxGPIONum);
 
-            this.Controls.Add(radioButtonOn);
+            // Off first, so it lies above On: mono keeps an AutoSize radio button at its default
+            // width, and On's would cover Off.
             this.Controls.Add(radioButtonOff);
+            this.Controls.Add(radioButtonOn);
 			
 			this.Controls.Add(labelTextAttribute);
             this.Controls.Add(textAttribute);
