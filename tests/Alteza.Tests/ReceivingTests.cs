@@ -34,6 +34,7 @@ namespace Alteza.Tests
 				bool svinfo = false;
 				c.NmeaUpdated += (name, nmea) => { if (Module1.ml(nmea, NMEA.MsgType.GGA)) lat = Module1.nf(nmea); };
 				c.PacketReceived += (name, buf, info) => { svinfo |= info->PacketID == (int)FUR_CMD_NAME.NAV_SVINFO; };
+				c.Write(FurPacket.Build(FUR_CMD_NAME.CFG_MSG, new byte[] { 0x01, 0x06, 1 }));
 				Assert.True(Pump(() => lat != 0 && svinfo));
 				Assert.InRange(lat, 39.8, 40.0);
 				main.Disconnect();
@@ -55,6 +56,8 @@ namespace Alteza.Tests
 				c.Feed(Encoding.ASCII.GetBytes("$GPGGA,120000.00,3954.2520,N,11624.4440,E,1,08,1.0,52.0,M,-8.5,M,,*00\r\n"));
 				c.Feed(packet);
 				Assert.Equal(0, updates + packets);
+				// An update is an epoch; a second GGA ends the first one's.
+				c.Feed(Encoding.ASCII.GetBytes("$GPGGA,120000.00,3954.2520,N,11624.4440,E,1,08,1.0,52.0,M,-8.5,M,,*4B\r\n"));
 				c.Feed(Encoding.ASCII.GetBytes("$GPGGA,120000.00,3954.2520,N,11624.4440,E,1,08,1.0,52.0,M,-8.5,M,,*4B\r\n"));
 				packet[packet.Length - 1] ^= 0xFF;
 				c.Feed(packet);
