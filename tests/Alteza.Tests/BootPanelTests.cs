@@ -57,6 +57,13 @@ namespace Alteza.Tests
 			return "S" + type + BitConverter.ToString(body).Replace("-", "");
 		}
 
+		/// <summary>Selects the node and gives the panel Messages shows for it.</summary>
+		private static Panel_Binary_Message Shown(Messages messages, string node)
+		{
+			MessagesTests.Select(messages, node);
+			return Get<SplitContainer>(messages, "splitContainerRight").Panel1.Controls.OfType<Panel_Binary_Message>().First();
+		}
+
 		/// <summary>A main window on the stand-in with its Messages window open.</summary>
 		private sealed class Session : IDisposable
 		{
@@ -69,18 +76,12 @@ namespace Alteza.Tests
 			{
 				Settings = new TestSettings("Device=2\tLightGreen\t" + Rx.PortName + "\t-7278960\t0\t" + Rx.PortName + "\t115200");
 				Main = new MainForm();
-				Main.Show();
-				Main.Connect();
-				ToolStripMenuItem view = Main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "&View");
-				view.DropDownItems.Find("menuMessages", false)[0].PerformClick();
-				Messages = Main.MdiChildren.OfType<Messages>().First();
+				Messages = MessagesTests.Open(Main);
 			}
 
 			public Panel_Binary_Message Select(string node)
 			{
-				TreeView tree = Get<TreeView>(Messages, "treeView");
-				tree.SelectedNode = tree.Nodes.Find(node, true)[0];
-				return Get<SplitContainer>(Messages, "splitContainerRight").Panel1.Controls.OfType<Panel_Binary_Message>().First();
+				return Shown(Messages, node);
 			}
 
 			public void Click(string button)
@@ -339,10 +340,7 @@ namespace Alteza.Tests
 					main.Show();
 					ToolStripMenuItem view = main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "&View");
 					view.DropDownItems.Find("menuMessages", false)[0].PerformClick();
-					Messages messages = main.MdiChildren.OfType<Messages>().First();
-					TreeView tree = Get<TreeView>(messages, "treeView");
-					tree.SelectedNode = tree.Nodes.Find("NodeRXM_DUMPMEAS", true)[0];
-					Panel_Binary_Message panel = Get<SplitContainer>(messages, "splitContainerRight").Panel1.Controls.OfType<Panel_Binary_Message>().First();
+					Panel_Binary_Message panel = Shown(main.MdiChildren.OfType<Messages>().First(), "NodeRXM_DUMPMEAS");
 					main.Connect();
 					ListView list = Get<ListView>(panel, "listViewMeas");
 					Assert.True(ReceivingTests.Pump(() => list.Items.Count == 1));
