@@ -916,7 +916,8 @@ namespace Alteza
 			else
 			{
 				// The YMODEM panel must read its file before GetSetMsgs is called, and its
-				// srecLength sets when the baud rate switches.
+				// srecLength sets when the baud rate switches; other uploads do not switch.
+				this.srecLength = 0;
 				if (nodeData.Panel.GetType() == typeof(Panel_BOOT_YMODEM))
 				{
 					((Panel_BOOT_YMODEM)nodeData.Panel).ReadFileUpdatePackets();
@@ -924,6 +925,10 @@ namespace Alteza
 				}
 				this.PacketWaitPolled = (nodeData.Panel.TypeToSend == Panel_Binary_Message.PacketSendType.MultiPoll);
 				this.sendingPackets = nodeData.Panel.GetSetMsgs();
+				if (this.sendingPackets == null)
+				{
+					return;
+				}
 				this.sendingPacketCnt = 0;
 				this.sendPacketPortName = this.toolStripComboBoxDev.SelectedItem.ToString();
 				this.toolStripProgressBarSend.Visible = true;

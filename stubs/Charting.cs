@@ -1,11 +1,14 @@
+// Stand-in for the chart control of System.Windows.Forms.DataVisualization, which the INS dump
+// panel (src/Alteza/Panel_RXM_DUMPINS3D.Designer.cs) draws its X/Y/Z history on. Mono's assembly
+// of that name only declares the types (adding an area or a series throws
+// NotImplementedException), so the program does not reference it; this file holds the members
+// the panel calls, drawn with GDI+: chart areas with grid and axes, line series, a legend.
+
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-// The chart the INS panel draws its X/Y/Z history on. Mono's System.Windows.Forms.DataVisualization
-// only declares these types (adding an area or a series throws NotImplementedException), so the
-// members the panel uses are written here; the compiler takes them before the imported ones.
 namespace System.Windows.Forms.DataVisualization.Charting
 {
 	public enum SeriesChartType { Line }
