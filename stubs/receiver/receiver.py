@@ -155,7 +155,7 @@ class Receiver:
     def on_packet(self, cls, mid, payload):
         key = (cls, mid)
         name = NAME.get(key, '?')
-        log('packet %s %s' % (name, payload.hex()))
+        log('packet %s %s' % (name, payload[:64].hex() + ('...' if len(payload) > 64 else '')))
         if key in self.handlers and self.handlers[key](payload):
             return
         if key in self.polls and (not payload or key not in self.held):
