@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using Utility;
+using Logic;
 using System.Text;
 
 
@@ -542,7 +542,6 @@ namespace Alteza
 			this.radioButtonWarm.Size = new System.Drawing.Size(77, 16);
 			this.radioButtonWarm.TabIndex = 25;
 			this.radioButtonWarm.UseVisualStyleBackColor = true;
-			this.radioButtonWarm.CheckedChanged += new System.EventHandler(this.radioButtonOnline_CheckedChanged);
 			// 
 			// radioButtonCold
 			// 
@@ -555,7 +554,6 @@ namespace Alteza
 			this.radioButtonCold.TabIndex = 25;
 			this.radioButtonCold.TabStop = true;
 			this.radioButtonCold.UseVisualStyleBackColor = true;
-			this.radioButtonCold.CheckedChanged += new System.EventHandler(this.radioButtonOnline_CheckedChanged);
 			// 
 			// label1
 			// 
@@ -862,6 +860,16 @@ namespace Alteza
 			}
 		}
 
+		private void textBoxNavFile_KeyDown(object sender, KeyEventArgs e)
+		{
+			// A multi-line text box has no select-all key of its own.
+			if (e.Control && e.KeyCode == Keys.A)
+			{
+				textBoxNavFile.SelectAll();
+				e.SuppressKeyPress = true;
+			}
+		}
+
 		private void textBoxNavFile_DragDrop(object sender, DragEventArgs e)
 		{
 			string[] s = (string[])e.Data.GetData(DataFormats.FileDrop, false);
@@ -1051,8 +1059,7 @@ namespace Alteza
 		}
 
 		/// <summary>
-		/// Also wired to the cold and warm radios, so changing the start mode recomputes agps_mode
-		/// from the online radio as well.
+		/// The orbit data's source: online, or the serial port chosen in the port list.
 		/// </summary>
 		private void radioButtonOnline_CheckedChanged(object sender, EventArgs e)
 		{
@@ -1135,5 +1142,14 @@ namespace Alteza
 			textBoxDoubleVal_SetColor(textBoxHeight, null);
 			textBoxIntVal_SetColor(textBoxPosAcc, null);
 		}
+	}
+
+	/// <summary>The orbit data's online source; the code gives it no address or format.</summary>
+	public class SyncStream
+	{
+	}
+
+	public struct RXN_MSL_Assistance
+	{
 	}
 }
