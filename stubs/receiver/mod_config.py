@@ -4,8 +4,8 @@ NAV, MON and AID panels of the Messages window).
 CFG messages with a poll are held: a set is kept and acknowledged, a poll answers what is kept.
 The send-only CFG messages are acknowledged and act on the simulation (restarts, output stop and
 start, sleep, save/load/clear of the held configuration). NAV and MON polls are answered from the
-simulated state. AID ephemerides are kept per satellite; a poll with an SV id answers that one,
-an empty poll every one kept.
+simulated state. BeiDou ephemerides (AID_PEPH_BD) are kept per satellite: a poll with an SV id
+answers that one, an empty poll every one kept (the GPS ones are mod_ephemeris.py's).
 """
 import datetime
 import math
@@ -201,7 +201,7 @@ def register(rx):
                            now.second, round(sim.height), round(course * 100), 0)
 
     def ephemerides(name, size):
-        kept = {}              # SV id -> payload
+        kept = {}              # SV id -> payload (byte 1 of a set)
 
         def answer(payload):
             if len(payload) >= size:
@@ -236,5 +236,4 @@ def register(rx):
     rx.poll('NAV_AHTS', nav_ahts)
     for name in ('NAV_AUTO', 'NAV_SVINFO'):
         rx.poll(name, lambda p, fn=rx.periodic[ID[name]]: fn())
-    rx.on('AID_PEPH_GPS', ephemerides('AID_PEPH_GPS', 64))
     rx.on('AID_PEPH_BD', ephemerides('AID_PEPH_BD', 91))
