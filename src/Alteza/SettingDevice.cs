@@ -268,7 +268,7 @@ namespace Alteza
 			// buttonExit
 			// 
 			resources.ApplyResources(this.buttonExit, "buttonExit");
-			this.buttonExit.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.buttonExit.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonExit.Name = "buttonExit";
 			this.buttonExit.UseVisualStyleBackColor = true;
 			this.buttonExit.Click += new System.EventHandler(this.buttonExit_Click);

@@ -65,5 +65,30 @@ namespace Alteza.Tests
 				Assert.True(dlg.ConfigExist(DevType.OfflineMode, "/logs/a.nmea"));
 			}
 		}
-	}
+
+		[Fact]
+		public void ExitKeepsARemovalAndQuitRestoresIt()
+		{
+			using (new TestSettings(
+				"Device=2\tLightGreen\t/dev/ttyS1\t-7278960\t0\t/dev/ttyS1\t115200",
+				"Device=4\tLightCoral\t/dev/ttyUSB0\t-1015680\t0\t/dev/ttyUSB0\t0"))
+			using (SettingDevice dlg = new SettingDevice())
+			{
+				foreach (string button in new[] { "buttonQuit", "buttonExit" })
+				{
+					System.EventHandler shown = (s, e) => dlg.BeginInvoke(new System.Action(() =>
+					{
+						MessagesTests.Field<ListView>(dlg, "listViewDevice").Items[0].Selected = true;
+						MessagesTests.Field<Button>(dlg, "buttonRemove").PerformClick();
+						MessagesTests.Field<Button>(dlg, button).PerformClick();
+					}));
+					dlg.Shown += shown;
+					DialogResult result = dlg.ShowDialog();
+					dlg.Shown -= shown;
+					Assert.Equal(button == "buttonExit" ? DialogResult.OK : DialogResult.Cancel, result);
+					Assert.Equal(button == "buttonExit" ? 1 : 2, dlg.Configs.Count);
+				}
+			}
+		}
+}
 }
