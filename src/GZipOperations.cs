@@ -2,8 +2,11 @@ using System;
 using System.Drawing.Imaging;
 using System.IO;
 using System.IO.Compression;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Windows.Forms;
+
+[assembly: InternalsVisibleTo("Alteza.Tests")]
 
 class GZipOperations
 {

@@ -146,9 +146,10 @@ namespace Alteza
                     }
                 }
             }
-            if (this.sendModem == null)
+            if (this.sendModem != null)
             {
-                Module1.delete(0);
+                Module1.delete(this.sendModem);
+                this.sendModem = null;
             }
             if (this.components != null)
             {
@@ -395,6 +396,7 @@ namespace Alteza
             this.filePath = fullFilePath;
             this.textBoxFilePath.Text = fullFilePath;
             this.textBoxBaud.Text = baudrate.ToString();
+            this.DownloadBaud = baudrate;
             this.buttonSend.Enabled = true;
             this.m_AutoMode = true;
             this.UpdateSuccess = false;
@@ -574,9 +576,12 @@ namespace Alteza
                     }
                     this.textBoxFileInfo.Text = sb.ToString();
                     // The file position after the header marks where the image body starts, and is
-                    // saved for the transfer that follows.
-                    this.Md5StartPosition = (int) this.SendFile.Position;
-                    this.RFfreq = rfFrequency;
+                    // saved for the transfer that follows; a refused file is already closed.
+                    if (stepOn)
+                    {
+                        this.Md5StartPosition = (int) this.SendFile.Position;
+                        this.RFfreq = rfFrequency;
+                    }
                 }
             }
             catch (FileNotFoundException)
@@ -637,9 +642,10 @@ namespace Alteza
             {
                 this.SendFile.Close();
             }
-            if (this.sendModem == null)
+            if (this.sendModem != null)
             {
-                Module1.delete(0);
+                Module1.delete(this.sendModem);
+                this.sendModem = null;
             }
         }
 

@@ -274,6 +274,15 @@ namespace Alteza
 
         private static int PatchFirmwareMaxPacketLen = 1024;
 
+        // firmware types, header byte 0
+        private enum Requests
+        {
+            eRequestBoardMaster = 0,
+            eRequestBoard27MHz = 1,
+            eRequestBoard16MHz = 2,
+            eRequestRemap = 3
+        }
+
         // parameters for import
         private class ImportDetails
         {
@@ -455,7 +464,7 @@ namespace Alteza
         }
 
 
-        private int CalCrc(byte[] ptr, int offset, int count)
+        internal static int CalCrc(byte[] ptr, int offset, int count)
         {
 
             int checksum = 0;
@@ -627,7 +636,7 @@ namespace Alteza
                         {
                             try
                             {
-                                DateTime dT = new DateTime((buffer[3] << 8) | buffer[4], buffer[2], buffer[1], buffer[5], buffer[6], buffer[7]);
+                                DateTime dT = new DateTime((buffer[3] << 8) | buffer[4], buffer[1], buffer[2], buffer[5], buffer[6], buffer[7]);
                                 details.FirmwareDate = dT.ToString("dd-MM-yyyy  HH:mm:ss");
                             }
                             catch (Exception)
@@ -673,7 +682,7 @@ namespace Alteza
                     // create the packet list
                     int offset = 16;
                     byte[] fileName = Encoding.ASCII.GetBytes("NoFileName");
-                    byte[] szfileLen = Encoding.ASCII.GetBytes(bufLength.ToString());
+                    byte[] szfileLen = Encoding.ASCII.GetBytes((bufLength - offset).ToString());
                     int FirmwareLength = bufLength;
                     int numOfPkts = (int)Math.Ceiling(FirmwareLength / (double)PatchFirmwareMaxPacketLen) + 1;
                     FirmwarePackets = new byte[numOfPkts][];
@@ -756,8 +765,88 @@ namespace Alteza
         /// <summary>
         /// transmittion function, transmits each file packet
         /// </summary>		
-        private void TransmitFile(object obj)
+        private unsafe void TransmitFile(object obj)
         {
+            FIFOStream port = (SendPort != null) ? SendPort : new FIFOStream(SerialPort);
+            Ymodem* modem = Ymodem.Create();
+            string error = null;
+            try
+            {
+                Post(SetStatusTextDelegate, StrEstablishConnection);
+                if (!port.IsOpen || !port.CanWrite)
+                {
+                    error = StrCannotOpenPortError;
+                }
+                else
+                {
+                    port.DiscardInBuffer();
+                    if (!modem->Request(port, 0, 0, 0))
+                    {
+                        error = modem->FaultText(StrTimeoutError, StrReceiverError, StrCannotOpenPortError);
+                    }
+                    else
+                    {
+                        Post(SetStatusTextDelegate, StrConnected);
+                        Post(SetWarningTextDelegate, StrTransferWarning);
+                        Post(SetStatusTextDelegate, StrSendingFile);
+                        if (!modem->Send(port, FirmwarePackets, (packet, retries) => { Post(SetProgressDelegate, packet); Post(SetRetiresDelegate, retries); }))
+                        {
+                            error = modem->FaultText(StrTimeoutError, StrReceiverError, StrCannotOpenPortError);
+                            modem->Cancel(port);
+                        }
+                        else
+                        {
+                            Post(SetStatusTextDelegate, StrTransmittionEnded);
+                            if (!modem->WaitResult(port))
+                            {
+                                error = modem->FaultText(StrTimeoutError, StrUpdateError, StrCannotOpenPortError);
+                            }
+                        }
+                    }
+                }
+                Post(SetRetiresDelegate, modem->Retries);
+                Post(SetLastErrorTextDelegate, modem->ErrorText);
+            }
+            catch (Exception ex)
+            {
+                error = ex.Message;
+            }
+            finally
+            {
+                Module1.delete(modem);
+            }
+            UpdateSuccess = error == null;
+            Post(new SetText(TransmitEnded), error);
+        }
+
+        /// <summary>
+        /// After the transfer, on the UI thread: the outcome in the status and warning texts, and
+        /// the button becomes Reset, or Retry after an error. In auto mode success closes the dialog.
+        /// </summary>
+        private void TransmitEnded(string error)
+        {
+            transmitTrd.Join();
+            SetStatusText(UpdateSuccess ? StrUpdateComplete : error);
+            SetWarningText(UpdateSuccess ? StrUpdateComplete : StrUpdateError);
+            buttonSend.Text = UpdateSuccess ? StrReset : StrRetry;
+            buttonSend.Enabled = true;
+            this.ControlBox = true;
+            if (UpdateSuccess && m_AutoMode)
+            {
+                this.DialogResult = DialogResult.OK;
+                Close();
+            }
+        }
+
+        private void Post(Delegate method, params object[] args)
+        {
+            try
+            {
+                BeginInvoke(method, args);
+            }
+            catch (Exception)
+            {
+            }
         }
 
         #endregion
@@ -774,6 +863,7 @@ namespace Alteza
                 SetWarningText(String.Empty);
                 SetStatusText(String.Empty);
                 this.ControlBox = false; // disable closing of box while sending
+                buttonSend.Enabled = false;
 
                 transmitTrd = new Thread(new ParameterizedThreadStart(TransmitFile));
                 transmitTrd.Start();
