@@ -16,10 +16,6 @@ namespace Alteza
         /// </summary>
         private unsafe void sendFile()
         {
-            if (this.ReadTrd != null)
-            {
-                this.ReadTrd.Join();
-            }
             if (this.sendModem != null)
             {
                 Module1.delete(this.sendModem);
@@ -97,6 +93,7 @@ namespace Alteza
                 this.UpdateSuccess = error == null;
                 modem->Finished = 1;
             }
+            this.ReadTrd.Join();
             this.Post(this.UpdateProgressDelegate);
             if (error == null)
             {
