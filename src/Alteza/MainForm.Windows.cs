@@ -30,11 +30,8 @@ namespace Alteza
 		/// <summary>The signal strength window's combo ends with all devices, after the devices.</summary>
 		private void menuSignalStrengthAll_Click(object sender, EventArgs e)
 		{
-			SignalStrengthS window = new SignalStrengthS();
-			ShowChild(window);
 			int count = Configs.Count;
-			window.DeviceIndex = count > 1 ? count : 0;
-			window.Configs = Configs;
+			ShowChild(new SignalStrengthS(), count > 1 ? count : 0);
 		}
 
 		private void menuRealTimeKml_Click(object sender, EventArgs e)

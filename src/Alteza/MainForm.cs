@@ -158,11 +158,18 @@ namespace Alteza
 		/// <summary>Makes a child of this window for the chosen device and shows it.</summary>
 		public void ShowChild(Form child)
 		{
+			int index = Math.Max(SelectedDeviceIndex, 0);
+			ShowChild(child, index < Configs.Count ? index : -1);
+		}
+
+		/// <summary>Makes a child of this window for the device at deviceIndex and shows it.</summary>
+		public void ShowChild(Form child, int deviceIndex)
+		{
 			child.MdiParent = this;
 			ICommonMDI mdi = child as ICommonMDI;
 			if (mdi != null)
 			{
-				mdi.DeviceIndex = Math.Max(SelectedDeviceIndex, 0) < Configs.Count ? Math.Max(SelectedDeviceIndex, 0) : -1;
+				mdi.DeviceIndex = deviceIndex;
 				mdi.Configs = Configs;
 			}
 			child.Show();
