@@ -1,9 +1,10 @@
 using System;
+using System.Collections;
 
 namespace Alteza
 {
 	/// <summary>The Messages window: its menu entry, and its packets and baud changes to the devices.</summary>
-	public partial class MainForm
+	public unsafe partial class MainForm
 	{
 		partial void InitializeMessagesMenus()
 		{
@@ -12,7 +13,18 @@ namespace Alteza
 				Messages messages = new Messages();
 				messages.SendPacketEvent += SendPacket;
 				messages.ConfigPortEvent += ConfigPort;
-				ShowChild(messages);
+				// Messages lists only the HD (brand 0) devices: its DeviceIndex is the chosen one's place there, else the first.
+				ArrayList configs = Configs;
+				int index = 0, hd = 0;
+				for (int i = 0; i < configs.Count; i++)
+				{
+					if (((DevConfigsWrapper)configs[i]).devConfigs->brandInd != 0)
+						continue;
+					if (i == SelectedDeviceIndex)
+						index = hd;
+					hd++;
+				}
+				ShowChild(messages, index);
 			}).Name = "menuMessages";
 		}
 

@@ -871,6 +871,7 @@ namespace Alteza
 		/// </summary>
 		private void toolStripButtonSend_Click(object sender, EventArgs e)
 		{
+			this.CommitTypedValues(this.splitContainerRight.Panel1);
 			if (this.sendingPackets != null)
 			{
 				MessageBox.Show(this, this.StrPacketInQueueBloackedErr, this.StrError, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -939,6 +940,7 @@ namespace Alteza
 
 		private void toolStripButtonPoll_Click(object sender, EventArgs e)
 		{
+			this.CommitTypedValues(this.splitContainerRight.Panel1);
 			bool flag;
 			if (this.toolStripComboBoxMode.SelectedIndex == 1)
 			{
@@ -952,6 +954,22 @@ namespace Alteza
 			if (!flag)
 			{
 				MessageBox.Show("Check port", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			}
+		}
+
+		/// <summary>
+		/// Under mono a NumericUpDown's Value can stay behind the number typed into it; before a packet
+		/// is built, each box of the shown panel takes the number it shows, kept within its range.
+		/// </summary>
+		private void CommitTypedValues(Control parent)
+		{
+			foreach (Control control in parent.Controls)
+			{
+				NumericUpDown box = control as NumericUpDown;
+				decimal typed;
+				if (box != null && decimal.TryParse(box.Text, out typed))
+					box.Value = Math.Max(box.Minimum, Math.Min(box.Maximum, typed));
+				this.CommitTypedValues(control);
 			}
 		}
 

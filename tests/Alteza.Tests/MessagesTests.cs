@@ -91,5 +91,47 @@ namespace Alteza.Tests
 				Assert.Equal(78, Field<int>(messages, "CurSelectedIndex"));
 			}
 		}
+
+		[Fact]
+		public void OpensOnTheChosenHdDeviceByItsPlaceAmongTheHdDevices()
+		{
+			using (StandIn a = new StandIn())
+			using (StandIn other = new StandIn())
+			using (StandIn b = new StandIn())
+			using (new TestSettings(
+				"Device=2\tLightGreen\t" + a.PortName + "\t-7278960\t0\t" + a.PortName + "\t115200",
+				"Device=2\tLightCoral\t" + other.PortName + "\t-1015680\t2\t" + other.PortName + "\t115200",
+				"Device=2\tLightBlue\t" + b.PortName + "\t-5383962\t0\t" + b.PortName + "\t115200"))
+			using (MainForm main = new MainForm())
+			{
+				Field<ToolStripComboBox>(main, "toolStripComboBoxDev").SelectedIndex = 2;
+				Messages messages = Open(main);
+				Assert.Equal("LightBlue", Field<ToolStripComboBox>(messages, "toolStripComboBoxDev").Text);
+				Select(messages, "NodeCFG_DOP");
+				Field<ToolStripButton>(messages, "toolStripButtonPoll").PerformClick();
+				Assert.True(ReceivingTests.Pump(() => b.Log.Contains("packet CFG_DOP")));
+				Assert.DoesNotContain("packet CFG_DOP", a.Log);
+				main.Disconnect();
+			}
+		}
+
+		[Fact]
+		public void ATypedRateIsSent()
+		{
+			using (StandIn rx = new StandIn())
+			using (new TestSettings("Device=2\tLightGreen\t" + rx.PortName + "\t-7278960\t0\t" + rx.PortName + "\t115200"))
+			using (MainForm main = new MainForm())
+			{
+				Messages messages = Open(main);
+				Select(messages, "NodeCFG_MSG");
+				Panel_Binary_Message panel = (Panel_Binary_Message)Field<SplitContainer>(messages, "splitContainerRight").Panel1.Controls[0];
+				panel.Controls.Find("textBoxClassID", true)[0].Text = "1";
+				panel.Controls.Find("textBoxMsgID", true)[0].Text = "6";
+				panel.Controls.Find("numericUpDownRate", true)[0].Text = "3";
+				Field<ToolStripButton>(messages, "toolStripButtonSend").PerformClick();
+				Assert.True(ReceivingTests.Pump(() => rx.Log.Contains("packet CFG_MSG 010603")));
+				main.Disconnect();
+			}
+		}
 	}
 }
