@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -178,8 +179,10 @@ namespace Alteza
 		}
 
 		/// <summary>
-		/// Replays logs, one epoch (up to the end of the next GGA sentence) per device and tick.
-		/// Logs started together advance together; each call runs on its own thread.
+		/// Replays logs, one epoch (up to the end of the next GGA sentence) per tick. Logs replayed
+		/// together are lined up by their epochs' UTC time: each tick posts the earliest time that
+		/// any log holds next, and a log whose next epoch is later waits. An epoch without a GGA
+		/// time is posted at once. Each call runs on its own thread.
 		/// </summary>
 		public static void StartReplay(IList<DeviceConnection> logs)
 		{
@@ -187,17 +190,27 @@ namespace Alteza
 				log.running = true;
 			Thread t = new Thread(() =>
 			{
+				byte[][] next = new byte[logs.Count][];
+				int[] time = new int[logs.Count];
 				bool any = true;
 				while (any)
 				{
 					any = false;
-					foreach (DeviceConnection log in logs)
+					int first = int.MaxValue;
+					for (int i = 0; i < logs.Count; i++)
 					{
-						if (!log.running || log.Stream == null) continue;
-						byte[] epoch = log.ReadEpoch();
-						if (epoch == null) continue;
+						if (next[i] == null && logs[i].running && logs[i].Stream != null && (next[i] = logs[i].ReadEpoch()) != null)
+							time[i] = EpochTime(next[i]);
+						if (next[i] != null && time[i] >= 0)
+							first = Math.Min(first, time[i]);
+					}
+					for (int i = 0; i < logs.Count; i++)
+					{
+						if (next[i] == null || !logs[i].running) continue;
 						any = true;
-						if (!log.Post(epoch)) return;
+						if (time[i] > first) continue;
+						if (!logs[i].Post(next[i])) return;
+						next[i] = null;
 					}
 					Thread.Sleep(ReplayInterval);
 				}
@@ -205,6 +218,13 @@ namespace Alteza
 			t.IsBackground = true;
 			t.Name = "Replay";
 			t.Start();
+		}
+
+		/// <summary>The UTC second (hhmmss) of the GGA sentence that ends the epoch, or -1 where it has none.</summary>
+		private static int EpochTime(byte[] epoch)
+		{
+			Match gga = Regex.Match(Encoding.ASCII.GetString(epoch), @"\$..GGA,(\d{6})", RegexOptions.RightToLeft);
+			return gga.Success ? int.Parse(gga.Groups[1].Value) : -1;
 		}
 
 		/// <summary>The log's next epoch, or null at its end.</summary>

@@ -220,7 +220,8 @@ namespace Alteza
                     this.labelSVID.Size = new System.Drawing.Size(0, 0);
                     this.labelSVID.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
                     this.labelSVID.AutoSize = false;
-                    this.labelSVID.Text = m_data.svid.ToString();
+                    // GLONASS (2000 +) and BeiDou (1000 +) ids are labelled without their offset.
+                    this.labelSVID.Text = (m_data.svid > 2000 ? m_data.svid - 2000 : m_data.svid > 1000 ? m_data.svid - 1000 : m_data.svid).ToString();
                     // 
                     // SigPowBar
                     // 

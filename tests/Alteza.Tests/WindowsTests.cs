@@ -229,6 +229,39 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void SignalBarsLabelBeiDouByItsPrn()
+		{
+			string log = Log(3, "11624.0000", 10).Replace("$GPRMC", Nmea("BDGSV,1,1,01,03,50,100,33") + "$GPRMC");
+			using (Rig rig = new Rig(Rig.Text(log)))
+			{
+				SignalStrength bars = rig.Show(new SignalStrength(), 0);
+				rig.Main.Connect();
+				Pump(() => ((Array)Field(bars, "bars")).Length == 5);
+				Assert.Contains("3", ((Array)Field(bars, "bars")).Cast<object>().Select(b => ((Label)Field(b, "labelSVID")).Text));
+			}
+		}
+
+		[Fact]
+		public void SyncLogsLinesTheLogsUpByTheirTime()
+		{
+			string late = string.Concat(Enumerable.Range(4, 3).Select(s => Epoch(s, "11625.0000", 20)));
+			foreach (bool sync in new[] { true, false })
+				using (Rig rig = new Rig(Rig.Text(Log(6, "11624.0000", 10)), Rig.Text(late)))
+				{
+					((CheckBox)Field(Field(rig.Main, "settingDevice"), "checkBoxSyncLogs")).Checked = sync;
+					DeviceConnection.ReplayInterval = 100;
+					PositionInfoS a = rig.Show(new PositionInfoS(), 0), b = rig.Show(new PositionInfoS(), 1);
+					rig.Main.Connect();
+					string aWhenB = null;
+					rig.Main.FindConnection("LightCoral").NmeaUpdated += (name, nmea) => { if (aWhenB == null) aWhenB = PositionValues(a)[10] ?? ""; };
+					Pump(() => aWhenB != null);
+					// Ticked, the earlier log has come to the later one's first time; unticked, each starts at its own.
+					Assert.Equal("13/12/2024 12:00:04", PositionValues(b)[10]);
+					Assert.Equal(sync, aWhenB == PositionValues(b)[10]);
+				}
+		}
+
+		[Fact]
 		public void MapPlotsOneFixPerEpochAndItsSettingsApply()
 		{
 			using (Rig rig = new Rig(Rig.Text(Log(4, "11624.0000", 10))))
