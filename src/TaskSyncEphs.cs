@@ -8,25 +8,4 @@ public class TaskSyncEphs : BoardTask
 	/// Counts through the entries of Cmds.
 	/// </summary>
 	private Int32   CmdCounter;
-
-	/// <summary>Sends the console commands one after another, one each Timeout.</summary>
-	public TaskSyncEphs(String[] cmds)
-	{
-		Cmds = cmds;
-		m_timeout = 500;
-	}
-
-	public override void Start()
-	{
-		CmdCounter = 0;
-		Retry();
-	}
-
-	public override bool Retry()
-	{
-		if (CmdCounter < Cmds.Length && !Send(Cmds[CmdCounter++] + "\r"))
-			return false;
-		m_finished = CmdCounter >= Cmds.Length;
-		return true;
-	}
 }

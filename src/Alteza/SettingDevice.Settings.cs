@@ -112,12 +112,15 @@ namespace Alteza
 				bool isUsb = config is UsbConfigsWrapper;
 				std.af* devName = isUsb ? &((UsbConfigsWrapper)config).usbConfigs->devName : &((ComConfigsWrapper)config).comConfigs->devName;
 				string oldName = new string(devName->c_str());
+				int oldBaud = isUsb ? 0 : ((ComConfigsWrapper)config).comConfigs->baudRate;
 				if (new SettingPort(config, isUsb).ShowDialog(this) != DialogResult.OK)
 					return;
 				newSource = new string(devName->c_str());
 				if (!string.Equals(newSource, oldName, StringComparison.OrdinalIgnoreCase) && ConfigExist(isUsb ? DevType.UsbPort : DevType.ComPort, newSource))
 				{
 					Module1.StrCpy(devName, (sbyte*)Marshal.StringToHGlobalAnsi(oldName));
+					if (!isUsb)
+						((ComConfigsWrapper)config).comConfigs->baudRate = oldBaud;
 					return;
 				}
 			}

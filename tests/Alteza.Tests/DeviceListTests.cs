@@ -90,5 +90,38 @@ namespace Alteza.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void RefusedEditLeavesTheRowAsItWas()
+		{
+			using (new TestSettings(
+				"Device=2\tLightGreen\t/dev/ttyS1\t-7278960\t0\t/dev/ttyS1\t115200",
+				"Device=2\tLightCoral\t/dev/ttyS2\t-1015680\t0\t/dev/ttyS2\t115200"))
+			using (SettingDevice dlg = new SettingDevice())
+			using (Timer timer = new Timer { Interval = 50 })
+			{
+				// The port dialog that Edit opens is given the other row's port and another baud.
+				timer.Tick += (s, e) =>
+				{
+					foreach (SettingPort port in Application.OpenForms.OfType<SettingPort>().ToArray())
+					{
+						MessagesTests.Field<ComboBox>(port, "comboBoxPort").Text = "/dev/ttyS2";
+						MessagesTests.Field<ComboBox>(port, "comboBoxBaud").SelectedItem = "19200";
+						port.AcceptButton.PerformClick();
+					}
+				};
+				timer.Start();
+				dlg.Shown += (s, e) => dlg.BeginInvoke(new System.Action(() =>
+				{
+					MessagesTests.Field<ListView>(dlg, "listViewDevice").Items[0].Selected = true;
+					MessagesTests.Field<Button>(dlg, "buttonEdit").PerformClick();
+					MessagesTests.Field<Button>(dlg, "buttonExit").PerformClick();
+				}));
+				Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+				ComConfigsWrapper com = (ComConfigsWrapper)dlg.Configs[0];
+				Assert.Equal("/dev/ttyS1", new string(com.comConfigs->devName.c_str()));
+				Assert.Equal(115200, com.comConfigs->baudRate);
+			}
+		}
 }
 }
