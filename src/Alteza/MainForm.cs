@@ -196,13 +196,19 @@ namespace Alteza
 			Disconnect();
 			UpdateDeviceList();
 			ArrayList configs = Configs;
+			int hd = 0;
+			foreach (DevConfigsWrapper config in configs)
+				if (config.devConfigs->brandInd == 0)
+					hd++;
 			foreach (Form child in MdiChildren)
 			{
 				ICommonMDI mdi = child as ICommonMDI;
 				if (mdi == null)
 					continue;
-				if (mdi.DeviceIndex >= configs.Count)
-					mdi.DeviceIndex = configs.Count - 1;
+				// A Messages window's index is its place among the HD (brand 0) devices, or the no-device entry.
+				int count = child is Messages ? Math.Max(hd, 1) : configs.Count;
+				if (mdi.DeviceIndex >= count)
+					mdi.DeviceIndex = count - 1;
 				mdi.Configs = configs;
 			}
 		}

@@ -93,7 +93,7 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
-		public void OpensOnTheChosenHdDeviceByItsPlaceAmongTheHdDevices()
+		public void FollowsTheChosenHdDeviceByItsPlaceAmongTheHdDevices()
 		{
 			using (StandIn a = new StandIn())
 			using (StandIn other = new StandIn())
@@ -111,6 +111,20 @@ namespace Alteza.Tests
 				Field<ToolStripButton>(messages, "toolStripButtonPoll").PerformClick();
 				Assert.True(ReceivingTests.Pump(() => b.Log.Contains("packet CFG_DOP")));
 				Assert.DoesNotContain("packet CFG_DOP", a.Log);
+				// File > Device settings removes the first HD device: the box keeps the other one.
+				SettingDevice dlg = Field<SettingDevice>(main, "settingDevice");
+				dlg.Shown += (s, e) => dlg.BeginInvoke(new System.Action(() =>
+				{
+					Field<ListView>(dlg, "listViewDevice").Items[0].Selected = true;
+					Field<Button>(dlg, "buttonRemove").PerformClick();
+					Field<Button>(dlg, "buttonExit").PerformClick();
+				}));
+				((ToolStripMenuItem)main.MainMenuStrip.Items[0]).DropDownItems.Find("menuDeviceSettings", false)[0].PerformClick();
+				Assert.Equal("LightBlue", Field<ToolStripComboBox>(messages, "toolStripComboBoxDev").Text);
+				main.Connect();
+				Select(messages, "NodeMON_VER");
+				Field<ToolStripButton>(messages, "toolStripButtonPoll").PerformClick();
+				Assert.True(ReceivingTests.Pump(() => b.Log.Contains("packet MON_VER")));
 				main.Disconnect();
 			}
 		}
