@@ -11,8 +11,6 @@ namespace Alteza
 	/// </summary>
 	public unsafe class ComPort : IDisposable
 	{
-		private SerialPort port;
-
 		public static void* ToHandle(SerialPort port)
 		{
 			return GCHandle.ToIntPtr(GCHandle.Alloc(port)).ToPointer();
@@ -31,7 +29,7 @@ namespace Alteza
 		/// <summary>Sets DTR and RTS of the port that hCom stands for.</summary>
 		public void SetTestCom(void* hCom, bool dtrEnable, bool rtsEnable)
 		{
-			port = FromHandle(hCom);
+			SerialPort port = FromHandle(hCom);
 			if (port == null)
 				return;
 			port.DtrEnable = dtrEnable;
@@ -40,7 +38,6 @@ namespace Alteza
 
 		public void Dispose()
 		{
-			port = null;
 		}
 	}
 }

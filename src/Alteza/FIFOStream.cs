@@ -44,15 +44,8 @@ namespace Alteza
 		public override bool CanRead { get { return true; } }
 		public override bool CanSeek { get { return false; } }
 		public override bool CanWrite { get { return port != null; } }
-		public override bool CanTimeout { get { return port != null; } }
 		public override long Length { get { throw new NotSupportedException(); } }
 		public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-
-		public override int ReadTimeout
-		{
-			get { return port != null ? port.ReadTimeout : -1; }
-			set { if (port != null) port.ReadTimeout = value; }
-		}
 
 		/// <summary>Reads what has arrived; on a port, throws TimeoutException after ReadTimeout.</summary>
 		public override int Read(byte[] buffer, int offset, int count)

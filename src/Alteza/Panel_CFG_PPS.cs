@@ -79,7 +79,6 @@ namespace Alteza
 			this.radioButtonHigh.Checked = true;
 			this.radioButtonHigh.CheckedChanged += new EventHandler(this.Control_ValueChanged);
 			this.textBoxGpio = this.AddBox("GPIO:", "textBoxGpio", this.textBoxByte_TextChanged);
-			this.textBoxwidth = new TextBox();
 		}
 
 		public override byte[] GetPollMsg()

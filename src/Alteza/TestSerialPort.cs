@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO.Ports;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace Alteza
@@ -186,21 +185,11 @@ namespace Alteza
         }
     }
 
-    public class myPort : IDisposable
+    public class myPort
     {
         public string PortName;
         public unsafe void* hCom;
         public bool DtrEnable;
         public bool RtsEnable;
-
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected unsafe virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
-        {
-        }
     }
 }
