@@ -131,6 +131,9 @@ public unsafe abstract class DevConfigsWrapper
 {
 	public DevConfigs* devConfigs;
 
+	/// <summary>The device's source: a log's file name, a COM or USB device's port name.</summary>
+	public std.af* Source;
+
 	protected static void* Allocate(int size, int deviceType)
 	{
 		byte* p = (byte*)Marshal.AllocHGlobal(size);
@@ -158,6 +161,7 @@ public unsafe class LogConfigsWrapper : DevConfigsWrapper
 	{
 		logConfigs = (LogConfigs*)Allocate(sizeof(LogConfigs), 1);
 		devConfigs = &logConfigs->dev;
+		Source = &logConfigs->file_name;
 	}
 }
 
@@ -171,6 +175,7 @@ public unsafe class ComConfigsWrapper : DevConfigsWrapper
 	{
 		comConfigs = (ComConfigs*)Allocate(sizeof(ComConfigs), 2);
 		devConfigs = &comConfigs->dev;
+		Source = &comConfigs->devName;
 		comConfigs->baudRate = 115200;
 	}
 }
@@ -183,6 +188,7 @@ public unsafe class UsbConfigsWrapper : DevConfigsWrapper
 	{
 		usbConfigs = (UsbConfigs*)Allocate(sizeof(UsbConfigs), 4);
 		devConfigs = &usbConfigs->dev;
+		Source = &usbConfigs->devName;
 	}
 }
 

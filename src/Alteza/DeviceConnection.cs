@@ -58,14 +58,7 @@ namespace Alteza
 		/// <summary>The port name of a COM or USB device, the log's path offline.</summary>
 		public string Source
 		{
-			get
-			{
-				if (Config is ComConfigsWrapper)
-					return new string(((ComConfigsWrapper)Config).comConfigs->devName.c_str());
-				if (Config is UsbConfigsWrapper)
-					return new string(((UsbConfigsWrapper)Config).usbConfigs->devName.c_str());
-				return new string(((LogConfigsWrapper)Config).logConfigs->file_name.c_str());
-			}
+			get { return new string(Config.Source->c_str()); }
 		}
 
 		/// <summary>Opens the port or the log. A port is read at once by its own thread.</summary>

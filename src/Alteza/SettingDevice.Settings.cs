@@ -27,24 +27,18 @@ namespace Alteza
 				if (f.Length < 7)
 					continue;
 				DevConfigsWrapper config;
-				std.af* source;
 				switch ((DevType)int.Parse(f[0]))
 				{
 					case DevType.OfflineMode:
-						LogConfigsWrapper log = new LogConfigsWrapper();
-						source = &log.logConfigs->file_name;
-						config = log;
+						config = new LogConfigsWrapper();
 						break;
 					case DevType.ComPort:
 						ComConfigsWrapper com = new ComConfigsWrapper();
 						com.comConfigs->baudRate = int.Parse(f[6]);
-						source = &com.comConfigs->devName;
 						config = com;
 						break;
 					case DevType.UsbPort:
-						UsbConfigsWrapper usb = new UsbConfigsWrapper();
-						source = &usb.usbConfigs->devName;
-						config = usb;
+						config = new UsbConfigsWrapper();
 						break;
 					default:
 						continue;
@@ -53,7 +47,7 @@ namespace Alteza
 				Module1.StrCpy(&config.devConfigs->LogName, (sbyte*)Marshal.StringToHGlobalAnsi(f[2]));
 				config.devConfigs->Color = int.Parse(f[3]);
 				config.devConfigs->brandInd = int.Parse(f[4]);
-				Module1.StrCpy(source, (sbyte*)Marshal.StringToHGlobalAnsi(f[5]));
+				Module1.StrCpy(config.Source, (sbyte*)Marshal.StringToHGlobalAnsi(f[5]));
 				configs_al_.Add(config);
 			}
 		}
@@ -69,17 +63,8 @@ namespace Alteza
 			foreach (DevConfigsWrapper config in configs_al_)
 			{
 				DevConfigs* dev = config.devConfigs;
-				string source;
-				int baud = 0;
-				if (config is LogConfigsWrapper)
-					source = new string(((LogConfigsWrapper)config).logConfigs->file_name.c_str());
-				else if (config is ComConfigsWrapper)
-				{
-					source = new string(((ComConfigsWrapper)config).comConfigs->devName.c_str());
-					baud = ((ComConfigsWrapper)config).comConfigs->baudRate;
-				}
-				else
-					source = new string(((UsbConfigsWrapper)config).usbConfigs->devName.c_str());
+				string source = new string(config.Source->c_str());
+				int baud = config is ComConfigsWrapper ? ((ComConfigsWrapper)config).comConfigs->baudRate : 0;
 				devices.Add(string.Join("\t", new string[] {
 					dev->device_type.ToString(), new string(dev->Name.c_str()), new string(dev->LogName.c_str()),
 					dev->Color.ToString(), dev->brandInd.ToString(), source, baud.ToString() }));
@@ -110,7 +95,7 @@ namespace Alteza
 			else
 			{
 				bool isUsb = config is UsbConfigsWrapper;
-				std.af* devName = isUsb ? &((UsbConfigsWrapper)config).usbConfigs->devName : &((ComConfigsWrapper)config).comConfigs->devName;
+				std.af* devName = config.Source;
 				string oldName = new string(devName->c_str());
 				int oldBaud = isUsb ? 0 : ((ComConfigsWrapper)config).comConfigs->baudRate;
 				if (new SettingPort(config, isUsb).ShowDialog(this) != DialogResult.OK)

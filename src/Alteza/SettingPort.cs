@@ -21,22 +21,12 @@ namespace Alteza
 			this.isUsb = isUsb;
 			InitializeComponent();
 			comboBoxPort.Items.AddRange(SerialPort.GetPortNames());
-			comboBoxPort.Text = new string(DevName->c_str());
+			comboBoxPort.Text = new string(config.Source->c_str());
 			if (!isUsb)
 			{
 				foreach (int baud in ComConfigsWrapper.Baudlist)
 					comboBoxBaud.Items.Add(baud.ToString());
 				comboBoxBaud.Text = ((ComConfigsWrapper)cfg).comConfigs->baudRate.ToString();
-			}
-		}
-
-		private std.af* DevName
-		{
-			get
-			{
-				if (isUsb)
-					return &((UsbConfigsWrapper)config).usbConfigs->devName;
-				return &((ComConfigsWrapper)config).comConfigs->devName;
 			}
 		}
 
@@ -83,7 +73,7 @@ namespace Alteza
 			string port = comboBoxPort.Text.Trim();
 			if (port.Length == 0)
 				return;
-			Module1.StrCpy(DevName, (sbyte*)System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(port));
+			Module1.StrCpy(config.Source, (sbyte*)System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(port));
 			if (!isUsb)
 				((ComConfigsWrapper)config).comConfigs->baudRate = int.Parse(comboBoxBaud.Text);
 			DialogResult = DialogResult.OK;
