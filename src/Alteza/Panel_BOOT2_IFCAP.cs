@@ -61,14 +61,12 @@ namespace Alteza
         /// </summary>
         public override byte[] GetPollMsg ()
         {
-            ushort count;
-            ushort.TryParse (textBoxCount.Text, out count);
             byte[] payload = new byte[12];
-            BitConverter.GetBytes (count).CopyTo (payload, 0);
-            byte.TryParse (textBoxCbpf.Text, out payload [2]);
-            byte.TryParse (textBoxAgc.Text, out payload [3]);
+            BitConverter.GetBytes (PanelFields.UInt16 (textBoxCount)).CopyTo (payload, 0);
+            payload [2] = PanelFields.Byte (textBoxCbpf);
+            payload [3] = PanelFields.Byte (textBoxAgc);
             for (int i = 0; i < textBoxFilter.Length; i ++)
-                byte.TryParse (textBoxFilter [i].Text, out payload [4 + i]);
+                payload [4 + i] = PanelFields.Byte (textBoxFilter [i]);
             return FurPacket.Build (FUR_CMD_NAME.BOOT2_IFCAP, payload);
         }
 

@@ -31,10 +31,7 @@ namespace Alteza
 		/// </summary>
 		public override byte[] GetPollMsg()
 		{
-			uint addr, size;
-			uint.TryParse(textBoxAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
-			uint.TryParse(textBoxSize.Text, out size);
-			return CreateCmd(CmdSend, addr, BitConverter.GetBytes(size));
+			return CreateCmd(CmdSend, PanelFields.UInt32Hex(textBoxAddr), BitConverter.GetBytes(PanelFields.UInt32(textBoxSize)));
 		}
 
 		/// <summary>

@@ -33,9 +33,7 @@ namespace Alteza
         // Payload: the start address, 32-bit.
         public override byte[] GetSetMsg()
             {
-            uint addr;
-            uint.TryParse(textBoxStartAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
-            return CreateCmd(FUR_CMD_NAME.BOOT2_RUN, addr, null);
+            return CreateCmd(FUR_CMD_NAME.BOOT2_RUN, PanelFields.UInt32Hex(textBoxStartAddr), null);
             }
 
         //-----------------------------------

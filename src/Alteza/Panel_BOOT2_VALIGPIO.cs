@@ -54,7 +54,7 @@ namespace Alteza
             {
             byte[] payload = new byte[5];
             payload[0] = (byte)comboBoxGPIONum.SelectedIndex;
-            HexWord(textCcport).CopyTo(payload, 1);
+            BitConverter.GetBytes(PanelFields.UInt32Hex(textCcport)).CopyTo(payload, 1);
             return FurPacket.Build(FUR_CMD_NAME.BOOT2_VALIGPIO, payload);
             }
 
@@ -65,17 +65,9 @@ namespace Alteza
             byte[] payload = new byte[10];
             payload[0] = (byte)comboBoxGPIONum.SelectedIndex;
             payload[1] = (byte)(radioButtonOn.Checked ? 1 : 0);
-            HexWord(textCcport).CopyTo(payload, 2);
-            HexWord(textAttribute).CopyTo(payload, 6);
+            BitConverter.GetBytes(PanelFields.UInt32Hex(textCcport)).CopyTo(payload, 2);
+            BitConverter.GetBytes(PanelFields.UInt32Hex(textAttribute)).CopyTo(payload, 6);
             return FurPacket.Build(FUR_CMD_NAME.BOOT2_VALIGPIO, payload);
-            }
-
-        // The box's hex value, 0 when it is not one, little-endian.
-        static byte[] HexWord(TextBox box)
-            {
-            uint value;
-            uint.TryParse(box.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out value);
-            return BitConverter.GetBytes(value);
             }
 
         //------------------------------- 

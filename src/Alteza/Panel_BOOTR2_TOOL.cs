@@ -84,9 +84,7 @@ namespace Alteza
 		/// </summary>
 		public static byte[] EraseCmd(FUR_CMD_NAME cmd, TextBox address, CheckBox chip)
 		{
-			uint addr;
-			uint.TryParse(address.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
-			return CreateCmd(cmd, addr, new byte[] { (byte)(chip.Checked ? 1 : 0) });
+			return CreateCmd(cmd, PanelFields.UInt32Hex(address), new byte[] { (byte)(chip.Checked ? 1 : 0) });
 		}
 
 	}
@@ -157,10 +155,7 @@ namespace Alteza
 		/// </summary>
 		public override byte[] GetSetMsg()
 		{
-			uint addr, word;
-			uint.TryParse(textBoxAddress.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
-			uint.TryParse(textBoxWord.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out word);
-			return CreateCmd(FUR_CMD_NAME.BOOT_VALIFLASHWRITE, addr, BitConverter.GetBytes((ushort)word));
+			return CreateCmd(FUR_CMD_NAME.BOOT_VALIFLASHWRITE, PanelFields.UInt32Hex(textBoxAddress), BitConverter.GetBytes((ushort)PanelFields.UInt32Hex(textBoxWord)));
 		}
 	}
 
@@ -191,9 +186,7 @@ namespace Alteza
 		/// </summary>
 		public override byte[] GetPollMsg()
 		{
-			uint addr;
-			uint.TryParse(textBoxAddress.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
-			return CreateCmd(FUR_CMD_NAME.BOOT_VALIFLASHREAD, addr, null);
+			return CreateCmd(FUR_CMD_NAME.BOOT_VALIFLASHREAD, PanelFields.UInt32Hex(textBoxAddress), null);
 		}
 
 		public unsafe override void PacketReceived(FUR_CMD_NAME packettype,byte* payload,uint payloadLen)

@@ -41,7 +41,7 @@ namespace Alteza
         {
             byte[] payload = new byte[boxes.Length];
             for (int i = 0; i < boxes.Length; i++)
-                byte.TryParse(boxes[i].Text, out payload[i]);
+                payload[i] = PanelFields.Byte(boxes[i]);
             return FurPacket.Build(cmd, payload);
         }
 

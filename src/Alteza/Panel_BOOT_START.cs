@@ -30,9 +30,7 @@ namespace Alteza
         /// </summary>
         public override byte[] GetSetMsg()
         {
-            uint addr;
-            uint.TryParse(textBoxStartAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
-            return CreateCmd(FUR_CMD_NAME.BOOT_START, addr, null);
+            return CreateCmd(FUR_CMD_NAME.BOOT_START, PanelFields.UInt32Hex(textBoxStartAddr), null);
         }
 
         #region Windows Form Designer generated fields

@@ -1438,6 +1438,7 @@ namespace Alteza
 		// The value of a box, or 0 when its text is not one (the box's handler colours it).
 		public static byte Byte(TextBox box) { byte v; byte.TryParse(box.Text, out v); return v; }
 		public static byte ByteHex(TextBox box) { byte v; byte.TryParse(box.Text, NumberStyles.HexNumber, Application.CurrentCulture, out v); return v; }
+		public static uint UInt32Hex(TextBox box) { uint v; uint.TryParse(box.Text, NumberStyles.HexNumber, Application.CurrentCulture, out v); return v; }
 		public static ushort UInt16(TextBox box) { ushort v; ushort.TryParse(box.Text, out v); return v; }
 		public static uint UInt32(TextBox box) { uint v; uint.TryParse(box.Text, out v); return v; }
 		public static int Int32(TextBox box) { int v; int.TryParse(box.Text, out v); return v; }

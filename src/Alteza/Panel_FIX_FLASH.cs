@@ -414,9 +414,7 @@ namespace Alteza
 		/// </summary>
 		public override byte[] GetSetMsg()
 		{
-			uint type;
-			uint.TryParse(textBoxType.Text, out type);
-			return FurPacket.Build(FUR_CMD_NAME.TEMP_SWAPUART, BitConverter.GetBytes(type));
+			return FurPacket.Build(FUR_CMD_NAME.TEMP_SWAPUART, BitConverter.GetBytes(PanelFields.UInt32(textBoxType)));
 		}
  
 		#region Dispose
@@ -503,9 +501,7 @@ namespace Alteza
 		/// </summary>
 		public override byte[] GetPollMsg()
 		{
-			byte addr;
-			byte.TryParse(textBoxAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
-			return FurPacket.Build(FUR_CMD_NAME.TEMP_MAXIM, new byte[] { addr });
+			return FurPacket.Build(FUR_CMD_NAME.TEMP_MAXIM, new byte[] { PanelFields.ByteHex(textBoxAddr) });
 		}
 
 		/// <summary>
@@ -513,11 +509,9 @@ namespace Alteza
 		/// </summary>
 		public override byte[] GetSetMsg()
 		{
-			uint value;
-			uint.TryParse(textBoxValue.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out value);
 			byte[] payload = new byte[5];
-			byte.TryParse(textBoxAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out payload[0]);
-			BitConverter.GetBytes(value).CopyTo(payload, 1);
+			payload[0] = PanelFields.ByteHex(textBoxAddr);
+			BitConverter.GetBytes(PanelFields.UInt32Hex(textBoxValue)).CopyTo(payload, 1);
 			return FurPacket.Build(FUR_CMD_NAME.TEMP_MAXIM, payload);
 		}
 	

@@ -51,12 +51,9 @@ namespace Alteza
       /// </summary>
       public override byte[] GetSetMsg()
       {
-         uint start, svid;
-         uint.TryParse(textBoxStart.Text, out start);
-         uint.TryParse(textBoxSvid.Text, out svid);
          byte[] payload = new byte[9];
-         BitConverter.GetBytes(start).CopyTo(payload, 0);
-         BitConverter.GetBytes(svid).CopyTo(payload, 4);
+         BitConverter.GetBytes(PanelFields.UInt32(textBoxStart)).CopyTo(payload, 0);
+         BitConverter.GetBytes(PanelFields.UInt32(textBoxSvid)).CopyTo(payload, 4);
          payload[8] = (byte)comboBoxType.SelectedIndex;
          return FurPacket.Build(FUR_CMD_NAME.RXM_DUMPBPS, payload);
       }
