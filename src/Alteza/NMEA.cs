@@ -145,9 +145,9 @@ namespace Alteza
 		private readonly Dictionary<string, List<Satellite>> pendingGsv = new Dictionary<string, List<Satellite>>();
 		private readonly Dictionary<string, List<Satellite>> gsvByTalker = new Dictionary<string, List<Satellite>>();
 		private bool lastWasGsa;
-		/// <summary>The hhmmss of the epoch being gathered, and the first sentence of the next one.</summary>
+		/// <summary>The hhmmss of the epoch being gathered, and the fields of the next one's first sentence.</summary>
 		private string epochTime;
-		private string held;
+		private string[] held;
 
 		public NmeaParser()
 		{
@@ -203,10 +203,10 @@ namespace Alteza
 			bool once = type == "GGA" || type == "GLL" || type == "RMC" || type == "VTG" || type == "ZDA" || type == "GNS";
 			if (Data->types != 0 && ((once && Data->IsTypeValid((NMEA.MsgType)Enum.Parse(typeof(NMEA.MsgType), type))) || (time != null && epochTime != null && time != epochTime)))
 			{
-				held = sentence;
+				held = f;
 				return true;
 			}
-			Apply(sentence);
+			Apply(f);
 			return false;
 		}
 
@@ -222,10 +222,9 @@ namespace Alteza
 			return i > 0 && i < f.Length && f[i].Length >= 6 ? f[i].Substring(0, 6) : null;
 		}
 
-		/// <summary>Puts one checked sentence into the record and adds its type to the epoch's.</summary>
-		private void Apply(string sentence)
+		/// <summary>Puts the fields of one checked sentence into the record and adds its type to the epoch's.</summary>
+		private void Apply(string[] f)
 		{
-			string[] f = Fields(sentence);
 			string talker = f[0].Substring(0, 2);
 			string type = f[0].Substring(2);
 			if (epochTime == null)
@@ -284,7 +283,8 @@ namespace Alteza
 					break;
 				case "RMC":
 					if (f.Length < 10) return;
-					SetTime(Data->rmcTime, FormatDate(f[9].Length == 6 ? f[9].Substring(0, 2) : "", f[9].Length == 6 ? f[9].Substring(2, 2) : "", f[9].Length == 6 ? "20" + f[9].Substring(4, 2) : "") + " " + FormatTime(f[1]));
+					string date = f[9].Length == 6 ? FormatDate(f[9].Substring(0, 2), f[9].Substring(2, 2), "20" + f[9].Substring(4, 2)) : "";
+					SetTime(Data->rmcTime, date + " " + FormatTime(f[1]));
 					Data->rmcData.Status = f[2] == "A" ? RMC.RMCQuality.FIXED : RMC.RMCQuality.NOT_VALID;
 					Data->rmcData.Latitude = Coordinate(f[3], f[4]);
 					Data->rmcData.Longitude = Coordinate(f[5], f[6]);
