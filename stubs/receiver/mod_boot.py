@@ -76,10 +76,8 @@ class Boot:
         self.otp = bytearray(b'\xff' * OTP_SIZE)
         self.otp_locked = set()       # locked sector numbers
         self.ram = {}
-        self.settings = {}            # name -> last payload of a plain setting command
         self.gpio = {}
         self.maxim = {r: 0x1000 * r + 0x55 for r in range(16)}
-        self.swap_uart = 0
         self.dumps = {}               # message id in the RXM class -> generator
         self.bps_time = 0
         self.bps_svid = 1
@@ -131,10 +129,7 @@ class Boot:
 
     def setting(self, name, size):
         def handle(payload):
-            ok = len(payload) == size
-            if ok:
-                self.settings[name] = bytes(payload)
-            return self.done(name, ok)
+            return self.done(name, len(payload) == size)
         return handle
 
     def srec(self, name):
@@ -151,11 +146,9 @@ class Boot:
         if not rec.startswith('S') or not body or body[0] != len(body) - 1 or sum(body) & 0xFF != 0xFF:
             return False
         kind = rec[1]
-        width = {'1': 2, '2': 3, '3': 4, '7': 4, '8': 3, '9': 2}.get(kind)
-        if width and kind in '123':
+        width = {'1': 2, '2': 3, '3': 4}.get(kind)
+        if width:
             self.mem_write(int.from_bytes(body[1:1 + width], 'big'), body[1 + width:-1])
-        elif width:
-            self.settings['entry'] = int.from_bytes(body[1:1 + width], 'big')
         return kind in '0123456789'
 
     def flash_id(self, payload):
@@ -327,10 +320,7 @@ class Boot:
         return self.reply('TEMP_MAXIM', struct.pack('<BI', reg, self.maxim.get(reg, 0)))
 
     def swap(self, payload):
-        ok = len(payload) == 4
-        if ok:
-            self.swap_uart = struct.unpack('<I', payload)[0]
-        return self.done('TEMP_SWAPUART', ok)
+        return self.done('TEMP_SWAPUART', len(payload) == 4)
 
     def cli(self, payload):
         """Runs the text through the stand-in's console commands; the reply is their output."""
@@ -469,7 +459,6 @@ DUMPS.update({DUMPDATA_ID + k: dump_data for k in range(16)})
 
 def register(rx):
     boot = Boot(rx)
-    rx.boot = boot
     for name, size in (('BOOT_RFF', 1), ('BOOT_PLL', 2), ('BOOT_DIV', 2), ('BOOT_UART', 4), ('BOOT_START', 4),
                        ('BOOT2_RFF', 1), ('BOOT2_PLL', 2), ('BOOT2_DIV', 2), ('BOOT2_UART', 4), ('BOOT2_RUN', 4),
                        ('BOOT2_SIMPLERST', 1), ('BOOT2_HOSTBASE', 0)):
@@ -517,7 +506,6 @@ def write_log(path, seconds):
     from receiver import Sim
 
     class Quiet:
-        commands = {}
         sim = Sim(39.9042, 116.4074)
 
     boot = Boot(Quiet)

@@ -15,20 +15,15 @@ silence, ends the session.
 import gzip
 import hashlib
 import struct
-import sys
 import threading
 import time
 
 from protocol import ID
+from receiver import log
 
 SOH, STX, EOT, ACK, NAK, CAN, CRC = 0x01, 0x02, 0x04, 0x06, 0x15, 0x18, ord('C')
 RATES = (4800, 9600, 19200, 38400, 57600, 115200, 230400, 460800, 921600)
 SILENCE = 15.0
-
-
-def log(text):
-    sys.stderr.write(time.strftime('%H:%M:%S ') + text + '\n')
-    sys.stderr.flush()
 
 
 def crc16(data):
