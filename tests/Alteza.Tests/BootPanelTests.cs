@@ -11,25 +11,9 @@ namespace Alteza.Tests
 	/// <summary>The boot loader, TEMP and RXM dump panels of the Messages window.</summary>
 	public unsafe class BootPanelTests
 	{
-		private static FieldInfo Field(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null)
-					return f;
-			}
-			throw new MissingFieldException(name);
-		}
-
 		private static T Get<T>(object o, string name)
 		{
-			return (T)Field(o.GetType(), name).GetValue(o);
-		}
-
-		private static void Set(object o, string name, object value)
-		{
-			Field(o.GetType(), name).SetValue(o, value);
+			return MessagesTests.Field<T>(o, name);
 		}
 
 		private static object Call(object o, string name, params object[] args)

@@ -48,7 +48,7 @@ namespace Alteza.Tests
 		public void UpdateAllShowsRinexBoardAndDifferenceAndRefreshAsksForOneSatellite()
 		{
 			using (StandIn rx = new StandIn())
-			using (TestSettings settings = new TestSettings("Device=2\tLightGreen\t" + rx.PortName + "\t-7278960\t6\t" + rx.PortName + "\t115200"))
+			using (TestSettings settings = new TestSettings(TaskTests.Settings(rx)))
 			using (MainForm main = new MainForm())
 			{
 				string file = settings.File_("brdc.26n");

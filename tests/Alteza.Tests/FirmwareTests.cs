@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -130,15 +129,7 @@ namespace Alteza.Tests
 
 		private static bool Until(Func<bool> done)
 		{
-			DateTime end = DateTime.UtcNow.AddSeconds(20);
-			while (!done())
-			{
-				if (DateTime.UtcNow > end)
-					return false;
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-			return true;
+			return ReceivingTests.Pump(done, 20000);
 		}
 
 		/// <summary>Shows a dialog that closes itself; after 20 s it is closed.</summary>
@@ -209,53 +200,35 @@ namespace Alteza.Tests
 		/// </summary>
 		private sealed class Receiver : IDisposable
 		{
-			public readonly string Dir = Path.Combine(Path.GetTempPath(), "alteza-fw-" + Guid.NewGuid().ToString("N"));
+			private readonly StandIn standIn = new StandIn();
 			public readonly PtyPort Port;
-			private readonly Process socat;
-			private Process python;
-			private readonly List<string> log = new List<string>();
 
 			public Receiver()
 			{
-				Directory.CreateDirectory(Dir);
-				string tty = Path.Combine(Dir, "ttyGNSS");
-				socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + Dir + "/ttyRX pty,raw,echo=0,link=" + tty) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-				Until(() => File.Exists(tty) && File.Exists(Dir + "/ttyRX"));
-				string stubs = AppDomain.CurrentDomain.BaseDirectory;
-				while (!File.Exists(Path.Combine(stubs, "stubs/receiver/receiver.py")))
-					stubs = Path.GetDirectoryName(stubs.TrimEnd('/'));
-				ProcessStartInfo info = new ProcessStartInfo("python3", Path.Combine(stubs, "stubs/receiver/receiver.py") + " " + Dir + "/ttyRX");
-				info.UseShellExecute = false;
-				info.RedirectStandardError = true;
-				info.RedirectStandardOutput = true;
-				python = Process.Start(info);
-				python.ErrorDataReceived += (s, e) => { lock (log) log.Add(e.Data); };
-				python.BeginErrorReadLine();
 				Until(() => Logged("receiver on"));
-				Port = new PtyPort(tty);
+				Port = new PtyPort(standIn.PortName);
+			}
+
+			public string Dir
+			{
+				get { return standIn.Folder; }
 			}
 
 			public bool Logged(string text)
 			{
-				lock (log)
-					return log.Any(line => line != null && line.Contains(text));
+				return standIn.Log.Contains(text);
 			}
 
 			/// <summary>The receiver goes silent: its process ends.</summary>
 			public void Stop()
 			{
-				python.Kill();
-				python.WaitForExit();
+				standIn.Stop();
 			}
 
 			public void Dispose()
 			{
 				Port.Dispose();
-				if (!python.HasExited)
-					Stop();
-				socat.Kill();
-				socat.WaitForExit();
-				Directory.Delete(Dir, true);
+				standIn.Dispose();
 			}
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -7,9 +8,16 @@ namespace Alteza.Tests
 {
 	public class MessagesTests
 	{
+		/// <summary>The value of a field of the object, declared by its type or a base type.</summary>
 		public static T Field<T>(object o, string name)
 		{
-			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+				if (f != null)
+					return (T)f.GetValue(o);
+			}
+			throw new MissingFieldException(name);
 		}
 
 		/// <summary>Opens Messages from the View menu of a main window connected to the stand-in.</summary>

@@ -52,6 +52,13 @@ namespace Alteza.Tests
 			}
 		}
 
+		/// <summary>The stand-in goes silent: its process ends, the port stays.</summary>
+		public void Stop()
+		{
+			receiver.Kill();
+			receiver.WaitForExit();
+		}
+
 		public void Dispose()
 		{
 			foreach (Process p in new[] { receiver, socat })

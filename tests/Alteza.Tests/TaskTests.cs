@@ -43,7 +43,7 @@ namespace Alteza.Tests
 			return (T)form.Controls.Find(name, true)[0];
 		}
 
-		private static MainForm Connected(StandIn rx, Action<string, string> line)
+		private static MainForm Connected(Action<string, string> line)
 		{
 			MainForm main = new MainForm();
 			main.Show();
@@ -52,7 +52,7 @@ namespace Alteza.Tests
 			return main;
 		}
 
-		private static string Settings(StandIn rx)
+		public static string Settings(StandIn rx)
 		{
 			return "Device=2\tLightGreen\t" + rx.PortName + "\t-7278960\t6\t" + rx.PortName + "\t115200";
 		}
@@ -65,7 +65,7 @@ namespace Alteza.Tests
 			{
 				DateTime lastGga = DateTime.MinValue;
 				string gga = null;
-				using (MainForm main = Connected(rx, (n, l) => { if (l.StartsWith("$GPGGA")) { gga = l; lastGga = DateTime.Now; } }))
+				using (MainForm main = Connected((n, l) => { if (l.StartsWith("$GPGGA")) { gga = l; lastGga = DateTime.Now; } }))
 				{
 					Assert.True(ReceivingTests.Pump(() => gga != null));
 					ClickMenu(main, "Board", "Stop");
@@ -88,7 +88,7 @@ namespace Alteza.Tests
 		{
 			using (StandIn rx = new StandIn())
 			using (new TestSettings(Settings(rx)))
-			using (MainForm main = Connected(rx, (n, l) => { }))
+			using (MainForm main = Connected((n, l) => { }))
 			{
 				string shown = CloseMessageBox(() => ClickMenu(main, "Board", "Version"), 10000);
 				main.Disconnect();
@@ -103,7 +103,7 @@ namespace Alteza.Tests
 			using (new TestSettings(Settings(rx)))
 			{
 				string gga = null, zda = null;
-				using (MainForm main = Connected(rx, (n, l) => { if (l.StartsWith("$GPGGA")) gga = l; if (l.StartsWith("$GPZDA")) zda = l; }))
+				using (MainForm main = Connected((n, l) => { if (l.StartsWith("$GPGGA")) gga = l; if (l.StartsWith("$GPZDA")) zda = l; }))
 				using (SetBoardSysData dlg = new SetBoardSysData { utc_mode = 1, pos_mode = 1, start_mode = 0 })
 				{
 					dlg.Show();

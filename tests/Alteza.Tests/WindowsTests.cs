@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -52,24 +51,12 @@ namespace Alteza.Tests
 
 		private static object Field(object o, string name)
 		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-				if (f != null)
-					return f.GetValue(o);
-			}
-			throw new MissingFieldException(name);
+			return MessagesTests.Field<object>(o, name);
 		}
 
 		private static void Pump(Func<bool> done)
 		{
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!done() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				Thread.Sleep(5);
-			}
-			Assert.True(done());
+			Assert.True(ReceivingTests.Pump(done));
 		}
 
 		/// <summary>A shown main window whose devices are log files (LightGreen, LightCoral).</summary>
