@@ -742,17 +742,17 @@ public override unsafe void PacketReceived(FUR_CMD_NAME packettype, byte* payloa
 	    double af2 = Math.Pow(2, -66)*(*((Int16  *)(d + i + 74)));textBoxAf2.Text  = af2.ToString();  
 	    // Tgd uses a decimal scale rather than a power of two. For example, raw 25 gives 2.5e-9.
 	    double tgd = Math.Pow(10, -10)*(*((Int16 *)(d + i + 76)));textBoxTgd.Text = tgd.ToString();
-	    // The ionosphere coefficients are each a single unsigned byte, so none of them can come
-	    // out negative.
-	    double alpha1 = Math.Pow(2, -30)*(*((Byte  *)(d + i + 78)));textBoxAlpha1.Text = alpha1.ToString();
-	    double alpha2 = Math.Pow(2, -27)*(*((Byte  *)(d + i + 79)));textBoxAlpha2.Text = alpha2.ToString();
-	    double alpha3 = Math.Pow(2, -24)*(*((Byte  *)(d + i + 80)));textBoxAlpha3.Text = alpha3.ToString();
-	    double alpha4 = Math.Pow(2, -24)*(*((Byte  *)(d + i + 81)));textBoxAlpha4.Text = alpha4.ToString();
+	    // The ionosphere coefficients are each a single signed byte, so 0xFF gives -1 times the
+	    // scale.
+	    double alpha1 = Math.Pow(2, -30)*(*((SByte *)(d + i + 78)));textBoxAlpha1.Text = alpha1.ToString();
+	    double alpha2 = Math.Pow(2, -27)*(*((SByte *)(d + i + 79)));textBoxAlpha2.Text = alpha2.ToString();
+	    double alpha3 = Math.Pow(2, -24)*(*((SByte *)(d + i + 80)));textBoxAlpha3.Text = alpha3.ToString();
+	    double alpha4 = Math.Pow(2, -24)*(*((SByte *)(d + i + 81)));textBoxAlpha4.Text = alpha4.ToString();
 	    // The beta terms scale up rather than down. For example, raw 3 gives 6144.
-	    double beta1 = Math.Pow(2, 11)*(*((Byte  *)(d + i + 82)));textBoxBeta1.Text = beta1.ToString();
-	    double beta2 = Math.Pow(2, 14)*(*((Byte  *)(d + i + 83)));textBoxBeta2.Text = beta2.ToString();
-	    double beta3 = Math.Pow(2, 16)*(*((Byte  *)(d + i + 84)));textBoxBeta3.Text = beta3.ToString();
-	    double beta4 = Math.Pow(2, 16)*(*((Byte  *)(d + i + 85)));textBoxBeta4.Text = beta4.ToString();
+	    double beta1 = Math.Pow(2, 11)*(*((SByte *)(d + i + 82)));textBoxBeta1.Text = beta1.ToString();
+	    double beta2 = Math.Pow(2, 14)*(*((SByte *)(d + i + 83)));textBoxBeta2.Text = beta2.ToString();
+	    double beta3 = Math.Pow(2, 16)*(*((SByte *)(d + i + 84)));textBoxBeta3.Text = beta3.ToString();
+	    double beta4 = Math.Pow(2, 16)*(*((SByte *)(d + i + 85)));textBoxBeta4.Text = beta4.ToString();
 	    
 	    // The week occupies bytes 86 and 87; only the rollover-adjusted value is shown, never the
 	    // raw field.

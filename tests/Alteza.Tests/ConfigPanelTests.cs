@@ -245,11 +245,16 @@ namespace Alteza.Tests
 				Panel_Binary_Message bd = Shown(messages);
 				Set(bd, "textBoxSvid", "6");
 				Set(bd, "textBoxToe", "86400");
+				// A negative ionosphere term, as satellites often broadcast, comes back negative.
+				string alpha = (-Math.Pow(2, -30)).ToString();
+				Set(bd, "textBoxAlpha1", alpha);
 				Click(messages, "toolStripButtonSend");
 				Assert.True(ReceivingTests.Pump(() => acked(FUR_CMD_NAME.AID_PEPH_BD)));
 				Set(bd, "textBoxToe", "0");
+				Set(bd, "textBoxAlpha1", "0");
 				Click(messages, "toolStripButtonPoll");
 				Assert.True(ReceivingTests.Pump(() => Find(bd, "textBoxToe").Text == "86400"));
+				Assert.Equal(alpha, Find(bd, "textBoxAlpha1").Text);
 			});
 		}
 	}
