@@ -57,16 +57,17 @@ namespace Alteza
 				TextBox tbox1;
 				// Fill the data block, from the array of Text boxes.
 				uint addr;
-				// Text that is not valid hex gives address 0, since TryParse sets the result to
-				// zero on failure.
-				uint.TryParse(textBoxAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr);
+				// Text that is not valid hex, in the address or a filled data box, gives no
+				// message (null), so nothing is written to address 0 or as zero words; the box
+				// shows yellow and Send reports that the packet could not be sent.
+				if (!uint.TryParse(textBoxAddr.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addr)) { return null; }
 				int j2 = 0;
 				foreach (TextBox tbox in textBoxData)
 					{
 					tbox1 = tbox;
 
 					if (tbox1.Text == "") { break; }
-					uint.TryParse(tbox1.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out temp);
+					if (!uint.TryParse(tbox1.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out temp)) { return null; }
 					// Each word is stored little-endian: 0x12345678 becomes bytes 78 56 34 12.
 					data[j2 + 0] = (byte)temp;
 					data[j2 + 1] = (byte)(temp >> 8);
