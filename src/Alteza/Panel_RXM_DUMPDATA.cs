@@ -375,7 +375,8 @@ namespace Alteza
 		/// <summary>
 		/// Writes one line per record of fieldLength bytes, and trailing bytes shorter than a
 		/// record are dropped. For example, 50 bytes with fieldLength 12 give 4 lines and 2 ignored
-		/// bytes. Values use host byte order and current culture formatting.
+		/// bytes. Values use host byte order; Float and Double are written with a '.' decimal point
+		/// in every culture, so a ',' never splits a value into two columns.
 		/// </summary>
 		public void WriteCSVFile(string DesFile, byte[] data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool append)
 		{
@@ -418,11 +419,11 @@ namespace Alteza
 							offset += 4;
 							break;
 						case 6:
-							sb.Append(BitConverter.ToSingle(data, offset).ToString());
+							sb.Append(BitConverter.ToSingle(data, offset).ToString(System.Globalization.CultureInfo.InvariantCulture));
 							offset += 4;
 							break;
 						case 7:
-							sb.Append(BitConverter.ToDouble(data, offset).ToString());
+							sb.Append(BitConverter.ToDouble(data, offset).ToString(System.Globalization.CultureInfo.InvariantCulture));
 							offset += 8;
 							break;
 						case 8:

@@ -348,6 +348,31 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void DumpDataCsvKeepsADoubleInOneColumnWhereTheDecimalSeparatorIsAComma()
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				using (TestSettings settings = new TestSettings())
+				{
+					Panel_RXM_DUMPDATA panel = new Panel_RXM_DUMPDATA();
+					// An 8-byte field (Double, the first of its set) and a 1-byte one.
+					byte[] payload = new byte[] { 2, 3, 0 }.Concat(BitConverter.GetBytes(-976.75)).Concat(new byte[] { 5 }).ToArray();
+					Feed(panel, FurPacket.Build(FUR_CMD_NAME.RXM_DUMPDATA + 1, payload));
+					string csv = settings.File_("d.csv");
+					Get<TextBox>(panel, "textBoxFilePath").Text = csv;
+					Call(panel, "buttonToCSV_Click", null, EventArgs.Empty);
+					Assert.Equal(new[] { "-976.75,5" }, File.ReadAllLines(csv));
+				}
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
 		public void ReplayedLogFillsTheDumpPanels()
 		{
 			using (TestSettings settings = new TestSettings())
