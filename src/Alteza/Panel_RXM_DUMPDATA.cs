@@ -323,12 +323,13 @@ namespace Alteza
 		// Call on file saving browse button
 		public void buttonBrowse_Click(object sender, EventArgs e)
 		{
-			SaveFileDialog saveFileDialog = new SaveFileDialog();
-			saveFileDialog.AddExtension = true;
-			saveFileDialog.DefaultExt = "csv";
-			saveFileDialog.Filter = "CSV files"+ "|*.csv";
-			if(saveFileDialog.ShowDialog() == DialogResult.OK)
-				textBoxFilePath.Text = saveFileDialog.FileName;
+			using (SaveFileDialog saveFileDialog = new SaveFileDialog()) {
+				saveFileDialog.AddExtension = true;
+				saveFileDialog.DefaultExt = "csv";
+				saveFileDialog.Filter = "CSV files"+ "|*.csv";
+				if(saveFileDialog.ShowDialog() == DialogResult.OK)
+					textBoxFilePath.Text = saveFileDialog.FileName;
+			}
 		}
 
 		// Call on file saving button
