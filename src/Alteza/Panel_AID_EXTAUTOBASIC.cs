@@ -125,7 +125,7 @@ namespace Alteza
             this.textBoxHeading.Location = new System.Drawing.Point(100, 123);
             this.textBoxHeading.Size = new System.Drawing.Size(80, 20);
             this.textBoxHeading.TabStop = true;
-            this.textBoxHeading.TabIndex = 1;
+            this.textBoxHeading.TabIndex = 3;
             this.textBoxHeading.Text = "0";
 
             this.Controls.Add(this.labelDeltahdg = new System.Windows.Forms.Label());
@@ -145,7 +145,7 @@ namespace Alteza
             this.textBoxDeltahdg.Location = new System.Drawing.Point(100, 146);
             this.textBoxDeltahdg.Size = new System.Drawing.Size(80, 20);
             this.textBoxDeltahdg.TabStop = true;
-            this.textBoxDeltahdg.TabIndex = 2;
+            this.textBoxDeltahdg.TabIndex = 4;
             this.textBoxDeltahdg.Text = "0";
 
             // 
