@@ -425,9 +425,9 @@ namespace Alteza
  				 range       = Math.Abs (range);
 
                 // With the default Ref Freq: (16410625 - 16369000) * 96 = 41625 * 96 = 3996000.
-                // The arithmetic is unsigned because the constant converts to uint, so Ref Freq is
-                // expected at or below 16410625. Above that, the difference does not go negative.
-                double cacaCarrierWire = (16410625- refFrequency)*96;
+                // The arithmetic is in double, so a Ref Freq above 16410625 gives a negative value
+                // rather than a wrapped unsigned one.
+                double cacaCarrierWire = (16410625- (double)refFrequency)*96;
             
                 double nco1Freq = (double)(refFrequency);
             
