@@ -1113,6 +1113,8 @@ namespace Alteza
 		private void toolStripButtonCancelSend_Click(object sender, EventArgs e)
 		{
 			this.TerminateSendPacket();
+			// As at the end or abort of an upload, the port goes back to 115200 (after 460800).
+			this.raise_ConfigPortEvent(this.sendPacketPortName, 115200u);
 		}
 
 		public virtual int Status
