@@ -323,12 +323,13 @@ namespace Alteza
 		// Call on file saving browse button
 		public void buttonBrowse_Click(object sender, EventArgs e)
 		{
-			SaveFileDialog saveFileDialog = new SaveFileDialog();
-			saveFileDialog.AddExtension = true;
-			saveFileDialog.DefaultExt = "csv";
-			saveFileDialog.Filter = "CSV files"+ "|*.csv";
-			if(saveFileDialog.ShowDialog() == DialogResult.OK)
-				textBoxFilePath.Text = saveFileDialog.FileName;
+			using (SaveFileDialog saveFileDialog = new SaveFileDialog()) {
+				saveFileDialog.AddExtension = true;
+				saveFileDialog.DefaultExt = "csv";
+				saveFileDialog.Filter = "CSV files"+ "|*.csv";
+				if(saveFileDialog.ShowDialog() == DialogResult.OK)
+					textBoxFilePath.Text = saveFileDialog.FileName;
+			}
 		}
 
 		// Call on file saving button
@@ -375,7 +376,8 @@ namespace Alteza
 		/// <summary>
 		/// Writes one line per record of fieldLength bytes, and trailing bytes shorter than a
 		/// record are dropped. For example, 50 bytes with fieldLength 12 give 4 lines and 2 ignored
-		/// bytes. Values use host byte order and current culture formatting.
+		/// bytes. Values use host byte order; Float and Double are written with a '.' decimal point
+		/// in every culture, so a ',' never splits a value into two columns.
 		/// </summary>
 		public void WriteCSVFile(string DesFile, byte[] data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool append)
 		{
@@ -418,11 +420,11 @@ namespace Alteza
 							offset += 4;
 							break;
 						case 6:
-							sb.Append(BitConverter.ToSingle(data, offset).ToString());
+							sb.Append(BitConverter.ToSingle(data, offset).ToString(System.Globalization.CultureInfo.InvariantCulture));
 							offset += 4;
 							break;
 						case 7:
-							sb.Append(BitConverter.ToDouble(data, offset).ToString());
+							sb.Append(BitConverter.ToDouble(data, offset).ToString(System.Globalization.CultureInfo.InvariantCulture));
 							offset += 8;
 							break;
 						case 8:

@@ -214,6 +214,49 @@ namespace Alteza.Tests
 			}
 		}
 
+		/// <summary>Runs action, closing each message box it shows; gives their captions.</summary>
+		private static System.Collections.Generic.List<string> ClosingBoxes(Action action)
+		{
+			var captions = new System.Collections.Generic.List<string>();
+			using (Timer timer = new Timer())
+			{
+				timer.Interval = 50;
+				timer.Tick += (o, e) =>
+				{
+					foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+					{
+						captions.Add(f.Text);
+						f.Close();
+					}
+				};
+				timer.Start();
+				action();
+			}
+			return captions;
+		}
+
+		[Fact]
+		public void OtpWriteWithTextThatIsNotHexIsRefusedNotSentToZero()
+		{
+			using (Session s = new Session())
+			{
+				Panel_Binary_Message write = s.Select("NodeBOOT2_FLSOTPWRITE");
+				TextBox addr = Get<TextBox>(write, "textBoxAddr");
+				TextBox[] data = Get<TextBox[]>(write, "textBoxData");
+				addr.Text = "12G4";
+				data[0].Text = "11223344";
+				Assert.Equal(new[] { "Error" }, ClosingBoxes(() => s.Click("toolStripButtonSend")));
+				addr.Text = "110";
+				data[1].Text = "5566778X";
+				Assert.Equal(new[] { "Error" }, ClosingBoxes(() => s.Click("toolStripButtonSend")));
+				data[1].Text = "";
+				s.Click("toolStripButtonSend");
+				Assert.True(ReceivingTests.Pump(() => s.Count("FLSOTPWRITE_SEND") > 0));
+				Assert.Contains("packet FLSOTPWRITE_SEND 1001000044332211", s.Rx.Log);
+				Assert.Equal(1, s.Count("FLSOTPWRITE_SEND"));
+			}
+		}
+
 		[Fact]
 		public void PanelsReadBackTheLayoutTheyBuild()
 		{
@@ -301,6 +344,31 @@ namespace Alteza.Tests
 				// A field group past 8 bytes is no descriptor.
 				Feed(panel, FurPacket.Build(FUR_CMD_NAME.RXM_DUMPDATA, new byte[] { 1, 7, 0 }));
 				Assert.Equal(0u, Get<uint>(panel, "fieldCount"));
+			}
+		}
+
+		[Fact]
+		public void DumpDataCsvKeepsADoubleInOneColumnWhereTheDecimalSeparatorIsAComma()
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				using (TestSettings settings = new TestSettings())
+				{
+					Panel_RXM_DUMPDATA panel = new Panel_RXM_DUMPDATA();
+					// An 8-byte field (Double, the first of its set) and a 1-byte one.
+					byte[] payload = new byte[] { 2, 3, 0 }.Concat(BitConverter.GetBytes(-976.75)).Concat(new byte[] { 5 }).ToArray();
+					Feed(panel, FurPacket.Build(FUR_CMD_NAME.RXM_DUMPDATA + 1, payload));
+					string csv = settings.File_("d.csv");
+					Get<TextBox>(panel, "textBoxFilePath").Text = csv;
+					Call(panel, "buttonToCSV_Click", null, EventArgs.Empty);
+					Assert.Equal(new[] { "-976.75,5" }, File.ReadAllLines(csv));
+				}
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 			}
 		}
 
