@@ -95,8 +95,8 @@ namespace Alteza
       public RealTimekml()
       {
           this.Directory = new ApplicationSettings().GoogleEarthRealTimeDir;
-          // SetFilePath throws if the folder cannot be written, rather than returning false. The
-          // dialog loop only runs on a false return.
+          // SetFilePath returns false if the folder is missing or cannot be written; the dialog
+          // loop then asks for another folder until one can be written.
           if (!this.SetFilePath())
           {
               do
@@ -301,23 +301,31 @@ namespace Alteza
           {
               this.Directory = Path.GetTempPath().TrimEnd(new char[] { '\\' });
           }
-          // GetTempFileName creates an empty file in the temp folder. Only its unique name is used
-          // here, with a .kml extension, inside Directory.
-          string filePath = Path.Combine(this.Directory, Path.GetFileNameWithoutExtension(Path.GetTempFileName()) + ".kml");
-          this.FilePath = filePath;
-          File.Delete(filePath);
-          string networkLinkFilePath = Path.Combine(this.Directory, Path.GetFileNameWithoutExtension(Path.GetTempFileName()) + ".kml");
-          this.NetworkLinkFilePath = networkLinkFilePath;
-          File.Delete(networkLinkFilePath);
-          // Writes an empty kml root, so the map file exists before the first position is written.
-          XmlTextWriter xmlWriter = new XmlTextWriter(new FileStream(this.FilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8);
-          this.DesFile = xmlWriter;
-          this.DesFile.WriteStartDocument();
-          this.DesFile.WriteStartElement("kml", "http://earth.google.com/kml/2.0");
-          this.DesFile.WriteEndDocument();
-          this.DesFile.Flush();
-          this.DesFile.Close();
-          return true;
+          // A folder that is missing or cannot be written gives false, so the caller asks for another.
+          try
+          {
+              // GetTempFileName creates an empty file in the temp folder. Only its unique name is used
+              // here, with a .kml extension, inside Directory.
+              string filePath = Path.Combine(this.Directory, Path.GetFileNameWithoutExtension(Path.GetTempFileName()) + ".kml");
+              this.FilePath = filePath;
+              File.Delete(filePath);
+              string networkLinkFilePath = Path.Combine(this.Directory, Path.GetFileNameWithoutExtension(Path.GetTempFileName()) + ".kml");
+              this.NetworkLinkFilePath = networkLinkFilePath;
+              File.Delete(networkLinkFilePath);
+              // Writes an empty kml root, so the map file exists before the first position is written.
+              XmlTextWriter xmlWriter = new XmlTextWriter(new FileStream(this.FilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8);
+              this.DesFile = xmlWriter;
+              this.DesFile.WriteStartDocument();
+              this.DesFile.WriteStartElement("kml", "http://earth.google.com/kml/2.0");
+              this.DesFile.WriteEndDocument();
+              this.DesFile.Flush();
+              this.DesFile.Close();
+              return true;
+          }
+          catch (Exception)
+          {
+              return false;
+          }
       }
 
       private void WriteNetworkLinkFile()
@@ -694,7 +702,7 @@ namespace Alteza
               }
               else
               {
-                  update = (data.Latitude != 0.0) || ((data.Longitude != 90.0) && (data.Longitude != 0.0));
+                  update = (Module1.nf(nmea) != 0.0) || ((Module1.ng(nmea) != 90.0) && (Module1.ng(nmea) != 0.0));
               }
           }
           else

@@ -316,6 +316,35 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void RealTimeKmlAsksForAFolderWhenItsFolderIsMissing()
+		{
+			using (TestSettings settings = new TestSettings())
+			using (BoxCloser boxes = new BoxCloser())
+			using (System.Windows.Forms.Timer chooser = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				File.WriteAllLines(ApplicationSettings.FilePath, new[] { "GoogleEarthRealTimeDir=" + settings.File_("missing") });
+				// The folder dialog that follows the error box is given the settings folder.
+				chooser.Tick += (s, e) =>
+				{
+					foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+						if (f.GetType().Name == "DialogForm" && Field(f, "owner") is FolderBrowserDialog)
+						{
+							((FolderBrowserDialog)Field(f, "owner")).SelectedPath = settings.Folder;
+							f.DialogResult = DialogResult.OK;
+						}
+				};
+				chooser.Start();
+				using (MainForm main = new MainForm())
+				{
+					main.Show();
+					main.SetRealTimeKml(true);
+					Assert.Single(Directory.GetFiles(settings.Folder, "*.kml"));
+					main.SetRealTimeKml(false);
+				}
+			}
+		}
+
+		[Fact]
 		public void EpochsEndAtANewTimeAndBadChecksumsChangeNothing()
 		{
 			using (NmeaParser parser = new NmeaParser())
