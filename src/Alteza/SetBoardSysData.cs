@@ -750,6 +750,7 @@ namespace Alteza
 			else 
 			{ 
 				utc_mode					= 0;				
+				dateTimePickerTimeUTC.Enabled = false;
 			}
 		}
 
@@ -840,7 +841,7 @@ namespace Alteza
 			// Disabling the orbit-data option also disables the source choice and the port list.
 			radioButtonOnline.Enabled = checkBoxEphemeris.Checked;
 			radioButtonOutline.Enabled = checkBoxEphemeris.Checked;
-			comboBox1.Enabled = checkBoxEphemeris.Checked;
+			comboBox1.Enabled = checkBoxEphemeris.Checked && radioButtonOutline.Checked;
 		}
 		private void radioButtonRinexFile_CheckedChanged(object sender, EventArgs e)
 		{
@@ -1091,6 +1092,8 @@ namespace Alteza
 		/// </summary>
 		private void SetBoardSysData_Load(object sender, EventArgs e)
 		{
+			// The radios' handler below rewrites agps_mode, so the caller's value is kept here.
+			int agps=agps_mode;
 			if(agps_mode==0)
 			{radioButtonOnline.Checked=true;}
 			else
@@ -1109,7 +1112,7 @@ namespace Alteza
 			{checkBoxLocation.Checked=false;}
 			// Runs after the online/serial choice above. With agps_mode 2 the serial radio ends up
 			// checked, but the whole group is disabled.
-			if(agps_mode==2)
+			if(agps==2)
 			{checkBoxEphemeris.Checked=false;}
 			else
 			{checkBoxEphemeris.Checked=true;}

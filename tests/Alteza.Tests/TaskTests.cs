@@ -127,6 +127,24 @@ namespace Alteza.Tests
 			}
 		}
 
+		[Fact]
+		public void UntickedOrbitDataStaysUntickedWhenTheDialogOpensAgain()
+		{
+			int agps;
+			using (SetBoardSysData dlg = new SetBoardSysData())
+			{
+				dlg.Show();
+				Find<CheckBox>(dlg, "checkBoxEphemeris").Checked = false;
+				Find<Button>(dlg, "buttonOK").PerformClick();
+				agps = dlg.agps_mode;
+			}
+			using (SetBoardSysData again = new SetBoardSysData { agps_mode = agps })
+			{
+				again.Show();
+				Assert.False(Find<CheckBox>(again, "checkBoxEphemeris").Checked);
+			}
+		}
+
 		[Theory]
 		[InlineData("95", 0, "10", "ERROR: Invalid Latitude: Latitude ranged from 0 to 90 Degrees")]
 		[InlineData("1.6", 1, "10", "ERROR: Invalid Latitude: Latitude ranged from 0 to Pi/2 in Radians")]
