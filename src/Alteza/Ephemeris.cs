@@ -361,6 +361,9 @@ namespace Alteza
         /// </summary>
         private void buttonUpdateAll_Click(object sender, EventArgs e)
         {
+            // With no device in the list there is no board to ask.
+            if (comboBoxDev1.SelectedIndex < 0)
+                return;
             RinexPar    =   new RinexFileParser(true);
             BoardPar1   =   new BoardNaviParser();
             BoardPar2   =   new BoardNaviParser();
@@ -801,6 +804,8 @@ namespace Alteza
         /// </summary>
         private void buttonRefresh_Click(object sender, EventArgs e)
         {
+            if (comboBoxDev1.SelectedIndex < 0)
+                return;
             if (RinexPar == null)
                 RinexPar = new RinexFileParser(true);
             if (BoardPar1 == null)
