@@ -771,6 +771,7 @@ namespace Alteza
 					pEnd++;
 				int Len = (int)(pEnd - pName);
 				Module1.StrCpyAndNoFree(  &((DevConfigsWrapper)configs_al_[index]).devConfigs->Name, pName, (uint)Len);	
+				Marshal.FreeHGlobal((IntPtr)pName);
 			}
 			comboBoxColor.Visible = false;	
 		}
