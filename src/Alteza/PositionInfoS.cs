@@ -316,6 +316,11 @@ namespace Alteza
 			}
 			#endregion
 
+			if(data == null)
+			{
+				return;
+			}
+
 			// Several sentence types can arrive in one update, so each flag is read once here and
 			// the blocks below pick a source for each field in a fixed order of preference.
 			bool bGGA = Module1.ml(nmea, NMEA.MsgType.GGA);

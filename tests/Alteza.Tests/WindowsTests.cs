@@ -157,6 +157,22 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void PositionInfoPassesOverADeviceNotInItsList()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(4, "11624.0000", 10)), Rig.Text(Log(4, "11625.0000", 20))))
+			{
+				PositionInfoS info = rig.Show(new PositionInfoS(), 0);
+				((ICommonMDI)info).Configs = new ArrayList { rig.Main.Configs[0] };
+				rig.Main.Connect();
+				// A handler added after the windows' runs only when they let the update through.
+				int coral = 0;
+				rig.Main.FindConnection("LightCoral").NmeaUpdated += (name, nmea) => coral++;
+				Pump(() => PositionValues(info)[10] == "13/12/2024 12:00:03" && coral == 3);
+				Assert.Equal("116.4", PositionValues(info)[1]);
+			}
+		}
+
+		[Fact]
 		public void SpeedSwitchesBetweenKmhAndMs()
 		{
 			using (Rig rig = new Rig(Rig.Text(Log(3, "11624.0000", 10))))
