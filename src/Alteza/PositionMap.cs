@@ -196,9 +196,13 @@ namespace Alteza
                     {
                         toolStripComboBoxDev.Items.Add(item.DevName);
                     }
-                    // DeviceIndex must be below Data.Count. Setting Text on a DropDownList selects
-                    // the first item with that text, which raises SelectedIndexChanged.
-                    this.toolStripComboBoxDev.Text = this.toolStripComboBoxDev.Items[this.DeviceIndex].ToString();
+                    // DeviceIndex must be below Data.Count; -1 selects nothing. Setting Text on a
+                    // DropDownList selects the first item with that text, which raises
+                    // SelectedIndexChanged.
+                    if (this.DeviceIndex >= 0)
+                    {
+                        this.toolStripComboBoxDev.Text = this.toolStripComboBoxDev.Items[this.DeviceIndex].ToString();
+                    }
                 }
                 else
                 {
@@ -234,11 +238,14 @@ namespace Alteza
         }
 
         /// <summary>
-        /// Requires a selected device, because SelectedItem is dereferenced. The same applies to
-        /// the next two handlers.
+        /// Does nothing without a selected device. The same applies to the next two handlers.
         /// </summary>
         private void toolStripButtonShowHide_Click(object sender, EventArgs e)
         {
+            if (this.toolStripComboBoxDev.SelectedItem == null)
+            {
+                return;
+            }
             string key = this.toolStripComboBoxDev.SelectedItem.ToString();
             // The checked state is flipped by hand before being pushed to the control, so the
             // button and the series stay in step.
@@ -249,6 +256,10 @@ namespace Alteza
 
         private void toolStripButtonDevAverage_Click(object sender, EventArgs e)
         {
+            if (this.toolStripComboBoxDev.SelectedItem == null)
+            {
+                return;
+            }
             string key = this.toolStripComboBoxDev.SelectedItem.ToString();
             bool chk = !toolStripButtonDevAverage.Checked;
             toolStripButtonDevAverage.Checked = chk;
@@ -257,6 +268,10 @@ namespace Alteza
 
         private void toolStripButtonCleanData_Click(object sender, EventArgs e)
         {
+            if (this.toolStripComboBoxDev.SelectedItem == null)
+            {
+                return;
+            }
             string key = this.toolStripComboBoxDev.SelectedItem.ToString();
             positionMapCtl.ClearSeriesData(key);
         }

@@ -303,6 +303,35 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void MapDeviceButtonsDoNothingWithoutADevice()
+		{
+			using (Rig rig = new Rig())
+			{
+				PositionMap map = rig.Show(new PositionMap(), -1);
+				ToolStripButton showHide = (ToolStripButton)Field(map, "toolStripButtonShowHide");
+				ToolStripButton average = (ToolStripButton)Field(map, "toolStripButtonDevAverage");
+				bool shown = showHide.Checked, averaged = average.Checked;
+				showHide.PerformClick();
+				average.PerformClick();
+				((ToolStripButton)Field(map, "toolStripButtonCleanData")).PerformClick();
+				Assert.Equal(new[] { shown, averaged }, new[] { showHide.Checked, average.Checked });
+			}
+		}
+
+		[Fact]
+		public void MapOpenedWithoutDevicesTakesTheListThatFollows()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(4, "11624.0000", 10))))
+			{
+				// Opened with no devices its index is -1, which the device settings keep for a new list.
+				PositionMap map = rig.Show(new PositionMap(), -1);
+				CustomControls.PositionMap ctl = (CustomControls.PositionMap)Field(map, "positionMapCtl");
+				rig.Main.Connect();
+				Pump(() => ((ArrayList)Field(((ArrayList)Field(ctl, "Data"))[0], "Nodes")).Count == 3);
+			}
+		}
+
+		[Fact]
 		public void RealTimeKmlFilesFollowTheDevice()
 		{
 			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
