@@ -631,8 +631,8 @@ namespace Alteza
         public virtual unsafe void UpdateNMEA(string name, NMEA* nmea)
         {
             // Only GSV messages carry the per-satellite SNR used here, so every other message
-            // returns early.
-            if (!Module1.ml(nmea, NMEA.MsgType.GSV))
+            // returns early; so does every message while neither a device nor All is chosen.
+            if (!Module1.ml(nmea, NMEA.MsgType.GSV) || this.toolStripComboBoxDev.SelectedIndex < 0)
                 return;
 
             int index = 0;

@@ -232,6 +232,24 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void SignalBarsOpenedWithoutDevicesWaitForOneToBeChosen()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(6, "11624.0000", 10))))
+			{
+				// Opened with no devices its index is -1, which the device settings keep for a new list.
+				SignalStrength bars = rig.Show(new SignalStrength(), -1);
+				rig.Main.Connect();
+				int updates = 0;
+				rig.Main.FindConnection("LightGreen").NmeaUpdated += (name, nmea) => updates++;
+				Pump(() => updates == 2);
+				bars.Width += 40;
+				((ToolStripComboBox)Field(bars, "toolStripComboBoxDev")).SelectedIndex = 0;
+				Pump(() => ((Array)Field(bars, "bars")).Length == 4);
+				Assert.Equal("LightGreen - Signal bars", bars.Text);
+			}
+		}
+
+		[Fact]
 		public void SignalBarsLabelBeiDouByItsPrn()
 		{
 			string log = Log(3, "11624.0000", 10).Replace("$GPRMC", Nmea("BDGSV,1,1,01,03,50,100,33") + "$GPRMC");
