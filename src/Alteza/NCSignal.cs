@@ -650,8 +650,9 @@ namespace Alteza
             // Count GSV messages per device. On every eleventh message from this device, each
             // device is checked. A device heard from since the last sweep is reset to 0. A device
             // still at 0 has sent nothing in that window, so its satellites are hidden and it is
-            // set to -1, which keeps it from being cleared again until it reports.
-            this.devEnterCnt[index]++;
+            // set to -1, which keeps it from being cleared again until it reports; a report
+            // counts from 0 again.
+            this.devEnterCnt[index] = Math.Max(this.devEnterCnt[index], 0) + 1;
             if (this.devEnterCnt[index] > 10)
             {
                 for (int dev = 0; dev < this.DeviceCnt; dev++)
