@@ -51,8 +51,8 @@ namespace Alteza
                 port.RtsEnable = serial.RtsEnable;
                 serial.PinChanged += comport_PinChanged;
             }
-            // The combo box still gets a second item with the same name, while MyPorts holds only
-            // one port under it.
+            // An earlier item of the same name goes too, so each port is listed once.
+            comboBoxCOM.Items.Remove(port.PortName);
             comboBoxCOM.Items.Add(port.PortName);
             comboBoxCOM.SelectedIndex = comboBoxCOM.Items.Count - 1;
             // Called directly so curPort follows the new last item even when SelectedIndex did not
@@ -69,6 +69,12 @@ namespace Alteza
         {
             if (name == null)
                 return;
+            // MyPorts is also read on the UI thread, so a call from another thread runs there.
+            if (InvokeRequired)
+            {
+                Invoke(new RemoveComboBoxItems(RemovePort), new object[] { name });
+                return;
+            }
 
             // Matches are collected first, because removing from MyPorts inside the foreach would
             // break its enumeration.
