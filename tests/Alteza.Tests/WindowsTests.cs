@@ -157,6 +157,22 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void PositionInfoPassesOverADeviceNotInItsList()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(4, "11624.0000", 10)), Rig.Text(Log(4, "11625.0000", 20))))
+			{
+				PositionInfoS info = rig.Show(new PositionInfoS(), 0);
+				((ICommonMDI)info).Configs = new ArrayList { rig.Main.Configs[0] };
+				rig.Main.Connect();
+				// A handler added after the windows' runs only when they let the update through.
+				int coral = 0;
+				rig.Main.FindConnection("LightCoral").NmeaUpdated += (name, nmea) => coral++;
+				Pump(() => PositionValues(info)[10] == "13/12/2024 12:00:03" && coral == 3);
+				Assert.Equal("116.4", PositionValues(info)[1]);
+			}
+		}
+
+		[Fact]
 		public void SpeedSwitchesBetweenKmhAndMs()
 		{
 			using (Rig rig = new Rig(Rig.Text(Log(3, "11624.0000", 10))))
@@ -212,6 +228,24 @@ namespace Alteza.Tests
 				Assert.Equal("All Devices - Signal bars", bars.Text);
 				Panel panel = (Panel)Field(bars, "panelSignal");
 				Assert.Equal(4, panel.Controls.Cast<Control>().Count(c => c.Visible));
+			}
+		}
+
+		[Fact]
+		public void SignalBarsOpenedWithoutDevicesWaitForOneToBeChosen()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(6, "11624.0000", 10))))
+			{
+				// Opened with no devices its index is -1, which the device settings keep for a new list.
+				SignalStrength bars = rig.Show(new SignalStrength(), -1);
+				rig.Main.Connect();
+				int updates = 0;
+				rig.Main.FindConnection("LightGreen").NmeaUpdated += (name, nmea) => updates++;
+				Pump(() => updates == 2);
+				bars.Width += 40;
+				((ToolStripComboBox)Field(bars, "toolStripComboBoxDev")).SelectedIndex = 0;
+				Pump(() => ((Array)Field(bars, "bars")).Length == 4);
+				Assert.Equal("LightGreen - Signal bars", bars.Text);
 			}
 		}
 
@@ -283,6 +317,35 @@ namespace Alteza.Tests
 				Assert.True(ctl.ShowAverage);
 				((ToolStripButton)Field(map, "toolStripButtonClearAll")).PerformClick();
 				Assert.Empty(nodes());
+			}
+		}
+
+		[Fact]
+		public void MapDeviceButtonsDoNothingWithoutADevice()
+		{
+			using (Rig rig = new Rig())
+			{
+				PositionMap map = rig.Show(new PositionMap(), -1);
+				ToolStripButton showHide = (ToolStripButton)Field(map, "toolStripButtonShowHide");
+				ToolStripButton average = (ToolStripButton)Field(map, "toolStripButtonDevAverage");
+				bool shown = showHide.Checked, averaged = average.Checked;
+				showHide.PerformClick();
+				average.PerformClick();
+				((ToolStripButton)Field(map, "toolStripButtonCleanData")).PerformClick();
+				Assert.Equal(new[] { shown, averaged }, new[] { showHide.Checked, average.Checked });
+			}
+		}
+
+		[Fact]
+		public void MapOpenedWithoutDevicesTakesTheListThatFollows()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(4, "11624.0000", 10))))
+			{
+				// Opened with no devices its index is -1, which the device settings keep for a new list.
+				PositionMap map = rig.Show(new PositionMap(), -1);
+				CustomControls.PositionMap ctl = (CustomControls.PositionMap)Field(map, "positionMapCtl");
+				rig.Main.Connect();
+				Pump(() => ((ArrayList)Field(((ArrayList)Field(ctl, "Data"))[0], "Nodes")).Count == 3);
 			}
 		}
 
