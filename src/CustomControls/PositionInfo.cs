@@ -187,6 +187,7 @@ namespace CustomControls {
 
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             this.Invalidate();
         }
     }

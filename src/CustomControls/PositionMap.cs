@@ -971,6 +971,7 @@ namespace CustomControls {
         /// The layout depends on the control size, so the whole control is repainted on resize.
         /// </summary>
         protected override void OnResize(EventArgs e) {
+            base.OnResize(e);
             Invalidate();
         }
         [HandleProcessCorruptedStateExceptions]

@@ -313,6 +313,7 @@ namespace CustomControls
     }
     protected override void OnResize(EventArgs e)
     {
+      base.OnResize(e);
       // The layout depends on the control size, so a resize needs a full repaint.
       this.Invalidate();
     }

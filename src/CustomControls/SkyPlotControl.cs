@@ -462,6 +462,7 @@ namespace CustomControls
         /// </summary>
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             this.Invalidate();
         }
 

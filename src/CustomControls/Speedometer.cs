@@ -339,6 +339,7 @@ namespace CustomControls {
 
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             this.Invalidate();
         }
 

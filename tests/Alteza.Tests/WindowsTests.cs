@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -357,6 +358,25 @@ namespace Alteza.Tests
 				Pump(() => PositionValues(info)[10] == "13/12/2024 12:00:05" && sats.Count == 2 && (int)Field(Field(signal, "signalStrength"), "DataLength") == 2);
 				Assert.Equal(new[] { "39.9", "116.4", "42.5 m (2D fix)", "2.5", "1.5", "2", "9", "7", "36 km/h(10 m/s)", "270" }, PositionValues(info).Take(10));
 				Assert.Equal(new[] { "5 60 120 True", "201 20 300 False" }, sats.Cast<CustomControls.SkyPlotControl.SatellitePosData>().Select(s => s.svid + " " + s.Elev + " " + s.Azi + " " + s.InUse));
+			}
+		}
+
+		[Fact]
+		public void ResizedControlsRaiseTheirResizeEvent()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(1, "11624.0000", 10))))
+			{
+				Form[] windows = { rig.Show(new PositionInfoS(), 0), rig.Show(new PositionMap(), 0), rig.Show(new SkyPlotS(), 0), rig.Show(new MultiMeter(), 0) };
+				string[] controls = { "positionInfoControl", "positionMapCtl", "skyPlotControl", "speedometer" };
+				for (int i = 0; i < windows.Length; i++)
+				{
+					Control control = (Control)Field(windows[i], controls[i]);
+					int resized = 0;
+					control.Resize += (s, e) => resized++;
+					windows[i].Size = new Size(windows[i].Width + 40, windows[i].Height + 30);
+					Application.DoEvents();
+					Assert.True(resized > 0, controls[i]);
+				}
 			}
 		}
 
