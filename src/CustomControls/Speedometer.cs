@@ -52,6 +52,9 @@ namespace CustomControls {
             get { return m_MaxSpeed; }
             set {
                 // Speed and SpeedInterval are clamped down so they never exceed the new maximum.
+                // A maximum of 0 leaves no scale to draw, so it is ignored.
+                if (value == 0)
+                    return;
                 m_MaxSpeed = value;
                 if (m_CurrentSpeed > value)
                     m_CurrentSpeed = value;
@@ -98,6 +101,9 @@ namespace CustomControls {
         {
             get { return m_SpeedInterval; }
             set {
+                // An interval of 0 would divide the scale by zero, so it is ignored.
+                if (value == 0)
+                    return;
                 uint max = m_MaxSpeed;
                 if (value > max)
                     value = max;
@@ -201,8 +207,8 @@ namespace CustomControls {
             #endregion
 
             #region Draw Markers And Intervals
-            // Integer count of major ticks. With MaxSpeed 300 and SpeedInterval 20 this is 15; a
-            // SpeedInterval of 0 makes this division throw.
+            // Integer count of major ticks. With MaxSpeed 300 and SpeedInterval 20 this is 15;
+            // SpeedInterval is never 0.
             int intervals = (int)(m_MaxSpeed / m_SpeedInterval);
             // The scale sweeps 300 degrees, so with 15 intervals each one spans 20 degrees, given
             // here in radians.

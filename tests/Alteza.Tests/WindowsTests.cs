@@ -138,6 +138,14 @@ namespace Alteza.Tests
 			return (string[])Field(Field(window, "positionInfoControl"), "Values");
 		}
 
+		/// <summary>The control as it paints itself.</summary>
+		private static Bitmap Shot(Control control)
+		{
+			Bitmap shot = new Bitmap(control.Width, control.Height);
+			control.DrawToBitmap(shot, new Rectangle(Point.Empty, control.Size));
+			return shot;
+		}
+
 		[Fact]
 		public void PositionInfoShowsTheReplayedFix()
 		{
@@ -377,6 +385,20 @@ namespace Alteza.Tests
 					Application.DoEvents();
 					Assert.True(resized > 0, controls[i]);
 				}
+			}
+		}
+
+		[Fact]
+		public void SpeedDialPaintsWithAZeroIntervalOrMaximum()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(1, "11624.0000", 10))))
+			{
+				MultiMeter meter = rig.Show(new MultiMeter(), 0);
+				CustomControls.Speedometer dial = (CustomControls.Speedometer)Field(meter, "speedometer");
+				dial.SpeedInterval = 0;
+				Shot(dial).Dispose();
+				dial.MaxSpeed = 0;
+				Shot(dial).Dispose();
 			}
 		}
 
