@@ -781,7 +781,7 @@ namespace CustomControls {
                 latMax1 = lat - latSpan;
             }
             if(lonMax1 > 180) {
-                lonMax1 = lonMax1 - 180;
+                lonMax1 = lonMax1 - 360;
             }
             // dist1 is the meters covered by the latitude span and dist2 by the longitude span.
             // The shorter axis is then widened to match the longer one, so one pixel stands for

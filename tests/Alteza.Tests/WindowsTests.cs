@@ -146,6 +146,17 @@ namespace Alteza.Tests
 			return shot;
 		}
 
+		/// <summary>The pixels of the shot's part that are of the colour.</summary>
+		private static List<Point> Pixels(Bitmap shot, Rectangle part, Color colour)
+		{
+			List<Point> found = new List<Point>();
+			for (int y = part.Top; y < part.Bottom; y++)
+				for (int x = part.Left; x < part.Right; x++)
+					if (shot.GetPixel(x, y).ToArgb() == colour.ToArgb())
+						found.Add(new Point(x, y));
+			return found;
+		}
+
 		[Fact]
 		public void PositionInfoShowsTheReplayedFix()
 		{
@@ -399,6 +410,28 @@ namespace Alteza.Tests
 				Shot(dial).Dispose();
 				dial.MaxSpeed = 0;
 				Shot(dial).Dispose();
+			}
+		}
+
+		[Fact]
+		public void MapNearTheAntimeridianScalesByMetres()
+		{
+			// Heading east up to 180°E: the span past the centre's longitude wraps to the west.
+			string log = Epoch(1, "17959.9000", 10) + Epoch(2, "17959.9500", 10) + Epoch(3, "18000.0000", 10) + Epoch(4, "18000.0000", 10);
+			using (Rig rig = new Rig(Rig.Text(log)))
+			{
+				PositionMap map = rig.Show(new PositionMap(), 0);
+				CustomControls.PositionMap ctl = (CustomControls.PositionMap)Field(map, "positionMapCtl");
+				rig.Main.Connect();
+				Pump(() => ((ArrayList)Field(((ArrayList)Field(ctl, "Data"))[0], "Nodes")).Count == 3);
+				// The latest fix (red), 18 m north of the average and 71 m east of it, is drawn a quarter of the map's radius up.
+				int width = Math.Min(ctl.Width * 8 / 10, ctl.Height), radius = Math.Min(width / 2, ctl.Height / 2) * 85 / 100;
+				using (Bitmap shot = Shot(ctl))
+				{
+					List<Point> latest = Pixels(shot, new Rectangle(0, 0, width, ctl.Height), Color.Red);
+					Assert.NotEmpty(latest);
+					Assert.InRange(ctl.Height / 2 - latest.Average(p => p.Y), radius / 8.0, radius / 2.0);
+				}
 			}
 		}
 
