@@ -177,10 +177,12 @@ namespace CustomControls {
                 }
                 else if (!String.IsNullOrEmpty(this.m_Title))
                 {
-                    Font fontTitle = new Font("Microsoft Sans Serif", fontSize * 1.4f, FontStyle.Bold, GraphicsUnit.Point);
-                    // The title starts at x equal to the full width, so it is drawn at the right
+                    using Font fontTitle = new Font("Microsoft Sans Serif", fontSize * 1.4f, FontStyle.Bold, GraphicsUnit.Point);
+                    using Brush titleBrush = this.m_TitlePen.Brush;
+                    // The title ends at x equal to the full width, so it is drawn at the right
                     // edge.
-                    g.DrawString(this.m_Title, fontTitle, this.m_TitlePen.Brush, valueMinBoundary, 0, fmtTextField);
+                    fmtTextField.Alignment = StringAlignment.Far;
+                    g.DrawString(this.m_Title, fontTitle, titleBrush, valueMinBoundary, 0, fmtTextField);
                 }
             }
         }

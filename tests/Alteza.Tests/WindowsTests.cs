@@ -381,6 +381,20 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void PositionInfoShowsTheBrandOfAReceiverWithoutLogo()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(1, "11624.0000", 10))))
+			{
+				((DevConfigsWrapper)rig.Main.Configs[0]).devConfigs->brandInd = (int)DevConfigs.ReceiverBrand.NV08C_CSM;
+				PositionInfoS info = rig.Show(new PositionInfoS(), 0);
+				Control control = (Control)Field(info, "positionInfoControl");
+				// The title is written in the device's colour (LightGreen) in the top right corner.
+				using (Bitmap shot = Shot(control))
+					Assert.NotEmpty(Pixels(shot, new Rectangle(control.Width / 2, 0, control.Width / 2, control.Height / 4), Color.LightGreen));
+			}
+		}
+
+		[Fact]
 		public void ResizedControlsRaiseTheirResizeEvent()
 		{
 			using (Rig rig = new Rig(Rig.Text(Log(1, "11624.0000", 10))))
