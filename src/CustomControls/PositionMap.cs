@@ -686,6 +686,10 @@ namespace CustomControls {
                         }
                     }
                 }
+                // As for the average, with no visible points painting stops after the grid.
+                if(dev_cnt == 0) {
+                    return;
+                }
                 double devCount = dev_cnt;
                 lat /= devCount;
                 lon /= devCount;
