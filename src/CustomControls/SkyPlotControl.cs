@@ -616,9 +616,12 @@ namespace CustomControls
                     }
                     else
                     {
-                        // Ids of 2000 and above use the third style, shown with 2000 subtracted.
+                        // Ids of 2000 and above use the third style, shown with 2000 subtracted;
+                        // 2000 itself shows as 1000, as an inactive one does.
                         if (sat.svid > 2000)
                             displayId = (int)sat.svid - 2000;
+                        else
+                            displayId = (int)sat.svid - 1000;
                         g.DrawLine(ActiveGlPen, x - half, y, x + half, y);
                         g.DrawLine(ActiveGlPen, x, y + half, x, y - half);
                         g.DrawString(displayId.ToString(), font, ActiveGlBrush, x, y + half);
@@ -630,7 +633,7 @@ namespace CustomControls
                     {
                         g.DrawLine(InactivePen, x + half, y + half, x - half, y - half);
                         g.DrawLine(InactivePen, x + half, y - half, x - half, y + half);
-                        g.DrawString(sat.svid.ToString(), font, ActiveBrush, x, y + half);
+                        g.DrawString(sat.svid.ToString(), font, InactiveBrush, x, y + half);
                     }
                     else if (sat.svid < 2000)
                     {
