@@ -86,10 +86,10 @@ namespace CustomControls {
                 if (value < 0)
                     value = 0;
 
-                // The offset is the old displayed value minus the new one, both clamped to
-                // MaxSpeed. The pointer starts where it was and the timer decays the offset to
-                // zero.
-                animateValueDiff = Math.Min(m_CurrentSpeed, m_MaxSpeed) - Math.Min(value, m_MaxSpeed);
+                // The offset is the old displayed value, with what is left of a running animation,
+                // minus the new one, both clamped to MaxSpeed. The pointer starts where it was and
+                // the timer decays the offset to zero.
+                animateValueDiff = Math.Min(m_CurrentSpeed, m_MaxSpeed) + animateValueDiff - Math.Min(value, m_MaxSpeed);
                 animateTimer.Enabled = true;
                 m_CurrentSpeed = value;
                 Invalidate();
