@@ -67,7 +67,7 @@ namespace CustomControls {
         [Category("MyStyle"), Description("Title")]
         public Color TitleColor
         {
-            set { this.m_TitlePen = new Pen(value); this.Invalidate(); }
+            set { if (this.m_TitlePen != null) this.m_TitlePen.Dispose(); this.m_TitlePen = new Pen(value); this.Invalidate(); }
             get { return this.m_TitlePen.Color; }
         }
 
@@ -125,8 +125,8 @@ namespace CustomControls {
                 // size above zero, which Font rejects.
                 float fontSize = (float)(Math.Min(tempFloat * 0.95f, valueMinBoundary * 0.40f / 6.0f) * 0.7f) + 0.0001f;
 
-                Font fontTextField = new Font("微软雅黑", fontSize * 0.8f, GraphicsUnit.Point);
-                StringFormat fmtTextField = new StringFormat();
+                using Font fontTextField = new Font("微软雅黑", fontSize * 0.8f, GraphicsUnit.Point);
+                using StringFormat fmtTextField = new StringFormat();
                 fmtTextField.Alignment = StringAlignment.Near;
 
                 // This works out to half the width. For example, a width of 200 gives 200 × 4 / 10
@@ -138,7 +138,7 @@ namespace CustomControls {
 
                 for (i = 0; i < m_NumOfRows; i++)
                 {
-                    Pen TextColor = Pens.Black;
+                    Brush TextColor = Brushes.Black;
                     // With a 2D fix only the third row turns red; with no fix the first three rows
                     // turn grey.
                     if (i < 3)
@@ -147,16 +147,16 @@ namespace CustomControls {
                         {
                             case PositionState.TwoDFix:
                                 if (i == 2)
-                                    TextColor = Pens.Red;
+                                    TextColor = Brushes.Red;
                                 break;
                             case PositionState.NoFix:
-                                TextColor = Pens.DarkGray;
+                                TextColor = Brushes.DarkGray;
                                 break;
                         }
                     }
                     float y = (float)padding_y;
-                    g.DrawString(Names[i], fontTextField, Pens.Black.Brush, padding_x2, y, fmtTextField);
-                    g.DrawString(Values[i], fontTextField, TextColor.Brush, padding_x, y);
+                    g.DrawString(Names[i], fontTextField, Brushes.Black, padding_x2, y, fmtTextField);
+                    g.DrawString(Values[i], fontTextField, TextColor, padding_x, y);
 
                     padding_y += interval_y;
                 }

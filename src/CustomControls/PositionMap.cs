@@ -334,6 +334,9 @@ namespace CustomControls {
                     object o = enumerator.Current;
                     DevData dd = (DevData)o;
                     if(dd.DevName == Name) {
+                        dd.NodePen.Dispose();
+                        dd.HeightPen.Dispose();
+                        dd.AveragePen.Dispose();
                         Data.Remove(dd);
                         Invalidate();
                         bool result = true;
@@ -350,6 +353,11 @@ namespace CustomControls {
             return false;
         }
         public void RemoveAllSeries() {
+            foreach(DevData dd in Data) {
+                dd.NodePen.Dispose();
+                dd.HeightPen.Dispose();
+                dd.AveragePen.Dispose();
+            }
             Data.Clear();
             Invalidate();
         }
@@ -590,9 +598,9 @@ namespace CustomControls {
             int centerY = Height / 2;
             int mapRadius = Math.Min(centerX, centerY) * 85 / 100;
             int mapDiameter = mapRadius << 1;
-            StringFormat format = new StringFormat();
+            using StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
-            Font font = new Font("Microsoft Sans Serif", (float)((float)width / 40.0 + 1.0));
+            using Font font = new Font("Microsoft Sans Serif", (float)((float)width / 40.0 + 1.0));
             // The four rings are spaced mapDiameter/8 apart. The outermost ring has about
             // mapRadius as its radius, e.g. 254/8 = 31, giving ring radii of 31, 62, 93 and 124.
             int ringStep = mapDiameter / 4 / 2;
@@ -981,6 +989,14 @@ namespace CustomControls {
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing) {
             try {
+                if(bDisposing) {
+                    RemoveAllSeries();
+                    // The constructor disposes when it fails, perhaps before these exist.
+                    BackGroundBrush?.Dispose();
+                    MarkerLine?.Dispose();
+                    MarkerValue?.Dispose();
+                    AverageLine?.Dispose();
+                }
             }
             finally {
                 base.Dispose(bDisposing);

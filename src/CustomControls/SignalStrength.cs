@@ -394,6 +394,8 @@ namespace CustomControls
               {
                 if ((f == null) || (f.Size != FontSize))
                 {
+                  if (f != null)
+                    f.Dispose();
                   f = new Font(this.FontName, FontSize);
                 }
                 if (gpsType == 3)
@@ -474,6 +476,8 @@ namespace CustomControls
         float FontSize = (float)(Math.Min(rectangle2.Height, rectangle2.Width / 2) * 0.6 + 0.01);
         if (FontSize > 1)
         {
+          if (f != null)
+            f.Dispose();
           f = new Font(this.FontName, (float)FontSize);
           int DeltaY = 0;
           // The label is centred vertically when the font is shorter than the label strip.
@@ -533,6 +537,8 @@ namespace CustomControls
         }
       }
       catch (Exception) { }
+      if (f != null)
+        f.Dispose();
       ControlPaint.DrawBorder3D(g, rectangle2, Border3DStyle.SunkenInner);//граница области идентификационного номера
     }
 

@@ -480,7 +480,7 @@ namespace CustomControls
             int centerX = this.Width / 2;
             int centerY = this.Height / 2;
             // The font is rebuilt on every paint so the text scales with the chart size.
-            Font font = new Font(FontName, (float)(diameter / 40.0 + 1));
+            using Font font = new Font(FontName, (float)(diameter / 40.0 + 1));
 
             g.FillEllipse(BackGroundBrush, (this.Width - diameter) / 2, (this.Height - diameter) / 2, diameter, diameter);
 
@@ -683,6 +683,9 @@ namespace CustomControls
             {
                  if(b)
                 {
+                    foreach (IDisposable item in new IDisposable[] { animateTimer, stringFormat, ActivePen, InactivePen, ActiveBdPen, InactiveBdPen, ActiveGlPen, InactiveGlPen,
+                        ActiveBrush, InactiveBrush, ActiveBdBrush, InactiveBdBrush, ActiveGlBrush, InactiveGlBrush, BackGroundBrush, ScalePen, ScaleValBrush, NorthPen })
+                        item.Dispose();
                 }
             }
             finally

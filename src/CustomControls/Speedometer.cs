@@ -235,11 +235,11 @@ namespace CustomControls {
                 markerY2 = (float)(circleY - Math.Cos(degree) * circleR * 0.9);
                 g.DrawLine(MarkerPen, markerX1, markerY1, markerX2, markerY2);
 
-                StringFormat fmt = new StringFormat();
+                using StringFormat fmt = new StringFormat();
                 fmt.Alignment = StringAlignment.Center;
                 // A new Font is built for every tick on every paint, and the label size grows with
                 // the dial diameter.
-                Font font = new Font("Microsoft Sans Serif", (((float)min) / 30.0f) + 1, GraphicsUnit.Point);
+                using Font font = new Font("Microsoft Sans Serif", (((float)min) / 30.0f) + 1, GraphicsUnit.Point);
                 uint textValue = m_SpeedInterval * (uint)index;
                 markerX2 = (float)(Math.Sin(degree) * circleR * 0.82 + circleX);
                 markerY2 = (float)(circleY - Math.Cos(degree) * circleR * 0.8);
@@ -262,10 +262,10 @@ namespace CustomControls {
                 // would crowd the dial.
                 if (intervals < 10)
                 {
-                    StringFormat fmt = new StringFormat();
+                    using StringFormat fmt = new StringFormat();
                     fmt.Alignment = StringAlignment.Center;
-                    Font font = new Font("Microsoft Sans Serif", (((float)min) / 38.0f) + 1, GraphicsUnit.Point);
-                    Font intervalFont = new Font("Microsoft Sans Serif", (((float)min) / 30.0f) + 1, GraphicsUnit.Point);
+                    using Font font = new Font("Microsoft Sans Serif", (((float)min) / 38.0f) + 1, GraphicsUnit.Point);
+                    using Font intervalFont = new Font("Microsoft Sans Serif", (((float)min) / 30.0f) + 1, GraphicsUnit.Point);
                     // The half-interval value uses a right shift, so an odd SpeedInterval rounds
                     // down. For example, 25 gives 12.
                     uint textValue = m_SpeedInterval * (uint)index + (m_SpeedInterval>>1);
@@ -303,9 +303,9 @@ namespace CustomControls {
             }
 
 
-            StringFormat format = new StringFormat();
+            using StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
-            Font displayFont = new Font("Microsoft Sans Serif", (((float)min) / 28.0f) + 1, FontStyle.Bold);
+            using Font displayFont = new Font("Microsoft Sans Serif", (((float)min) / 28.0f) + 1, FontStyle.Bold);
             g.DrawString(showSpeed, displayFont, SpeedTextBrush, circleX, circleR * 2 / 3 + circleY, format);
             #endregion
 
