@@ -462,6 +462,7 @@ namespace CustomControls
         /// </summary>
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             this.Invalidate();
         }
 
@@ -479,7 +480,7 @@ namespace CustomControls
             int centerX = this.Width / 2;
             int centerY = this.Height / 2;
             // The font is rebuilt on every paint so the text scales with the chart size.
-            Font font = new Font(FontName, (float)(diameter / 40.0 + 1));
+            using Font font = new Font(FontName, (float)(diameter / 40.0 + 1));
 
             g.FillEllipse(BackGroundBrush, (this.Width - diameter) / 2, (this.Height - diameter) / 2, diameter, diameter);
 
@@ -615,9 +616,12 @@ namespace CustomControls
                     }
                     else
                     {
-                        // Ids of 2000 and above use the third style, shown with 2000 subtracted.
+                        // Ids of 2000 and above use the third style, shown with 2000 subtracted;
+                        // 2000 itself shows as 1000, as an inactive one does.
                         if (sat.svid > 2000)
                             displayId = (int)sat.svid - 2000;
+                        else
+                            displayId = (int)sat.svid - 1000;
                         g.DrawLine(ActiveGlPen, x - half, y, x + half, y);
                         g.DrawLine(ActiveGlPen, x, y + half, x, y - half);
                         g.DrawString(displayId.ToString(), font, ActiveGlBrush, x, y + half);
@@ -629,7 +633,7 @@ namespace CustomControls
                     {
                         g.DrawLine(InactivePen, x + half, y + half, x - half, y - half);
                         g.DrawLine(InactivePen, x + half, y - half, x - half, y + half);
-                        g.DrawString(sat.svid.ToString(), font, ActiveBrush, x, y + half);
+                        g.DrawString(sat.svid.ToString(), font, InactiveBrush, x, y + half);
                     }
                     else if (sat.svid < 2000)
                     {
@@ -679,6 +683,9 @@ namespace CustomControls
             {
                  if(b)
                 {
+                    foreach (IDisposable item in new IDisposable[] { animateTimer, stringFormat, ActivePen, InactivePen, ActiveBdPen, InactiveBdPen, ActiveGlPen, InactiveGlPen,
+                        ActiveBrush, InactiveBrush, ActiveBdBrush, InactiveBdBrush, ActiveGlBrush, InactiveGlBrush, BackGroundBrush, ScalePen, ScaleValBrush, NorthPen })
+                        item.Dispose();
                 }
             }
             finally

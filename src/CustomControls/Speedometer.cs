@@ -52,6 +52,9 @@ namespace CustomControls {
             get { return m_MaxSpeed; }
             set {
                 // Speed and SpeedInterval are clamped down so they never exceed the new maximum.
+                // A maximum of 0 leaves no scale to draw, so it is ignored.
+                if (value == 0)
+                    return;
                 m_MaxSpeed = value;
                 if (m_CurrentSpeed > value)
                     m_CurrentSpeed = value;
@@ -83,10 +86,10 @@ namespace CustomControls {
                 if (value < 0)
                     value = 0;
 
-                // The offset is the old displayed value minus the new one, both clamped to
-                // MaxSpeed. The pointer starts where it was and the timer decays the offset to
-                // zero.
-                animateValueDiff = Math.Min(m_CurrentSpeed, m_MaxSpeed) - Math.Min(value, m_MaxSpeed);
+                // The offset is the old displayed value, with what is left of a running animation,
+                // minus the new one, both clamped to MaxSpeed. The pointer starts where it was and
+                // the timer decays the offset to zero.
+                animateValueDiff = Math.Min(m_CurrentSpeed, m_MaxSpeed) + animateValueDiff - Math.Min(value, m_MaxSpeed);
                 animateTimer.Enabled = true;
                 m_CurrentSpeed = value;
                 Invalidate();
@@ -98,6 +101,9 @@ namespace CustomControls {
         {
             get { return m_SpeedInterval; }
             set {
+                // An interval of 0 would divide the scale by zero, so it is ignored.
+                if (value == 0)
+                    return;
                 uint max = m_MaxSpeed;
                 if (value > max)
                     value = max;
@@ -201,8 +207,8 @@ namespace CustomControls {
             #endregion
 
             #region Draw Markers And Intervals
-            // Integer count of major ticks. With MaxSpeed 300 and SpeedInterval 20 this is 15; a
-            // SpeedInterval of 0 makes this division throw.
+            // Integer count of major ticks. With MaxSpeed 300 and SpeedInterval 20 this is 15;
+            // SpeedInterval is never 0.
             int intervals = (int)(m_MaxSpeed / m_SpeedInterval);
             // The scale sweeps 300 degrees, so with 15 intervals each one spans 20 degrees, given
             // here in radians.
@@ -229,11 +235,11 @@ namespace CustomControls {
                 markerY2 = (float)(circleY - Math.Cos(degree) * circleR * 0.9);
                 g.DrawLine(MarkerPen, markerX1, markerY1, markerX2, markerY2);
 
-                StringFormat fmt = new StringFormat();
+                using StringFormat fmt = new StringFormat();
                 fmt.Alignment = StringAlignment.Center;
                 // A new Font is built for every tick on every paint, and the label size grows with
                 // the dial diameter.
-                Font font = new Font("Microsoft Sans Serif", (((float)min) / 30.0f) + 1, GraphicsUnit.Point);
+                using Font font = new Font("Microsoft Sans Serif", (((float)min) / 30.0f) + 1, GraphicsUnit.Point);
                 uint textValue = m_SpeedInterval * (uint)index;
                 markerX2 = (float)(Math.Sin(degree) * circleR * 0.82 + circleX);
                 markerY2 = (float)(circleY - Math.Cos(degree) * circleR * 0.8);
@@ -256,10 +262,10 @@ namespace CustomControls {
                 // would crowd the dial.
                 if (intervals < 10)
                 {
-                    StringFormat fmt = new StringFormat();
+                    using StringFormat fmt = new StringFormat();
                     fmt.Alignment = StringAlignment.Center;
-                    Font font = new Font("Microsoft Sans Serif", (((float)min) / 38.0f) + 1, GraphicsUnit.Point);
-                    Font intervalFont = new Font("Microsoft Sans Serif", (((float)min) / 30.0f) + 1, GraphicsUnit.Point);
+                    using Font font = new Font("Microsoft Sans Serif", (((float)min) / 38.0f) + 1, GraphicsUnit.Point);
+                    using Font intervalFont = new Font("Microsoft Sans Serif", (((float)min) / 30.0f) + 1, GraphicsUnit.Point);
                     // The half-interval value uses a right shift, so an odd SpeedInterval rounds
                     // down. For example, 25 gives 12.
                     uint textValue = m_SpeedInterval * (uint)index + (m_SpeedInterval>>1);
@@ -297,9 +303,9 @@ namespace CustomControls {
             }
 
 
-            StringFormat format = new StringFormat();
+            using StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
-            Font displayFont = new Font("Microsoft Sans Serif", (((float)min) / 28.0f) + 1, FontStyle.Bold);
+            using Font displayFont = new Font("Microsoft Sans Serif", (((float)min) / 28.0f) + 1, FontStyle.Bold);
             g.DrawString(showSpeed, displayFont, SpeedTextBrush, circleX, circleR * 2 / 3 + circleY, format);
             #endregion
 
@@ -339,6 +345,7 @@ namespace CustomControls {
 
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             this.Invalidate();
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -135,6 +136,25 @@ namespace Alteza.Tests
 		private static string[] PositionValues(PositionInfoS window)
 		{
 			return (string[])Field(Field(window, "positionInfoControl"), "Values");
+		}
+
+		/// <summary>The control as it paints itself.</summary>
+		private static Bitmap Shot(Control control)
+		{
+			Bitmap shot = new Bitmap(control.Width, control.Height);
+			control.DrawToBitmap(shot, new Rectangle(Point.Empty, control.Size));
+			return shot;
+		}
+
+		/// <summary>The pixels of the shot's part that are of the colour.</summary>
+		private static List<Point> Pixels(Bitmap shot, Rectangle part, Color colour)
+		{
+			List<Point> found = new List<Point>();
+			for (int y = part.Top; y < part.Bottom; y++)
+				for (int x = part.Left; x < part.Right; x++)
+					if (shot.GetPixel(x, y).ToArgb() == colour.ToArgb())
+						found.Add(new Point(x, y));
+			return found;
 		}
 
 		[Fact]
@@ -449,6 +469,75 @@ namespace Alteza.Tests
 				Pump(() => PositionValues(info)[10] == "13/12/2024 12:00:05" && sats.Count == 2 && (int)Field(Field(signal, "signalStrength"), "DataLength") == 2);
 				Assert.Equal(new[] { "39.9", "116.4", "42.5 m (2D fix)", "2.5", "1.5", "2", "9", "7", "36 km/h(10 m/s)", "270" }, PositionValues(info).Take(10));
 				Assert.Equal(new[] { "5 60 120 True", "201 20 300 False" }, sats.Cast<CustomControls.SkyPlotControl.SatellitePosData>().Select(s => s.svid + " " + s.Elev + " " + s.Azi + " " + s.InUse));
+			}
+		}
+
+		[Fact]
+		public void PositionInfoShowsTheBrandOfAReceiverWithoutLogo()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(1, "11624.0000", 10))))
+			{
+				((DevConfigsWrapper)rig.Main.Configs[0]).devConfigs->brandInd = (int)DevConfigs.ReceiverBrand.NV08C_CSM;
+				PositionInfoS info = rig.Show(new PositionInfoS(), 0);
+				Control control = (Control)Field(info, "positionInfoControl");
+				// The title is written in the device's colour (LightGreen) in the top right corner.
+				using (Bitmap shot = Shot(control))
+					Assert.NotEmpty(Pixels(shot, new Rectangle(control.Width / 2, 0, control.Width / 2, control.Height / 4), Color.LightGreen));
+			}
+		}
+
+		[Fact]
+		public void ResizedControlsRaiseTheirResizeEvent()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(1, "11624.0000", 10))))
+			{
+				Form[] windows = { rig.Show(new PositionInfoS(), 0), rig.Show(new PositionMap(), 0), rig.Show(new SkyPlotS(), 0), rig.Show(new MultiMeter(), 0) };
+				string[] controls = { "positionInfoControl", "positionMapCtl", "skyPlotControl", "speedometer" };
+				for (int i = 0; i < windows.Length; i++)
+				{
+					Control control = (Control)Field(windows[i], controls[i]);
+					int resized = 0;
+					control.Resize += (s, e) => resized++;
+					windows[i].Size = new Size(windows[i].Width + 40, windows[i].Height + 30);
+					Application.DoEvents();
+					Assert.True(resized > 0, controls[i]);
+				}
+			}
+		}
+
+		[Fact]
+		public void SpeedDialPaintsWithAZeroIntervalOrMaximum()
+		{
+			using (Rig rig = new Rig(Rig.Text(Log(1, "11624.0000", 10))))
+			{
+				MultiMeter meter = rig.Show(new MultiMeter(), 0);
+				CustomControls.Speedometer dial = (CustomControls.Speedometer)Field(meter, "speedometer");
+				dial.SpeedInterval = 0;
+				Shot(dial).Dispose();
+				dial.MaxSpeed = 0;
+				Shot(dial).Dispose();
+			}
+		}
+
+		[Fact]
+		public void MapNearTheAntimeridianScalesByMetres()
+		{
+			// Heading east up to 180°E: the span past the centre's longitude wraps to the west.
+			string log = Epoch(1, "17959.9000", 10) + Epoch(2, "17959.9500", 10) + Epoch(3, "18000.0000", 10) + Epoch(4, "18000.0000", 10);
+			using (Rig rig = new Rig(Rig.Text(log)))
+			{
+				PositionMap map = rig.Show(new PositionMap(), 0);
+				CustomControls.PositionMap ctl = (CustomControls.PositionMap)Field(map, "positionMapCtl");
+				rig.Main.Connect();
+				Pump(() => ((ArrayList)Field(((ArrayList)Field(ctl, "Data"))[0], "Nodes")).Count == 3);
+				// The latest fix (red), 18 m north of the average and 71 m east of it, is drawn a quarter of the map's radius up.
+				int width = Math.Min(ctl.Width * 8 / 10, ctl.Height), radius = Math.Min(width / 2, ctl.Height / 2) * 85 / 100;
+				using (Bitmap shot = Shot(ctl))
+				{
+					List<Point> latest = Pixels(shot, new Rectangle(0, 0, width, ctl.Height), Color.Red);
+					Assert.NotEmpty(latest);
+					Assert.InRange(ctl.Height / 2 - latest.Average(p => p.Y), radius / 8.0, radius / 2.0);
+				}
 			}
 		}
 
