@@ -38,7 +38,7 @@ namespace Alteza
 
 		/// <summary>
 		/// Data boxes are read in order up to the first empty one, and each adds 4 bytes. Hex that
-		/// fails to parse, including the address, becomes 0.
+		/// fails to parse, in the address or a filled data box, gives no message (null).
 		/// </summary>
 		public override byte[] GetSetMsg()
 		{
@@ -61,7 +61,7 @@ namespace Alteza
 			var addrBox = this.textBoxAddr;
 
 			uint addrInt;
-			uint.TryParse(addrBox.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addrInt);
+			if (!uint.TryParse(addrBox.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out addrInt)) { return null; }
 			i = 0;
 
 			foreach(System.Windows.Forms.TextBox tb in this.textBoxData)
@@ -70,7 +70,7 @@ namespace Alteza
 					break;
 				}
 
-				uint.TryParse(tb.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out u);
+				if (!uint.TryParse(tb.Text, System.Globalization.NumberStyles.HexNumber, Application.CurrentCulture, out u)) { return null; }
 				// Little-endian order: "12345678" becomes 78 56 34 12.
 				data[i] = (byte)(u >> 0);
 				data[i+1] = (byte)(u >> 8);

@@ -214,46 +214,27 @@ namespace Alteza.Tests
 			}
 		}
 
-		/// <summary>Runs action, closing each message box it shows; gives their captions.</summary>
-		private static System.Collections.Generic.List<string> ClosingBoxes(Action action)
-		{
-			var captions = new System.Collections.Generic.List<string>();
-			using (Timer timer = new Timer())
-			{
-				timer.Interval = 50;
-				timer.Tick += (o, e) =>
-				{
-					foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
-					{
-						captions.Add(f.Text);
-						f.Close();
-					}
-				};
-				timer.Start();
-				action();
-			}
-			return captions;
-		}
-
-		[Fact]
-		public void OtpWriteWithTextThatIsNotHexIsRefusedNotSentToZero()
+		[Theory]
+		[InlineData("NodeBOOT2_FLSOTPWRITE", "FLSOTPWRITE_SEND")]
+		[InlineData("NodeBOOT2_WRITE", "FIRMWARE_UPDATE_REQUEST")]
+		public void WriteWithTextThatIsNotHexIsRefusedNotSentToZero(string node, string packet)
 		{
 			using (Session s = new Session())
 			{
-				Panel_Binary_Message write = s.Select("NodeBOOT2_FLSOTPWRITE");
+				Panel_Binary_Message write = s.Select(node);
 				TextBox addr = Get<TextBox>(write, "textBoxAddr");
 				TextBox[] data = Get<TextBox[]>(write, "textBoxData");
 				addr.Text = "12G4";
 				data[0].Text = "11223344";
-				Assert.Equal(new[] { "Error" }, ClosingBoxes(() => s.Click("toolStripButtonSend")));
+				Assert.StartsWith("Error: ", TaskTests.CloseMessageBox(() => s.Click("toolStripButtonSend"), 2000));
 				addr.Text = "110";
 				data[1].Text = "5566778X";
-				Assert.Equal(new[] { "Error" }, ClosingBoxes(() => s.Click("toolStripButtonSend")));
+				Assert.StartsWith("Error: ", TaskTests.CloseMessageBox(() => s.Click("toolStripButtonSend"), 2000));
 				data[1].Text = "";
 				s.Click("toolStripButtonSend");
-				Assert.True(ReceivingTests.Pump(() => s.Count("FLSOTPWRITE_SEND") > 0));
-				Assert.Contains("packet FLSOTPWRITE_SEND 1001000044332211", s.Rx.Log);
-				Assert.Equal(1, s.Count("FLSOTPWRITE_SEND"));
+				Assert.True(ReceivingTests.Pump(() => s.Count(packet) > 0));
+				Assert.Contains("packet " + packet + " 1001000044332211", s.Rx.Log);
+				Assert.Equal(1, s.Count(packet));
 			}
 		}
 
