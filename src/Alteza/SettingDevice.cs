@@ -177,7 +177,8 @@ namespace Alteza
 		public bool ConfigExist( DevType type, string Name)
 		{
 			bool isExist = false;
-			IntPtr pName;
+			// One copy of Name serves every comparison and is freed before the return.
+			IntPtr pName = Marshal.StringToHGlobalAnsi(Name);
 
 			if( type == DevType.OfflineMode )
 			{
@@ -185,7 +186,6 @@ namespace Alteza
 				{
 					if( config.devConfigs->device_type == 1 )
 					{
-						pName = Marshal.StringToHGlobalAnsi(Name);
 						if(Module1.StrCmpCase( &((LogConfigsWrapper)config).logConfigs->file_name, (sbyte*)pName.ToPointer()))
 						{
 							isExist = true;
@@ -200,7 +200,6 @@ namespace Alteza
 				{
 					if( config.devConfigs->device_type == 2 )
 					{
-						pName = Marshal.StringToHGlobalAnsi(Name);
 						if(Module1.StrCmpCase( &config.devConfigs->LogName, (sbyte*)pName.ToPointer()))
 						{
 							isExist = true;
@@ -215,7 +214,6 @@ namespace Alteza
 				{
 					if( config.devConfigs->device_type == 4 )
 					{
-						pName = Marshal.StringToHGlobalAnsi(Name);
 						if(Module1.StrCmpCase( &config.devConfigs->LogName, (sbyte*)pName.ToPointer()))
 						{
 							isExist = true;
@@ -224,6 +222,7 @@ namespace Alteza
 					}
 				}
 			}
+			Marshal.FreeHGlobal(pName);
 			return isExist;
 		}
 
