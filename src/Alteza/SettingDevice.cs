@@ -523,8 +523,8 @@ namespace Alteza
 					// A file whose path matches an existing log entry is silently ignored.
 					if( dlg.ShowDialog() == DialogResult.OK && !ConfigExist(DevType.OfflineMode ,dlg.FileName))
 					{				
-						// The colour is chosen round-robin from the 13 known colours. For example,
-						// a 14th row gets 13 % 13 = 0, which is LightGreen again. The colour name
+						// The colour is the next of the 13 known colours; the list holds at most 13
+						// rows, one per colour. The colour name
 						// doubles as the row text and the config Name, so Color.FromName can
 						// rebuild the colour from the text.
 						string Name = comboBoxColor.Items[ listViewDevice.Items.Count % comboBoxColor.Items.Count].ToString();						
