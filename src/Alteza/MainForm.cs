@@ -207,6 +207,9 @@ namespace Alteza
 					continue;
 				// A Messages window's index is its place among the HD (brand 0) devices, or the no-device entry.
 				int count = child is Messages ? Math.Max(hd, 1) : configs.Count;
+				// The signal windows list All past the devices when there are several.
+				if ((child is SignalStrengthS || child is SignalStrength) && configs.Count > 1)
+					count++;
 				if (mdi.DeviceIndex >= count)
 					mdi.DeviceIndex = count - 1;
 				mdi.Configs = configs;

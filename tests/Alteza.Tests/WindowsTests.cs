@@ -248,6 +248,12 @@ namespace Alteza.Tests
 				Assert.Equal("All Devices - Signal bars", bars.Text);
 				Panel panel = (Panel)Field(bars, "panelSignal");
 				Assert.Equal(4, panel.Controls.Cast<Control>().Count(c => c.Visible));
+				// File > Device settings, left with Exit, keeps All.
+				SettingDevice dlg = (SettingDevice)Field(rig.Main, "settingDevice");
+				dlg.Shown += (s, e) => dlg.BeginInvoke(new Action(() => ((Button)Field(dlg, "buttonExit")).PerformClick()));
+				((ToolStripMenuItem)rig.Main.MainMenuStrip.Items[0]).DropDownItems.Find("menuDeviceSettings", false)[0].PerformClick();
+				Assert.Equal("All devices - Signal strength", all.Text);
+				Assert.Equal("All Devices - Signal bars", bars.Text);
 			}
 		}
 
