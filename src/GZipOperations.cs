@@ -71,9 +71,10 @@ class GZipOperations
     public bool GZipCompress(string infilename, string outfilename, byte[] fileHeader)
     {
         FileStream compressedFileStream = File.Create(outfilename);
+        FileStream outFile = null;
         try
         {
-            FileStream outFile = new FileStream(infilename,
+            outFile = new FileStream(infilename,
                     FileMode.Open, FileAccess.Read, FileShare.Read);
             byte[] file = new byte[outFile.Length];
             if (outFile.Read(file, 0, file.Length) != file.Length)
@@ -124,13 +125,19 @@ class GZipOperations
         {
             Console.WriteLine(ex.ToString());
         }
+        finally
+        {
+            if (outFile != null)
+                outFile.Close();
+            compressedFileStream.Close();
+        }
         return false;
     }
 
 
-    public void GZipDecompress(string infilename, string outfilename)
+    public bool GZipDecompress(string infilename, string outfilename)
     {
-        FileStream compressedFileStream = new FileStream(infilename, FileMode.Open);
+        FileStream compressedFileStream = new FileStream(infilename, FileMode.Open, FileAccess.Read);
         FileStream Extracted = File.Create(outfilename);
         try
         {
@@ -147,19 +154,26 @@ class GZipOperations
 
 
                 GZipStream sourceStream = new GZipStream(compressedFileStream, CompressionMode.Decompress);
-                byte[] data = new byte[compressedFileStream.Length * 100];
-                int totBufferLen = GZipOperations.ReadAllBytesFromStream(sourceStream, data);
+                MemoryStream data = new MemoryStream();
+                sourceStream.CopyTo(data);
+                int totBufferLen = (int)data.Length;
 
-                Extracted.Write(data, 16, totBufferLen - 16);
+                Extracted.Write(data.GetBuffer(), 16, totBufferLen - 16);
                 sourceStream.Close();
+                Extracted.Close();
+                return true;
             }
-            compressedFileStream.Close();
-            Extracted.Close();
         }
         catch (Exception ex)
         {
             Console.WriteLine(ex.ToString());
         }
+        finally
+        {
+            compressedFileStream.Close();
+            Extracted.Close();
+        }
+        return false;
 
 
 

@@ -99,6 +99,26 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void GZipDecompressRestoresAnImageThatCompressesWell()
+		{
+			byte[] image = new byte[200000];
+			string file = Firmware(image, 3);
+			Assert.True(new GZipOperations(false).GZipDecompress(file, file + ".out"));
+			Assert.Equal(image, File.ReadAllBytes(file + ".out"));
+		}
+
+		[Fact]
+		public void GZipDecompressReportsACorruptArchive()
+		{
+			string file = Firmware(Image(3000), 3);
+			byte[] bytes = File.ReadAllBytes(file);
+			for (int i = bytes.Length - 1000; i < bytes.Length; i++)
+				bytes[i] ^= 0x55;
+			File.WriteAllBytes(file, bytes);
+			Assert.False(new GZipOperations(false).GZipDecompress(file, file + ".out"));
+		}
+
+		[Fact]
 		public void BlockIsSentAgainAfterNakUpToTheLimit()
 		{
 			byte[] block = Ymodem.Blocks("x", new byte[10])[1];
