@@ -466,7 +466,7 @@ namespace Alteza
             try
             {
                 string productString;
-                this.SendFile = new FileStream(this.filePath, FileMode.Open);
+                this.SendFile = new FileStream(this.filePath, FileMode.Open, FileAccess.Read);
                 buffer = new byte[4];
                 this.SendFile.Read(buffer, 0, 4);
                 // Bytes 0 and 1 of the image must be 0x0A and 0x11; any other pair is rejected
@@ -496,9 +496,10 @@ namespace Alteza
                     this.SendFile.Read(buffer, 0, headerSize);
                     rfFrequency = 0;
                     sb.Append(this.StrBoardType);
-                    byte num5 = buffer[0];
+                    byte num5 = (headerSize > 0) ? buffer[0] : byte.MaxValue;
                     // Only board type 3 lets the dialog continue; types 0, 1 and 2 still set a
-                    // frequency and a label but fall through to the incompatible-version close.
+                    // frequency and a label but fall through to the incompatible-version close,
+                    // as does an empty header, which has no type byte.
                     if (num5 == 3)
                     {
                         sb.AppendLine("Master");
@@ -584,7 +585,7 @@ namespace Alteza
                     }
                 }
             }
-            catch (FileNotFoundException)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 if (!this.m_AutoMode)
                 {

@@ -574,10 +574,11 @@ namespace Alteza
 
             try
             {
-                fileStream = new FileStream(filePath, FileMode.Open);
+                fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             }
             catch (Exception)
             {
+                errorMsg = StrCannotOpenFile + filePath;
                 return false;
             }
 
@@ -661,9 +662,10 @@ namespace Alteza
                 if (Success)
                 {
                     GZipStream decompressedFileStream = new GZipStream(fileStream, CompressionMode.Decompress);
-                    byte[] data = new byte[fileStream.Length * 100];
-                    bufLength = ReadAllBytesFromStream(decompressedFileStream, data);
-                    Array.Resize(ref data, bufLength);
+                    MemoryStream decompressed = new MemoryStream();
+                    decompressedFileStream.CopyTo(decompressed);
+                    byte[] data = decompressed.ToArray();
+                    bufLength = data.Length;
                     byte[] Checksum1 = new byte[16]; // buffer for storing checksum
                     Checksum1 = new MD5CryptoServiceProvider().ComputeHash(data, 16, bufLength - 16);
                     int checksumix;
@@ -684,7 +686,7 @@ namespace Alteza
                     byte[] fileName = Encoding.ASCII.GetBytes("NoFileName");
                     byte[] szfileLen = Encoding.ASCII.GetBytes((bufLength - offset).ToString());
                     int FirmwareLength = bufLength;
-                    int numOfPkts = (int)Math.Ceiling(FirmwareLength / (double)PatchFirmwareMaxPacketLen) + 1;
+                    int numOfPkts = (int)Math.Ceiling((FirmwareLength - offset) / (double)PatchFirmwareMaxPacketLen) + 1;
                     FirmwarePackets = new byte[numOfPkts][];
                     byte[] pkt = new byte[128 + 5];
                     int count;

@@ -61,6 +61,18 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void FirmUpdateSendsAFileInUseAndClosesOnOneItCannotOpen()
+		{
+			byte[] image = Image(100);
+			string file = Firmware(image, 3);
+			using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+				Assert.Equal(DialogResult.OK, Run(new FirmUpdate(file, rx.Port, 115200)));
+			Assert.True(rx.Logged("image 100 bytes md5 " + Md5(image) + ": good"));
+			using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+				Assert.Equal(DialogResult.Cancel, Run(new FirmUpdate(file, rx.Port, 115200)));
+		}
+
+		[Fact]
 		public void FirmUpdateOffersRetryAfterAnErrorOrARefusal()
 		{
 			using (FirmUpdate dlg = new FirmUpdate(Firmware(Image(100), 3), rx.Port, 12345))
