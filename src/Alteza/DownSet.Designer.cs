@@ -112,9 +112,11 @@ namespace Alteza
 
 		private void button1_Click(object sender, EventArgs e)
 		{
-			DialogResult = DialogResult.OK;
-			int.TryParse(comboBoxBaud.Text, out Rate);
-			Close();
+			if (int.TryParse(comboBoxBaud.Text, out Rate))
+			{
+				DialogResult = DialogResult.OK;
+				Close();
+			}
 		}
 
 		private void button2_Click(object sender, EventArgs e)

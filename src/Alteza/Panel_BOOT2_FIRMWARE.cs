@@ -124,6 +124,7 @@ namespace Alteza
             {
                 textBoxFilePath.Text = dlg.FileName;
             }
+            dlg.Dispose();
         }
 
         /// <summary>

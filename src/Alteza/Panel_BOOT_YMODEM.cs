@@ -153,6 +153,7 @@ namespace Alteza
                 {
                     textBoxFilePathMaster.Text = OpenFileDialog1.FileName;
                 }
+                OpenFileDialog1.Dispose();
             }
 
             /// <summary>
@@ -165,6 +166,7 @@ namespace Alteza
                 {
                     textBoxFilePath.Text = OpenFileDialog1.FileName;
                 }
+                OpenFileDialog1.Dispose();
             }
 
             /// <summary>
