@@ -61,6 +61,18 @@ namespace Alteza.Tests
 		}
 
 		[Fact]
+		public void FirmUpdateSendsAFileInUseAndClosesOnOneItCannotOpen()
+		{
+			byte[] image = Image(100);
+			string file = Firmware(image, 3);
+			using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+				Assert.Equal(DialogResult.OK, Run(new FirmUpdate(file, rx.Port, 115200)));
+			Assert.True(rx.Logged("image 100 bytes md5 " + Md5(image) + ": good"));
+			using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+				Assert.Equal(DialogResult.Cancel, Run(new FirmUpdate(file, rx.Port, 115200)));
+		}
+
+		[Fact]
 		public void FirmUpdateOffersRetryAfterAnErrorOrARefusal()
 		{
 			using (FirmUpdate dlg = new FirmUpdate(Firmware(Image(100), 3), rx.Port, 12345))
@@ -96,6 +108,26 @@ namespace Alteza.Tests
 				Assert.Equal("4", Find(dlg, "textBoxPacket").Text);
 				Assert.True(rx.Logged("image 3000 bytes md5 " + Md5(image) + ": good"));
 			}
+		}
+
+		[Fact]
+		public void GZipDecompressRestoresAnImageThatCompressesWell()
+		{
+			byte[] image = new byte[200000];
+			string file = Firmware(image, 3);
+			Assert.True(new GZipOperations(false).GZipDecompress(file, file + ".out"));
+			Assert.Equal(image, File.ReadAllBytes(file + ".out"));
+		}
+
+		[Fact]
+		public void GZipDecompressReportsACorruptArchive()
+		{
+			string file = Firmware(Image(3000), 3);
+			byte[] bytes = File.ReadAllBytes(file);
+			for (int i = bytes.Length - 1000; i < bytes.Length; i++)
+				bytes[i] ^= 0x55;
+			File.WriteAllBytes(file, bytes);
+			Assert.False(new GZipOperations(false).GZipDecompress(file, file + ".out"));
 		}
 
 		[Fact]
