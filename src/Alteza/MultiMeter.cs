@@ -262,8 +262,6 @@ namespace Alteza
                 // between the two lists.
                 Object obj = Data[index];
                 MultiMeterData data = (MultiMeterData)obj;
-                // The pick is kept, so a new device list selects it again.
-                this.dIndex = index;
                 curSelectedData = (MultiMeterData)data;
                 if (this.CurUnit == CustomControls.Speedometer.SpeedUnit.KmPerHour)
                     speedometer.Speed = data.Speed;

@@ -584,8 +584,6 @@ namespace Alteza
 				// also indexes Data.
 				object item = Data[idx];
 				this.curSelectedData = (PositionInfoData)item;
-				// The pick is kept, so a new device list selects it again.
-				this.dIndex = idx;
 				this.positionInfoControl.Title = ((PositionInfoData)item).DevBrand;
 				this.positionInfoControl.TitleColor = curSelectedData.DevColor;
 				positionInfoControl.TitleImage = curSelectedData.DevLogo;

@@ -298,9 +298,6 @@ namespace Alteza
 
         private void toolStripComboBoxDev_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // The pick (a device, or All past them) is kept, so a new device list selects it again.
-            if (this.toolStripComboBoxDev.SelectedIndex >= 0)
-                this.dIndex = this.toolStripComboBoxDev.SelectedIndex;
             if (this.toolStripComboBoxDev.Text == this.StrAllDevices)
             {
                 this.signalStrength.SetDrawOrder(null);

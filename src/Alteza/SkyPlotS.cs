@@ -446,8 +446,6 @@ namespace Alteza
         {
           var data = Data[selectedIndex];
           curSelectedData = (SkyplotData)data;
-          // The pick is kept, so a new device list selects it again.
-          dIndex = selectedIndex;
           skyPlotControl.ActiveSatColor = ((SkyplotData)data).DevColor;
           var color = Color.FromArgb(80, curSelectedData.DevColor);
           skyPlotControl.InactiveSatColor = color;
