@@ -43,6 +43,12 @@ namespace CustomControls {
             public Pen NodePen;
             public Pen HeightPen;
             public Pen AveragePen;
+            /// <summary>Releases the three pens the series owns.</summary>
+            public void DisposePens() {
+                NodePen.Dispose();
+                HeightPen.Dispose();
+                AveragePen.Dispose();
+            }
         }
         ArrayList Data;
         CenterPosition m_CenterPosition;
@@ -334,9 +340,7 @@ namespace CustomControls {
                     object o = enumerator.Current;
                     DevData dd = (DevData)o;
                     if(dd.DevName == Name) {
-                        dd.NodePen.Dispose();
-                        dd.HeightPen.Dispose();
-                        dd.AveragePen.Dispose();
+                        dd.DisposePens();
                         Data.Remove(dd);
                         Invalidate();
                         bool result = true;
@@ -354,9 +358,7 @@ namespace CustomControls {
         }
         public void RemoveAllSeries() {
             foreach(DevData dd in Data) {
-                dd.NodePen.Dispose();
-                dd.HeightPen.Dispose();
-                dd.AveragePen.Dispose();
+                dd.DisposePens();
             }
             Data.Clear();
             Invalidate();
